@@ -1,0 +1,15 @@
+namespace Velrifen.TeacherSimple.Infrastructure.Models
+{
+    /// <summary>
+    /// The values are explicit and numbered, so renumbering changes what each one maps to.
+    /// </summary>
+    public enum NoticeTypes
+    {
+        HeadTeacher=10,
+        Video=11,
+        CommonTeacher=12,
+        BindingDevice=13,
+        UnBindingDevice=14,
+        JoinGroupNotice=1000,
+    }
+}

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using Link.Infrastructure.Protocol;
+
+namespace Link.CameraShare.MyUtility
+{
+    /// <summary>
+    /// Rebuilds one frame at a time from its packets. A frame is accepted only if its packets
+    /// arrive in order and its index matches currentFrameIndex.
+    /// </summary>
+    public class StudentVideoPacker
+    {
+        Queue<AssistantVideoPackage> packages = new Queue<AssistantVideoPackage>();
+        readonly object locker = new object();
+        private int lastLenght; 
+        int currentFrameIndex = 0;
+
+
+        public byte[] Add(AssistantVideoPackage package)
+        {
+            byte[] result = null;
+            lock (locker)
+            {
+                // Packets from any other frame are dropped, including early ones. A lost final
+                // packet therefore stalls every later frame.
+                if (package.FrameIndex == currentFrameIndex)
+                {
+                    // The expected index moves forward as soon as the final packet arrives, even
+                    // if earlier packets of that frame were missing.
+                    if (package.PackageIndex + 1 == package.PackageNumber)
+                    {
+                        if (package.FrameIndex == currentFrameIndex)
+                            currentFrameIndex++;
+                    }
+                    // A packet is used only if it is the next in sequence. A duplicate or
+                    // out-of-order packet is ignored.
+                    if (package.PackageIndex == packages.Count)
+                    {
+                        if (package.PackageIndex + 1 < package.PackageNumber)
+                        {
+                            packages.Enqueue(package);
+                            lastLenght += package.Data.Length;
+                        }
+                        else if (package.PackageIndex + 1 == package.PackageNumber)
+                        {
+                            // Example: earlier packets of 1000 and 1000 bytes plus a last packet
+                            // of 500 bytes give a 2500-byte frame.
+                            result = new byte[lastLenght + package.Data.Length];
+                            int index = 0;
+
+                            while (packages.Count > 0)
+                            {
+                                var p = packages.Dequeue();
+                                System.Buffer.BlockCopy(p.Data, 0, result, index, p.Data.Length);
+                                index += p.Data.Length;
+                            }
+                            System.Buffer.BlockCopy(package.Data, 0, result, index, package.Data.Length);
+                            lastLenght = 0;
+                        }
+                    }
+                }
+            }
+            return result;
+        }
+
+        public void Clear()
+        {
+            lock (locker)
+            {
+                currentFrameIndex = 0;
+                lastLenght = 0;
+                packages.Clear();
+            }
+        }
+
+    }
+}
