@@ -1,0 +1,82 @@
+// Stand-in for Prism 4's DelegateCommand (Prism 4 is not served).
+using System;
+using System.Windows.Input;
+
+namespace Microsoft.Practices.Prism.Commands
+{
+    public class DelegateCommand<T> : ICommand
+    {
+        private readonly Action<T> executeMethod;
+        private readonly Func<T, bool> canExecuteMethod;
+
+        public DelegateCommand(Action<T> executeMethod) : this(executeMethod, null)
+        {
+        }
+
+        public DelegateCommand(Action<T> executeMethod, Func<T, bool> canExecuteMethod)
+        {
+            if (executeMethod == null)
+                throw new ArgumentNullException("executeMethod");
+            this.executeMethod = executeMethod;
+            this.canExecuteMethod = canExecuteMethod;
+        }
+
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(T parameter)
+        {
+            return canExecuteMethod == null || canExecuteMethod(parameter);
+        }
+
+        public void Execute(T parameter)
+        {
+            executeMethod(parameter);
+        }
+
+        public void RaiseCanExecuteChanged()
+        {
+            var handler = CanExecuteChanged;
+            if (handler != null)
+                handler(this, EventArgs.Empty);
+        }
+
+        bool ICommand.CanExecute(object parameter)
+        {
+            return CanExecute(Cast(parameter));
+        }
+
+        void ICommand.Execute(object parameter)
+        {
+            Execute(Cast(parameter));
+        }
+
+        private static T Cast(object parameter)
+        {
+            return parameter == null ? default(T) : (T)parameter;
+        }
+    }
+
+    public class DelegateCommand : DelegateCommand<object>
+    {
+        public DelegateCommand(Action executeMethod) : this(executeMethod, null)
+        {
+        }
+
+        public DelegateCommand(Action executeMethod, Func<bool> canExecuteMethod)
+            : base(o => executeMethod(), canExecuteMethod == null ? (Func<object, bool>)null : o => canExecuteMethod())
+        {
+            if (executeMethod == null)
+                throw new ArgumentNullException("executeMethod");
+        }
+
+        public void Execute()
+        {
+            Execute(null);
+        }
+
+        public bool CanExecute()
+        {
+            return CanExecute(null);
+        }
+    }
+}
