@@ -78,8 +78,9 @@ namespace OfficeUtility
 
                     if (startPageNum > endPageNum)
                     {
+                        int pageNum = startPageNum;
                         startPageNum = endPageNum;
-                        endPageNum = startPageNum;
+                        endPageNum = pageNum;
                     }
 
                     //复制原始文件到临时文件夹，因为GhostScript工具不能转换含有空格的文件路径的文件

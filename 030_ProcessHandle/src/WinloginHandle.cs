@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.ServiceModel;
 using ProcessService.Interfaces;
+using ProcessService.Models;
 using Utility.ThreadSupport;
 
 namespace ProcessHandle
@@ -22,15 +23,15 @@ namespace ProcessHandle
         private AsyncManager<Guid> asyncManager = new AsyncManager<Guid>();
 
         /// <summary>
-        /// Three IDs are generated once per instance and name every pipe, so all parties must share
-        /// this single exported instance.
+        /// The main and child IDs are generated once per instance and name every pipe, so all parties
+        /// must share this single exported instance; the system service ID is the fixed one it hosts.
         /// </summary>
         public WinloginHandle()
         {
             this.childProcessFileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TeacherWinlogin.exe");
             this.MainProcessID=Guid.NewGuid();
             this.ChildProcessID=Guid.NewGuid();
-            this.ServiceProcessID = Guid.NewGuid();
+            this.ServiceProcessID = ProcessServiceConstants.ServiceID;
         }
 
         public Guid MainProcessID { get; private set; }

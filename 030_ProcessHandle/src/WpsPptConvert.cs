@@ -93,8 +93,8 @@ namespace ProcessHandle
             binding.SendTimeout = TimeSpan.FromSeconds(1);
 
             var contract = System.ServiceModel.Description.ContractDescription.GetContract(typeof(IWpsPptConvertService));
-            // Stop uses MainProcessID in its address, while Convert uses ChildProcessID.
-            string address = string.Format("net.pipe://localhost/{0}_{1}", typeof(IWpsPptConvertService).Name, this.winloginHandle.MainProcessID.ToString("N"));
+            // Stop goes to the helper's pipe, named with ChildProcessID like Convert.
+            string address = string.Format("net.pipe://localhost/{0}_{1}", typeof(IWpsPptConvertService).Name, this.winloginHandle.ChildProcessID.ToString("N"));
 
             var endpoint = new System.ServiceModel.Description.ServiceEndpoint(contract, binding, new EndpointAddress(address));
 

@@ -98,6 +98,10 @@ namespace SetupCustomCommon
         /// The progress phases.
         /// </summary>
         private int progressPhases = 1;
+        /// <summary>
+        /// The dispatcher of the thread that runs Run; the engine raises its events on another thread.
+        /// </summary>
+        protected Dispatcher uiDispatcher;
 
         protected virtual void Init()
         {
@@ -131,7 +135,7 @@ namespace SetupCustomCommon
         /// On Starup function.
         /// </summary>
         /// <param name="args"></param>
-        protected override void OnStartup(StartupEventArgs args)
+        protected override void OnStartup(Microsoft.Tools.WindowsInstallerXml.Bootstrapper.StartupEventArgs args)
         {
             base.OnStartup(args);
         }
@@ -166,6 +170,7 @@ namespace SetupCustomCommon
                     }
                 }
 
+                uiDispatcher = Dispatcher.CurrentDispatcher;
                 Init();
 
                 this.CacheAcquireProgress += new EventHandler<CacheAcquireProgressEventArgs>(CustomCacheAcquireProgress);
@@ -291,9 +296,9 @@ namespace SetupCustomCommon
         {
             if (this.uiCancel)
             {
-                if (Dispatcher.CurrentDispatcher != null)
+                if (uiDispatcher != null)
                 {
-                    Dispatcher.CurrentDispatcher.InvokeShutdown();
+                    uiDispatcher.InvokeShutdown();
                 }
             }
             else
@@ -325,9 +330,9 @@ namespace SetupCustomCommon
             finalResult = e.Status;
             if (this.uiCancel)
             {
-                if (Dispatcher.CurrentDispatcher != null)
+                if (uiDispatcher != null)
                 {
-                    Dispatcher.CurrentDispatcher.InvokeShutdown();
+                    uiDispatcher.InvokeShutdown();
                 }
             }
             else

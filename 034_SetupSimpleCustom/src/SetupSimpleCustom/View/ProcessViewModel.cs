@@ -1,4 +1,4 @@
-using Utility.PropertySupport;
+using Microsoft.Practices.Prism.ViewModel;
 
 namespace SetupSimpleCustom.View
 {
