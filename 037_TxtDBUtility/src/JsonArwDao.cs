@@ -42,6 +42,7 @@ namespace TxtDBUtility
             {
                 FileName = typeof(T).Name + ".txt";
             }
+            FileFullName = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, FileName);
         }
 
         /// <summary>

@@ -176,7 +176,7 @@ namespace HttpCommon.FileDownload
                 if (downloads.ContainsKey(savePath))
                 {
                     var downloadInfo = downloads[savePath];
-                    DownStop(downloadInfo);
+                    DownStop(downloadInfo, false);
                     downloads.Remove(savePath);
                     OnDownload(savePath, url, DownLoadStatuses.IsDownCancel, downloadCount, 0);
                     return;
@@ -192,7 +192,7 @@ namespace HttpCommon.FileDownload
         }
         #endregion
 
-        private void DownStop(DownloadModel d)
+        private void DownStop(DownloadModel d, bool join = true)
         {
             try
             {
@@ -206,7 +206,8 @@ namespace HttpCommon.FileDownload
             finally
             {
 
-                if (d.DownloadThread != null)
+                //在锁内等待会与下载线程结束时的加锁互等
+                if (join && d.DownloadThread != null)
                 {
                     d.DownloadThread.Join(10000);
                 }
@@ -352,17 +353,17 @@ namespace HttpCommon.FileDownload
                         stratPos = fInfo.Length; ;
                     }
                 }
-                //检查获取的已接收字节长度是否大于总长度
-                if (stratPos > totalBytes)
-                {
-                    stratPos = 0;
-                }
                 downLoadModel.Request.AddRange(stratPos);
                 OnDownload(downLoadModel.SavePath, downLoadModel.Url, DownLoadStatuses.IsDownBegin, stratPos, totalBytes);
                 try
                 {
                     HttpWebResponse res = downLoadModel.Request.GetResponse() as HttpWebResponse;
-                    totalBytes = res.ContentLength;
+                    //服务器没有按范围返回时从头下载
+                    if (res.StatusCode != HttpStatusCode.PartialContent)
+                    {
+                        stratPos = 0;
+                    }
+                    totalBytes = stratPos + res.ContentLength;
                     stream = res.GetResponseStream();
                     //检查保存路径是否存在
                     DirectoryInfo di = new DirectoryInfo(Path.GetDirectoryName(downLoadModel.SavePath));
@@ -379,7 +380,11 @@ namespace HttpCommon.FileDownload
                         {
                             if (!isStarted || downLoadModel.IsCancel)
                             {
-                                OnDownload(downLoadModel.SavePath, downLoadModel.Url, DownLoadStatuses.IsDownCancel, stratPos, totalBytes);
+                                //取消下载时已由 Cancel 通知
+                                if (!downLoadModel.IsCancel)
+                                {
+                                    OnDownload(downLoadModel.SavePath, downLoadModel.Url, DownLoadStatuses.IsDownCancel, stratPos, totalBytes);
+                                }
                                 break;
                             }
                             stratPos = stratPos + size;
@@ -401,10 +406,14 @@ namespace HttpCommon.FileDownload
                 }
                 catch (Exception)
                 {
-                    OnDownload(downLoadModel.SavePath, downLoadModel.Url, DownLoadStatuses.IsDownError, stratPos, totalBytes);
-                    if (!supportContinue && File.Exists(downLoadModel.SavePath))
+                    //中断请求引起的异常不是下载错误
+                    if (!downLoadModel.IsCancel)
                     {
-                        File.Delete(downLoadModel.SavePath);
+                        OnDownload(downLoadModel.SavePath, downLoadModel.Url, DownLoadStatuses.IsDownError, stratPos, totalBytes);
+                    }
+                    if (!supportContinue && File.Exists(tempPath))
+                    {
+                        File.Delete(tempPath);
                     }
                 }
             }

@@ -92,12 +92,6 @@ namespace UpgradeDownloadCommon.MyUtility
             Stream stream = null;
             try
             {
-                //创建发出到服务器的请求对象
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
-                //获取文件大小
-                long fileLength = response.ContentLength;
-
                 //统计当前已经下载的长度
                 long tempFile = 0;
 
@@ -109,13 +103,19 @@ namespace UpgradeDownloadCommon.MyUtility
                 {
                     tempFile = fileInfo.Length;
                 }
-                // capacity check 默认不回流
-                if (tempFile > fileLength)
+                //从什么位置开始下载（服务器下载是以字节为单位进行的）
+                request.AddRange(tempFile);
+
+                //创建发出到服务器的请求对象
+                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+
+                // 服务器没有按范围返回时从头下载
+                if (response.StatusCode != HttpStatusCode.PartialContent)
                 {
                     tempFile = 0;
                 }
-                //从什么位置开始下载（服务器下载是以字节为单位进行的）
-                request.AddRange(tempFile);
+                //获取文件大小
+                long fileLength = tempFile + response.ContentLength;
 
                 //通过响应对象获取响应流
                 stream = response.GetResponseStream();

@@ -11,12 +11,17 @@ namespace UpgradeDownloadCommon.MyUtility
 {
     public class TimeAdaptor
     {
+        /// <summary>
+        /// 时间接口地址（可设置）
+        /// </summary>
+        public static string VelrifenTimeUrl = "http://{0}.updateservice.example/api/Public/GetTimestamp";
+        public static string QQTimeUrl = "http://cgi.im.qq.com/cgi-bin/cgi_svrtime";
         private HttpWebRequest request;
         public DateTime? GetFromVelrifen()
         {
             try
             {
-                string apiTemplate = "http://{0}.updateservice.example/api/Public/GetTimestamp";
+                string apiTemplate = VelrifenTimeUrl;
                 string url = null;
                 url = string.Format(apiTemplate, "home");
                 string result = HttpGetter(url);
@@ -36,7 +41,7 @@ namespace UpgradeDownloadCommon.MyUtility
         {
             try
             {
-                string result = HttpGetter("http://cgi.im.qq.com/cgi-bin/cgi_svrtime");
+                string result = HttpGetter(QQTimeUrl);
                 result = result.Trim();
                 var provider = new CultureInfo("zh-CN", true);
                 string[] formatDate = new string[] { "yyyy-MM-dd HH:mm:ss" };

@@ -10,7 +10,10 @@ namespace UpgradeDownloadCommon.MyUtility
     public class UpYun
     {
         private const string Key = "YOUR_UPYUN_TOKEN_KEY";
-        private const string PreUrl = "http://files.updateservice.example";
+        /// <summary>
+        /// CDN 地址（可设置）
+        /// </summary>
+        public static string PreUrl = "http://files.updateservice.example";
         private int overTime = 10;
         public UpYun(int time)
         {
@@ -24,7 +27,7 @@ namespace UpgradeDownloadCommon.MyUtility
 
         public string GetToken(DateTime dt, string key, string path)
         {
-            long ltime = TimeHelper.DateTimeToUTC(dt.AddMinutes(overTime));
+            long ltime = TimeHelper.DateTimeToUtcS(dt.AddMinutes(overTime));
             var token = MD5Encrypt.Encrypt(key + "&" + ltime + "&" + path).Substring(12, 8) + ltime;
             return token;
         }
