@@ -227,7 +227,7 @@ namespace IPCommon
 
             foreach (INetConnection conn in collection)
             {
-                INetConnectionProps props = manager.NetConnectionProps[conn];
+                INetConnectionProps props = manager.get_NetConnectionProps(conn);
 
                 // Connections whose sharing configuration cannot be read are skipped.
                 try

@@ -30,14 +30,18 @@ namespace NETCONLib
 	}
 
 	/// <summary>
-	/// Only the members used here are declared. The DispIds must match the COM interface, because
-	/// the calls are routed by those IDs.
+	/// The calls go through the vtable, so the members are declared in the COM interface's order up
+	/// to the last one used.
 	/// </summary>
 	[ComImport, TypeIdentifier, Guid("C08956B6-1CD3-11D1-B1C5-00805FC1270E")]
 	public interface INetSharingConfiguration
 	{
 		[DispId(1)]
 		bool SharingEnabled { [DispId(1)] get; }
+		[DispId(2)]
+		tagSHARINGCONNECTIONTYPE SharingConnectionType { [DispId(2)] get; }
+		[DispId(3)]
+		void DisableSharing();
 		[DispId(4)]
 		void EnableSharing([In] tagSHARINGCONNECTIONTYPE Type);
 	}
@@ -45,7 +49,43 @@ namespace NETCONLib
 	[ComImport, TypeIdentifier, Guid("F4277C95-CE5B-463D-8167-5662D9BCAA72")]
 	public interface INetConnectionProps
 	{
+		[DispId(1)]
+		string Guid { [DispId(1)] [return: MarshalAs(UnmanagedType.BStr)] get; }
 		[DispId(2)]
 		string Name { [DispId(2)] [return: MarshalAs(UnmanagedType.BStr)] get; }
+	}
+
+	[ComImport, Guid("C08956A1-1CD3-11D1-B1C5-00805FC1270E"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+	public interface INetConnection
+	{
+	}
+
+	/// <summary>
+	/// NetConnectionProps is a COM indexed property, which C# reaches through its accessor
+	/// get_NetConnectionProps.
+	/// </summary>
+	[ComImport, Guid("C08956B7-1CD3-11D1-B1C5-00805FC1270E")]
+	public interface INetSharingManager
+	{
+		[DispId(1)]
+		bool SharingInstalled { [DispId(1)] get; }
+		[DispId(2)]
+		[return: MarshalAs(UnmanagedType.Interface)]
+		object get_EnumPublicConnections([In] int Flags);
+		[DispId(3)]
+		[return: MarshalAs(UnmanagedType.Interface)]
+		object get_EnumPrivateConnections([In] int Flags);
+		[DispId(6)]
+		INetSharingConfiguration this[[In, MarshalAs(UnmanagedType.Interface)] INetConnection pNetConnection] { [DispId(6)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+		[DispId(7)]
+		INetSharingEveryConnectionCollection EnumEveryConnection { [DispId(7)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+		[DispId(8)]
+		[return: MarshalAs(UnmanagedType.Interface)]
+		INetConnectionProps get_NetConnectionProps([In, MarshalAs(UnmanagedType.Interface)] INetConnection pNetConnection);
+	}
+
+	[ComImport, Guid("C08956B7-1CD3-11D1-B1C5-00805FC1270E")]
+	public interface NetSharingManager : INetSharingManager
+	{
 	}
 }

@@ -146,7 +146,7 @@ namespace SqliteDBUtility.Dao
                         // Resolves the table name through the dialect's naming strategy, so it
                         // matches the name that CreateTableIfNotExists used.
                         string tableName = dbCmd.GetDialectProvider().NamingStrategy.GetTableName(typeof(T).GetModelMetadata());
-                        dbCmd.ExecNonQuery(string.Format("vacuum {0}",tableName));
+                        dbCmd.ExecNonQuery("vacuum");
                     }
                 }
             }
