@@ -11,5 +11,12 @@ namespace Velrifen.TeacherSimple.Infrastructure.Models
         BindingDevice=13,
         UnBindingDevice=14,
         JoinGroupNotice=1000,
+        // Categories the launcher also handles; their server numbers are not recorded, so they
+        // take the values after JoinGroupNotice.
+        DeclareSchoolTerm,
+        ClassWords,
+        GivenHomeWork,
+        InteractivePPT,
+        StudentTransfer,
     }
 }

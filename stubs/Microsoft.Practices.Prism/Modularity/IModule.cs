@@ -12,4 +12,11 @@ namespace Microsoft.Practices.Prism.Modularity
 
         void LoadModule(string moduleName);
     }
+
+    public class ModuleNotFoundException : System.Exception
+    {
+        public ModuleNotFoundException(string message) : base(message)
+        {
+        }
+    }
 }
