@@ -5,14 +5,11 @@ using System.Text;
 using HttpCommon;
 using Utility.HttpSupport;
 using Utility.EncryptSupport;
-using Utility.SerializeSupport;
-using Utility.TimeSupport;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Velrifen.Adaptor.Common.Models;
 using Utility;
 using Velrifen.Adaptor.Common.Controllers;
-using Utility.NetworkSupport;
 namespace Velrifen.Adaptor.Common.Adaptors
 {
     /// <summary>
