@@ -9,7 +9,6 @@ using System.Windows.Input;
 using UIUtility;
 using System.ComponentModel.Composition;
 using Velrifen.TeacherSimple.Login.Helper;
-using Utility.GeneralHelper;
 using Velrifen.Adaptor.Common.Adaptors;
 using Velrifen.Adaptor.Common.Models;
 using System.Windows.Threading;
@@ -187,6 +186,11 @@ namespace Velrifen.TeacherSimple.Login.Views
             {
                 this.FindParentByLogical<Popup>().IsOpen = false;
             }
+        }
+
+        private void PasswordTextBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ViewModel.Password = PasswordTextBox.Password;
         }
 
         private void PasswordTextBox_KeyDown(object sender, KeyEventArgs e)

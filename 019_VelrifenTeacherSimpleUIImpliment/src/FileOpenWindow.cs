@@ -41,13 +41,13 @@ namespace Velrifen.TeacherSimple.UIImpliment.Controls
             if (!string.IsNullOrEmpty(caption))
                 this.Title = caption;
             this.MessageText.Text = messageBoxText;
-            if (openMode == UIUtility.FileOpenMode.SaveAsMode)
-            {
-                this.SaveAsButton.Visibility = Visibility.Collapsed;
-            }
-            else if (openMode == UIUtility.FileOpenMode.OpenMode)
+            if (openMode == UIUtility.FileOpenMode.SaveAs)
             {
                 this.OpenButton.Visibility = Visibility.Collapsed;
+            }
+            else if (openMode == UIUtility.FileOpenMode.Open)
+            {
+                this.SaveAsButton.Visibility = Visibility.Collapsed;
             }
         }
 
@@ -74,7 +74,7 @@ namespace Velrifen.TeacherSimple.UIImpliment.Controls
                     string filename = saveFileDialog.FileName;
                     // The third argument lets an existing file at the chosen path be replaced.
                     File.Copy(SrcFileName, filename, true);
-                    Result = FileOpenResult.SaveAsResult;
+                    Result = FileOpenResult.SaveAs;
                     this.Close();
                 }
             }
@@ -95,7 +95,7 @@ namespace Velrifen.TeacherSimple.UIImpliment.Controls
                 {
                     LogMgr.Instance.LogException(exp);
                 }
-                Result = FileOpenResult.OpenFileResult;
+                Result = FileOpenResult.Open;
                 this.Close();
             }
         }

@@ -8,7 +8,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
-using UIUtility.Properties;
 
 namespace UIUtility
 {

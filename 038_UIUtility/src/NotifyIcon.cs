@@ -9,5 +9,6 @@ namespace UIUtility
         Success,
         Error,
         Information,
+        Warning,
     }
 }

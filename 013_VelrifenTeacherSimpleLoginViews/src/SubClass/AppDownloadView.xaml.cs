@@ -1,4 +1,3 @@
-using Velrifen.TeacherSimple.Login.Views.AppHomePage;
 using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;

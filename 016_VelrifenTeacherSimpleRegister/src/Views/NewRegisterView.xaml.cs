@@ -275,23 +275,23 @@ namespace Velrifen.TeacherSimple.Register.Views
         }
 
         /// <summary>
-        /// Any registry failure, such as a missing key or no write access to LocalMachine, is
-        /// treated as "trial not used".
+        /// The flag is only read, so a user without write access to LocalMachine still sees it. A
+        /// missing key is "trial not used".
         /// </summary>
         private bool GetTrial()
         {
             bool result = false;
             try
             {
-                var lm = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software", true);
+                var lm = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software");
                 Microsoft.Win32.RegistryKey softWare = null;
                 if (isTest)
                 {
-                    softWare = lm.OpenSubKey("Velrifen Teach Box Test", true);
+                    softWare = lm.OpenSubKey("Velrifen Teach Box Test");
                 }
                 else
                 {
-                    softWare = lm.OpenSubKey("Velrifen Teach Box", true);
+                    softWare = lm.OpenSubKey("Velrifen Teach Box");
                 }
                 if(softWare != null)
                 {
@@ -302,18 +302,19 @@ namespace Velrifen.TeacherSimple.Register.Views
             return result;
         }
         /// <summary>
-        /// Marks the trial as used under LocalMachine. Errors are swallowed, so a failed write does
-        /// not undo the activation that already succeeded.
+        /// Marks the trial as used under LocalMachine, in the key GetTrial reads. Errors are
+        /// swallowed, so a failed write does not undo the activation that already succeeded.
         /// </summary>
         public void SetTrial()
         {
             try
             {
                 var lm = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software", true);
-                var softWare = lm.OpenSubKey("Velrifen Teach Box", true);
+                string name = isTest ? "Velrifen Teach Box Test" : "Velrifen Teach Box";
+                var softWare = lm.OpenSubKey(name, true);
                 if (softWare == null)
                 {
-                    softWare = lm.CreateSubKey("Velrifen Teach Box");
+                    softWare = lm.CreateSubKey(name);
                 }
                 softWare.SetValue(trialCode.ToString("N"), 1);
             }

@@ -12,7 +12,6 @@ using System.Windows.Media.Animation;
 
 using Utility;
 using UIUtility;
-using UIUtility.Properties;
 using System.Windows.Forms;
 using System.IO;
 namespace UIUtility.DefaultFileOpenDiagImpl

@@ -10,7 +10,6 @@ using System.Windows.Media.Animation;
 
 using Microsoft.Practices.ServiceLocation;
 using Utility;
-using UIUtility.Properties;
 using System.Timers;
 namespace UIUtility.DefaultIndicatorImpl
 {

@@ -14,7 +14,6 @@ using System.Windows.Documents;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
-using UIUtility.Properties;
 using System.Timers;
 using Utility;
 namespace UIUtility.DefaultNotificationImpl

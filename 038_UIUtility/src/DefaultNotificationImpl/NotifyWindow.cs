@@ -13,7 +13,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
-using UIUtility.Properties;
 using System.Timers;
 using Utility;
 namespace UIUtility.DefaultNotificationImpl

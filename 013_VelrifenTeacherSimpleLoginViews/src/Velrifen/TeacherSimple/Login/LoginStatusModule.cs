@@ -1,6 +1,7 @@
 using Velrifen.TeacherSimple.Infrastructure.Modules;
 using Velrifen.TeacherSimple.Login.Models;
 using Velrifen.TeacherSimple.Login.Views;
+using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.ViewModel;
 using Microsoft.Practices.ServiceLocation;
 using System.Collections.Generic;
@@ -20,7 +21,7 @@ namespace Velrifen.TeacherSimple.Login
     [Export(typeof(ILoginStatusModule))]
     [Export(typeof(LoginStatusModule))]
     [ModuleExExport(typeof(ILoginStatusModule), typeof(LoginStatusModule))]
-    public class LoginStatusModule : NotificationObject, ILoginStatusModule, IPartImportsSatisfiedNotification
+    public class LoginStatusModule : NotificationObject, ILoginStatusModule, IModule, IPartImportsSatisfiedNotification
     {
         Popup lastPopup;
         Window lastWindow;
