@@ -144,7 +144,7 @@ namespace ResourceBrowser.Views
             // A missing file shows a warning and leaves the player untouched.
             if (!File.Exists(ViewModel.ResourceFile.FileFullName))
             {
-                Notification.Notify("文件不存在", "", HorizontalAlignment.Center, VerticalAlignment.Center, NotifyIcon.Warn, true, 2000);
+                Notification.Notify("文件不存在", "", HorizontalAlignment.Center, VerticalAlignment.Center, NotifyIcon.Warning, true, 2000);
                 return;
             }
             // Tag is cast with as, so a Tag that is not an IAudioArg reaches StartOrStop as null

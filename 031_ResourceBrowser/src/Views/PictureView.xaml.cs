@@ -86,7 +86,7 @@ namespace ResourceBrowser.Views
         #endregion
 
         /// <summary>
-        /// Example: with a scrollViewer Width of 600, the offset must be above 300 or below -300;
+        /// Example: with a scrollViewer ActualWidth of 600, the offset must be above 300 or below -300;
         /// exactly 300 does not turn.
         /// </summary>
         public bool CanPageTurn(double offsetX)
@@ -95,12 +95,12 @@ namespace ResourceBrowser.Views
 
             if (offsetX > 0)
             {
-                if (offsetX > scrollViewer.Width / 2)
+                if (offsetX > scrollViewer.ActualWidth / 2)
                     isDragEnd = true;
             }
             else if (offsetX < 0)
             {
-                if (-offsetX > scrollViewer.Width / 2)
+                if (-offsetX > scrollViewer.ActualWidth / 2)
                     isDragEnd = true;
             }
             return isDragEnd;

@@ -202,10 +202,10 @@ namespace ResourceBrowser.Views
 
             if (x > 0)
             {
-                if (x > scrollViewer.Width / 3 || !CanTranslate(matrixTransform.Matrix, 0, 0, true))
+                if (x > scrollViewer.ActualWidth / 3 || !CanTranslate(matrixTransform.Matrix, 0, 0, true))
                 {
                     var point = textBlock.TranslatePoint(new Point(0, 0), scrollViewer);
-                    if (point.X > 0 && point.X < scrollViewer.Width)
+                    if (point.X > 0 && point.X < scrollViewer.ActualWidth)
                     {
                         flag = true;
                     }
@@ -213,10 +213,10 @@ namespace ResourceBrowser.Views
             }
             else if (x < 0)
             {
-                if (-x > scrollViewer.Width / 3 || !CanTranslate(matrixTransform.Matrix, 0, 0, true))
+                if (-x > scrollViewer.ActualWidth / 3 || !CanTranslate(matrixTransform.Matrix, 0, 0, true))
                 {
                     var point = textBlock.TranslatePoint(new Point(textBlock.ActualWidth * matrixTransform.Matrix.M11, 0), scrollViewer);                    
-                    if (point.X > 0 && point.X < scrollViewer.Width)
+                    if (point.X > 0 && point.X < scrollViewer.ActualWidth)
                     {
                         flag = true;
                     }
