@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using Velrifen.TeacherSimple.GeneralSetting.ViewModels;
 using Velrifen.TeacherSimple.Infrastructure.Option;
 using Microsoft.Practices.Prism.ViewModel;
 using Microsoft.Practices.ServiceLocation;
@@ -134,7 +133,7 @@ namespace Velrifen.TeacherSimple.GeneralSetting.Views
             }
             if (restart)
             {
-                Notification.Notify("请重启程序", "", System.Windows.HorizontalAlignment.Center, System.Windows.VerticalAlignment.Center, UIUtility.NotifyIcon.Info, true, 2000);
+                Notification.Notify("请重启程序", "", System.Windows.HorizontalAlignment.Center, System.Windows.VerticalAlignment.Center, UIUtility.NotifyIcon.Information, true, 2000);
             }
             // The window closes straight after the notification is shown, without waiting for the
             // 2000 value passed to Notify to run out.

@@ -39,16 +39,8 @@ namespace Velrifen.TeacherSimple.GeneralSetting.Views
 
         #endregion
 
-        /// <summary>
-        /// GetStartup runs here, before OnImportsSatisfied appends " Test", so for a test
-        /// configuration it checks the task name without that suffix.
-        /// </summary>
         public NewSettingViewModel()
         {
-            isStartUp = GetStartup();
-            // The state read at construction is the baseline SetStartup compares against; the
-            // scheduled task is touched only when the requested value differs.
-            oldIsStartUp = isStartUp;
             ipCollection = new ObservableCollection<NetworkCardModel>();
         }
 
@@ -175,6 +167,10 @@ namespace Velrifen.TeacherSimple.GeneralSetting.Views
             // from the base name.
             taskScheduleName += teststr;
 
+            isStartUp = GetStartup();
+            // The state read here, under the final task name, is the baseline SetStartup compares
+            // against; the scheduled task is touched only when the requested value differs.
+            oldIsStartUp = isStartUp;
 
             HashSet<string> localip = SocketHelper.GetLocalIps();
             List<NetworkCardModel> models = new NetworkCardHelper().GetNetworkCards();

@@ -83,13 +83,6 @@ namespace Velrifen.TeacherSimple.GeneralSetting.Views.SubSettings
         public CommonSettingViewModel()
         {
             Header = "基本设置";
-            // Read before the " Test" suffix is added at the end of this constructor, so in test
-            // mode this checks the task name without the suffix, while SetStartup uses the name
-            // with it.
-            this.isStartUp = GetStartup();
-            // The value at open time, so SetStartup only touches the scheduler when the user
-            // actually flips the switch.
-            oldIsStartUp = this.isStartUp;
 
             var net = OptionMgr.Instance.GetSettings<NetOption>();
             string v = string.Empty;
@@ -100,6 +93,11 @@ namespace Velrifen.TeacherSimple.GeneralSetting.Views.SubSettings
             // A test build gets its own task name, for example "Velrifen Teach Class Boot Test", so
             // it does not replace the normal build's logon task.
             taskScheduleName += v;
+
+            this.isStartUp = GetStartup();
+            // The value at open time, so SetStartup only touches the scheduler when the user
+            // actually flips the switch.
+            oldIsStartUp = this.isStartUp;
         }
 
         public CommonOption CommonOption

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using Velrifen.TeacherSimple.GeneralSetting.Models;
 using Velrifen.TeacherSimple.Infrastructure.Option;
 using Microsoft.Practices.Prism.Commands;
-using Utility.ScreenShot;
 using Utility.SystemSupport;
 using Utility.Transfer;
 using Microsoft.Practices.Prism.ViewModel;
