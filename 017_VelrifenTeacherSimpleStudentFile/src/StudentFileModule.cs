@@ -11,6 +11,7 @@ using Velrifen.TeacherSimple.StudentFile.Models;
 using Velrifen.TeacherSimple.StudentFile.Services;
 using UIUtility;
 using Microsoft.Practices.Prism.ViewModel;
+using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.ServiceLocation;
 using System;
 using System.Collections.Generic;
@@ -29,7 +30,7 @@ namespace Velrifen.TeacherSimple.StudentFile
     [Export(typeof(IStudentFileModule))]
     [Export(typeof(StudentFileModule))]
     [ModuleExExport(typeof(IStudentFileModule), typeof(StudentFileModule))]
-    public class StudentFileModule : NotificationObject, IStudentFileModule
+    public class StudentFileModule : NotificationObject, IStudentFileModule, IModule
     {
         /// <summary>
         /// Kept after UnPresent, so the next Present for the same class reuses it.

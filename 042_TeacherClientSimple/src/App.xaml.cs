@@ -7,11 +7,13 @@ using System;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
+using System.Linq;
 using System.Windows;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.MefExtensions;
 using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.ServiceLocation;
+using UIUtility;
 using Velrifen.TeacherSimple.Infrastructure.Modules;
 using Velrifen.TeacherSimple.Infrastructure.Option;
 
@@ -19,7 +21,7 @@ namespace TeacherClientSimple
 {
     public partial class App : Application
     {
-        private static readonly string[] moduleAssemblies = { "Velrifen.TeacherSimple.*.dll", "Link.*.dll", "IPCommon.dll", "ProcessHandle.dll" };
+        private static readonly string[] moduleAssemblies = { "Velrifen.TeacherSimple.*.dll", "Link.*.dll", "IPCommon.dll", "ProcessHandle.dll", "UIUtility.dll" };
         private CompositionContainer container;
 
         protected override void OnStartup(StartupEventArgs e)
@@ -28,9 +30,12 @@ namespace TeacherClientSimple
             NetOption netOption = OptionMgr.Instance.GetSettings<NetOption>();
 
             container = CreateContainer(AppDomain.CurrentDomain.BaseDirectory);
+            MessageBoxWrap.Instance = ServiceLocator.Current.GetAllInstances<IMessageBoxWrap>().FirstOrDefault();
+            FileOpenDiag.Instance = ServiceLocator.Current.GetAllInstances<IFileOpenDiag>().FirstOrDefault();
 
             var shell = new ShellWindow();
             MainWindow = shell;
+            shell.Icon = WindowFactory.GetAppIcon();
             shell.Show();
 
             var moduleManager = ServiceLocator.Current.GetInstance<IModuleManager>();

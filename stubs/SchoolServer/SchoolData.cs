@@ -1,8 +1,9 @@
 // Stand-in for the school web server that 005's adaptors call: its data and the calls it answers.
 // The data (users, schools, classes, students, homework, lives, clocks, conduct items and logs,
 // activations, the demo account, device bindings) is loaded from a JSON file and kept in memory;
-// QR codes and device bindings change with the calls. Answers only the calls the adaptors make, plus
-// Qrcode/ScanQrcode, which stands for the phone app confirming a scanned code.
+// QR codes, device bindings, clock states and conduct logs change with the calls. Answers only the
+// calls the adaptors make, plus Qrcode/ScanQrcode, which stands for the phone app confirming a
+// scanned code.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -61,10 +62,13 @@ namespace SchoolServer
                     case "classbrand/getdemouser": return DemoUser();
                     case "classbrand/getclocksetting": return ClockSetting(f);
                     case "classbrand/getclockdetailbydate": return ClockDetail(f);
+                    case "classbrand/changeclocknormal": return ChangeClockNormal(f);
                     case "monitor/getschoollist": return SchoolList(f);
                     case "pcstudentmien/getmienmixinfo": return MienMix(f);
                     case "pcstudentmien/getscorelogbyclassid": return ClassMienLog(f);
                     case "studentmienlog/getscorelog": return StudentMienLog(f);
+                    case "studentmienlog/addscore": return ChangeScore(f, 1);
+                    case "studentmienlog/subscore": return ChangeScore(f, -1);
                     case "activatecode/getactivateinfo": return ActivateInfo(f);
                     case "intelligentdevice/getuserlist": return DeviceUsers(f);
                     default: return new Reply("404", "no such call: " + controller + "/" + action, null);
@@ -341,6 +345,28 @@ namespace SchoolServer
             return Ok(new JObject { ["date"] = date, ["list"] = new JArray(list) });
         }
 
+        /// <summary>Sets each student's state for the period on the day of its time, adding the clock when there is none.</summary>
+        private Reply ChangeClockNormal(NameValueCollection f)
+        {
+            JArray list = JToken.Parse(f["data"] ?? "null") as JArray;
+            if (list == null)
+                return Fail("数据为空");
+            if (list.Any(d => Find("students", "userId", S(d, "userId")) == null))
+                return Fail("学生不存在");
+            foreach (JToken d in list)
+            {
+                string date = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(Long(S(d, "time"))).ToLocalTime().ToString("yyyy-MM-dd");
+                JObject k = Where("clocks", "userId", S(d, "userId")).FirstOrDefault(c => S(c, "date") == date && S(c, "type") == S(d, "clockType"));
+                if (k == null)
+                {
+                    k = new JObject { ["id"] = NextId("clocks"), ["userId"] = d["userId"], ["date"] = date, ["type"] = d["clockType"] };
+                    ((JArray)db["clocks"]).Add(k);
+                }
+                k["normal"] = d["normal"];
+            }
+            return Ok(null);
+        }
+
         private Reply DeviceUsers(NameValueCollection f)
         {
             JObject b = Find("bindings", "deviceId", f["deiceId"]);
@@ -422,6 +448,34 @@ namespace SchoolServer
             }, logs.Count.ToString());
         }
 
+        /// <summary>Logs the item's score (sign 1) or its negation (sign -1) for the student, by the calling teacher, now.</summary>
+        private Reply ChangeScore(NameValueCollection f, int sign)
+        {
+            JObject s = Find("students", "userId", f["studentID"]);
+            if (s == null || S(s, "classId") != f["classID"])
+                return Fail("学生不存在");
+            JObject mien = Find("miens", "id", f["mienID"]);
+            if (mien == null)
+                return Fail("评价项不存在");
+            long now = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+            string id = NextId("mienLogs");
+            ((JArray)db["mienLogs"]).Add(new JObject
+            {
+                ["id"] = id,
+                ["studentId"] = f["studentID"],
+                ["createTime"] = now.ToString(),
+                ["teacherId"] = f["userID"],
+                ["schoolId"] = f["schoolID"],
+                ["classId"] = f["classID"],
+                ["categoryId"] = f["categoryID"],
+                ["dataType"] = "1",
+                ["mienId"] = f["mienID"],
+                ["score"] = (sign * Long(S(mien, "score"))).ToString(),
+                ["content"] = ""
+            });
+            return Ok(null);
+        }
+
         private JObject LogOut(JObject l)
         {
             JObject o = Pick(l, "id", "studentId", "createTime", "teacherId", "dataType", "score", "content");
@@ -462,6 +516,14 @@ namespace SchoolServer
             if (withPassword)
                 o["password"] = u["password"];
             return o;
+        }
+
+        /// <summary>One more than the highest id in the table, which is created when absent.</summary>
+        private string NextId(string table)
+        {
+            if (!(db[table] is JArray))
+                db[table] = new JArray();
+            return (Table(table).Select(o => Long(S(o, "id"))).DefaultIfEmpty(0).Max() + 1).ToString();
         }
 
         private IEnumerable<JObject> Table(string name)

@@ -166,7 +166,8 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
                             expression2.Or<StudentScoreItemInfo>(x => (x.MoudleID == moudleInfo.ID));
                         }
                     }
-                    List<StudentScoreItemInfo> list2 = this.studentScoreItemDao.Select(expression2, connection);
+                    // With no module mapped the expression has no WHERE, so no item is selected.
+                    List<StudentScoreItemInfo> list2 = moudles.Count == 0 ? new List<StudentScoreItemInfo>() : this.studentScoreItemDao.Select(expression2, connection);
                     connection.Close();
                     connection.Dispose();
                     this.lastTemplates = new List<ScoreTemplateModel>();
@@ -375,12 +376,15 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
         }
 
         /// <summary>
-        /// Overwrites the totals row as given. Unlike a detail edit, it adds no log row and raises
-        /// no event.
+        /// Overwrites the totals row as given, or adds it when the student has none yet. Unlike a
+        /// detail edit, it adds no log row and raises no event.
         /// </summary>
         public void StudentScoreChanged(StudentScoreTotalInfo studentScoreInfo)
         {
-            this.studentScoreTotalDao.Update(studentScoreInfo, null);
+            if (this.studentScoreTotalDao.Update(studentScoreInfo, null) == 0)
+            {
+                this.studentScoreTotalDao.Add(studentScoreInfo, null);
+            }
         }
 
         /// <summary>

@@ -176,7 +176,7 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
         /// </summary>
         void FileDownloader_DownloadEvent(string savePath, string url, HttpCommon.FileDownload.DownLoadStatuses status, long downloadCount, long totalCount)
         {
-            if (status == HttpCommon.FileDownload.DownLoadStatuses.Error || status == HttpCommon.FileDownload.DownLoadStatuses.Complete)
+            if (status == HttpCommon.FileDownload.DownLoadStatuses.IsDownError || status == HttpCommon.FileDownload.DownLoadStatuses.IsDownCompleted)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
@@ -239,15 +239,15 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
 
         /// <summary>
         /// Handles commands from the local recognizer, but only while the assistant is awake and
-        /// the student file is started. A SelectStudent command opens the student whose
-        /// punctuation-free name equals the text exactly. A CloseScore command closes the popup
+        /// the student file is started. A Student command opens the student whose
+        /// punctuation-free name equals the text exactly. A CloseStudent command closes the popup
         /// that hosts the open score view, if one is found.
         /// </summary>
         private void OnLoaclVoice(VoiceLocalRcognitionModel voiceLocalRcognitionModel)
         {
             if (ViewModel.VoiceAssistant.IsAwake && ViewModel.StudentFile.IsStarted)
             {
-                if (voiceLocalRcognitionModel.VoiceType == VoiceLocalTypes.SelectStudent)
+                if (voiceLocalRcognitionModel.VoiceType == VoiceLocalTypes.Student)
                 {
                     if (!isScored)
                     {
@@ -258,7 +258,7 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
                         }
                     }
                 }
-                else if (voiceLocalRcognitionModel.VoiceType == VoiceLocalTypes.CloseScore)
+                else if (voiceLocalRcognitionModel.VoiceType == VoiceLocalTypes.CloseStudent)
                 {
                     if (isScored)
                     {
@@ -474,15 +474,17 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
 
         /// <summary>
         /// Runs only if voice setup was done. It clears started so the next Loaded event sets voice
-        /// up again. It stops the queue, remote recognition, the adaptors and the downloader,
-        /// forgets pending portrait refreshes, and closes the floating scoreboard.
+        /// up again. It stops the queue, local and remote recognition, the adaptors and the
+        /// downloader, forgets pending portrait refreshes, and closes the floating scoreboard.
         /// </summary>
         public void Release()
         {
             if (started)
             {
                 started = false;
-                this.voicePools.Dispose();
+                // Stopped, not disposed: the next Loaded starts the same pool again.
+                this.voicePools.Stop(1000);
+                eventAggregator.GetEvent<VoiceLocalRecognitionEvent>().Unsubscribe(OnLoaclVoice);
                 eventAggregator.GetEvent<VoiceRecognitionEvent>().Unsubscribe(OnVoiceRecognitionEvent);
                 classBrandAdaptor.Stop();
                 studentAdaptor.Stop();

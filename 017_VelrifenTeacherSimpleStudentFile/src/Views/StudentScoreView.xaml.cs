@@ -78,6 +78,8 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
         }
         private void StudentScoreView_Unloaded(object sender, RoutedEventArgs e)
         {
+            // A closed view takes no more spoken scores: each ShowStudent makes a new view.
+            ServiceLocator.Current.GetInstance<IEventAggregator>().GetEvent<VoiceLocalRecognitionEvent>().Unsubscribe(this.OnLoaclVoice);
         }
 
         private void StudentScoreView_Loaded(object sender, RoutedEventArgs e)

@@ -85,8 +85,8 @@ namespace Velrifen.TeacherSimple.UICommon.MyUtility
             Marshal.Copy(frame.Planes[2], data3, 0, data3.Length);
 
             Buffer.BlockCopy(data1, 0, buffer, 0, data1.Length);
-            Buffer.BlockCopy(data2, 0, buffer, data1.Length, data2.Length);
-            Buffer.BlockCopy(data3, 0, buffer, data1.Length + data2.Length, data3.Length);
+            Buffer.BlockCopy(data3, 0, buffer, data1.Length, data3.Length);
+            Buffer.BlockCopy(data2, 0, buffer, data1.Length + data3.Length, data2.Length);
             renderControl.Invoke(new Action(() =>
                 {
                     GCHandle handle = GCHandle.Alloc(buffer, GCHandleType.Pinned);
@@ -148,7 +148,7 @@ namespace Velrifen.TeacherSimple.UICommon.MyUtility
                     this.sdlrect.w = width;
                     this.sdlrect.h = height;
                     SDL.SDL_UpdateTexture(this.sdltexture, ref this.sdlrect, pixels, pitch);
-                    SDL.SDL_RenderClear(this.sdltexture);
+                    SDL.SDL_RenderClear(this.sdlrenderer);
                     SDL.SDL_RenderCopy(this.sdlrenderer, this.sdltexture, IntPtr.Zero, IntPtr.Zero);
                     SDL.SDL_RenderPresent(this.sdlrenderer);
                 }
