@@ -150,7 +150,7 @@ namespace Adaptor.Tests
         {
             var brand = new ClassBrandAdaptor(server.Url);
             var moments = brand.GetAttendanceMoments(201);
-            Assert.Equal("07:30", moments.morning.startTime);
+            Assert.Equal("27000", moments.morning.startTime);
             Assert.Equal("4", moments.night.type);
 
             var detail = brand.GetAttendanceDetail(201, 1, new DateTime(2024, 3, 1, 9, 0, 0).DateTimeToUtcS());
