@@ -3,6 +3,7 @@ using Velrifen.TeacherSimple.RecordScreen.Controls;
 using Velrifen.TeacherSimple.RecordScreen.Models;
 using Velrifen.TeacherSimple.RecordScreen.Views;
 using Microsoft.Practices.Prism.Events;
+using Microsoft.Practices.Prism.Modularity;
 using Microsoft.Practices.Prism.ViewModel;
 using Microsoft.Practices.ServiceLocation;
 using System;
@@ -30,7 +31,7 @@ namespace Velrifen.TeacherSimple.RecordScreen
     [PartCreationPolicy(CreationPolicy.Shared)]
     [Export(typeof(IRecordScreenModule))]
     [ModuleExExportAttribute(typeof(IRecordScreenModule), typeof(RecordScreenModule))]
-    public class RecordScreenModule : NotificationObject, IRecordScreenModule
+    public class RecordScreenModule : NotificationObject, IRecordScreenModule, IModule
     {
         ScreenRecorder screenRecorder = new ScreenRecorder();
 
@@ -179,12 +180,14 @@ namespace Velrifen.TeacherSimple.RecordScreen
             // Stop.
             screenRecorder.Start(AppDomain.CurrentDomain.BaseDirectory, "test.mp4", screenCaptureH264Parameter, audioDevice, audioCaptureAACParameter);
 
-            // A new timer is made on each start and the previous one is never stopped, so
-            // RecordSeconds is refreshed once a second from the recorder's own clock rather than
-            // by counting ticks.
-            dispatcherTimer = new DispatcherTimer();
-            dispatcherTimer.Interval = TimeSpan.FromSeconds(1);
-            dispatcherTimer.Tick += DispatcherTimer_Tick;
+            // One timer serves every recording and Stop stops it. RecordSeconds is refreshed once
+            // a second from the recorder's own clock rather than by counting ticks.
+            if (dispatcherTimer == null)
+            {
+                dispatcherTimer = new DispatcherTimer();
+                dispatcherTimer.Interval = TimeSpan.FromSeconds(1);
+                dispatcherTimer.Tick += DispatcherTimer_Tick;
+            }
             dispatcherTimer.Start();
         }
 
@@ -247,6 +250,7 @@ namespace Velrifen.TeacherSimple.RecordScreen
                 return;
 
             IsRuning = false;
+            dispatcherTimer.Stop();
             screenRecorder.Stop();
 
 
@@ -288,7 +292,7 @@ namespace Velrifen.TeacherSimple.RecordScreen
                 System.IO.File.Move(screenRecorder.SavePath, mp4);
             }
 
-            FileOpenDiag.Show(null, "录屏时间 " + Format(TimeSpan.FromSeconds(RecordSeconds)), "录屏结束", mp4, System.IO.Path.GetFileNameWithoutExtension(mp4), "video(*.mp4;)|*.mp4;", FileOpenMode.Normal);
+            FileOpenDiag.Show(null, "录屏时间 " + Format(TimeSpan.FromSeconds(RecordSeconds)), "录屏结束", mp4, System.IO.Path.GetFileNameWithoutExtension(mp4), "video(*.mp4;)|*.mp4;", FileOpenMode.OpenAndSaveAs);
         }
 
         /// <summary>

@@ -122,7 +122,7 @@ namespace Velrifen.TeacherSimple.VideoPlayer
                             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                             {
                                 if (launcherModule != null)
-                                    launcherModule.ClassNotify(NoticeTypes.VideoPush);
+                                    launcherModule.ClassNotify(NoticeTypes.Video);
                                 if (televisionView != null)
                                 {
                                     VideoMsgModel vmm = new VideoMsgModel();
@@ -202,13 +202,13 @@ namespace Velrifen.TeacherSimple.VideoPlayer
                 VideoNoticeInfo videoNoticeInfo = new VideoNoticeInfo();
                 long localime = TimeHelper.DateTimeToUtcS(DateTime.Now);
                 videoNoticeInfo.ClassID = classID;
-                videoNoticeInfo.LocalTime = localime;
+                videoNoticeInfo.LocalTime = localime * 1000;
                 videoNoticeInfo.BrandDeviceID = deviceID;
                 // Default ids are negative and derived from the class. For class 7 they are -70
                 // and -71.
                 videoNoticeInfo.MsgID = -classID * 10;
                 videoNoticeInfo.PlayTime = localime;
-                videoNoticeInfo.TimeSpan = localime;
+                videoNoticeInfo.TimeSpan = localime * 1000;
                 videoNoticeInfo.Title = "儿歌视频";
                 videoNoticeInfo.Url = "http://www.4399er.com/xzt/ergelianbo/";
                 if (videoNoticeDao.Add(videoNoticeInfo) > 0)
@@ -216,11 +216,11 @@ namespace Velrifen.TeacherSimple.VideoPlayer
 
                 VideoNoticeInfo videoNoticeInfo2 = new VideoNoticeInfo();
                 videoNoticeInfo2.ClassID = classID;
-                videoNoticeInfo2.LocalTime = localime;
+                videoNoticeInfo2.LocalTime = localime * 1000;
                 videoNoticeInfo2.BrandDeviceID = deviceID;
                 videoNoticeInfo2.MsgID = -classID * 10 - 1;
                 videoNoticeInfo2.PlayTime = localime;
-                videoNoticeInfo2.TimeSpan = localime;
+                videoNoticeInfo2.TimeSpan = localime * 1000;
                 videoNoticeInfo2.Title = "四川科教频道";
                 videoNoticeInfo2.Url = "http://www.sctv.cn/live/SCJY/";
                 if (videoNoticeDao.Add(videoNoticeInfo2) > 0)

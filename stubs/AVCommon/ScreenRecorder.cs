@@ -1,6 +1,6 @@
 // Plain stand-in for AVCommon.ScreenRecorder (captures the desktop and a microphone and encodes
 // them to an H.264/AAC mp4). There is no capture or encoder behind it: Start keeps the parameters
-// and the target path, no file is written, and the recorded time and first frame stay empty.
+// and the target path and leaves an empty file there, and the recorded time and first frame stay empty.
 using System.Drawing;
 using System.IO;
 using AVCommon.Models;
@@ -30,6 +30,7 @@ namespace AVCommon
             ScreenCapturePara = screenCapturePara;
             AudioDevice = audioDevice;
             AudioCapturePara = audioCapturePara;
+            File.Create(SavePath).Dispose();
         }
 
         public void Stop()

@@ -118,7 +118,7 @@ namespace Velrifen.TeacherSimple.RecordScreen.Views
             }
             catch (Exception ex)
             {
-                Notification.Notify(ex.Message, string.Empty, HorizontalAlignment.Center, VerticalAlignment.Center, NotifyIcon.Info, true, 2000);
+                Notification.Notify(ex.Message, string.Empty, HorizontalAlignment.Center, VerticalAlignment.Center, NotifyIcon.Information, true, 2000);
             }
             InitRecordVideos();
         }

@@ -33,8 +33,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Threading;
 using UIUtility;
-using Utility.ExceptionHelper;
-using Utility.ExceptionHelper.AEtdLogger;
 using Utility.Serialize;
 using Utility.SystemSupport;
 namespace Velrifen.TeacherSimple.VideoPlayer.Views
@@ -122,6 +120,9 @@ namespace Velrifen.TeacherSimple.VideoPlayer.Views
             }
 
             this.Loaded += TelevisionView_Loaded;
+
+            // A row's play button selects its row, which plays it.
+            this.VideoListBox.CommandBindings.Add(new CommandBinding(VideoMsgModel.PlayCommand, (s, e) => this.VideoListBox.SelectedItem = e.Parameter));
 
             // The list popup's position comes from placePopup rather than from a standard
             // placement mode.

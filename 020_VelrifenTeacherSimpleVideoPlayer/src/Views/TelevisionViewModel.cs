@@ -14,10 +14,7 @@ using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.ViewModel;
 using System;
 using System.ComponentModel.Composition;
-using Utility.ExceptionHelper;
-using Utility.ExceptionHelper.AEtdLogger;
 using Utility.SystemSupport;
-using Utility.Threading;
 
 namespace Velrifen.TeacherSimple.VideoPlayer.Views
 {
@@ -32,6 +29,12 @@ namespace Velrifen.TeacherSimple.VideoPlayer.Views
         public TelevisionViewModel()
         {
             videos = new System.Collections.ObjectModel.ObservableCollection<Models.VideoMsgModel>();
+            // Index is each row's 1-based place in the list.
+            videos.CollectionChanged += (s, e) =>
+            {
+                for (int i = 0; i < videos.Count; i++)
+                    videos[i].Index = i + 1;
+            };
 
             // Windows 7 reports version 6.1, so 6.1 and any higher minor or major version pass,
             // while 6.0 fails. Example: 6.2 passes through the minor check, and 10.0 passes
