@@ -145,7 +145,7 @@ namespace Velrifen.TeacherSimple.VoiceAssistant
 
         /// <summary>
         /// The awake countdown runs once a second. When it reaches zero the assistant goes back to
-        /// sleep and publishes SleepCommand once, then the timer stops so it does not publish
+        /// sleep and publishes Sleep once, then the timer stops so it does not publish
         /// again.
         /// </summary>
         private void DispatcherTimer_Tick(object sender, EventArgs e)
@@ -154,7 +154,7 @@ namespace Velrifen.TeacherSimple.VoiceAssistant
             if (AwakeRemainSeconds <= 0)
             {
                 IsAwake = false;
-                eventAggregator.GetEvent<VoiceCommandEvent>().Publish(VoiceCommands.SleepCommand);
+                eventAggregator.GetEvent<VoiceCommandEvent>().Publish(VoiceCommands.Sleep);
                 dispatcherTimer.Stop();
             }
         }
@@ -165,7 +165,7 @@ namespace Velrifen.TeacherSimple.VoiceAssistant
         public void Sleep()
         {
             IsAwake = false;
-            eventAggregator.GetEvent<VoiceCommandEvent>().Publish(VoiceCommands.SleepCommand);
+            eventAggregator.GetEvent<VoiceCommandEvent>().Publish(VoiceCommands.Sleep);
 
             if (dispatcherTimer != null)
             {
@@ -176,7 +176,7 @@ namespace Velrifen.TeacherSimple.VoiceAssistant
 
         /// <summary>
         /// An Awake command always restarts the full 30-second countdown. Every command except
-        /// SleepCommand is also logged to the open settings view.
+        /// Sleep is also logged to the open settings view.
         /// </summary>
         private void OnVoiceCommand(VoiceCommands cmd)
         {
@@ -186,7 +186,7 @@ namespace Velrifen.TeacherSimple.VoiceAssistant
                 AwakeCountdown();
             }
 
-            if (cmd != VoiceCommands.SleepCommand)
+            if (cmd != VoiceCommands.Sleep)
             {
                 if (speechRecognitionSettingView != null)
                 {
@@ -401,7 +401,7 @@ namespace Velrifen.TeacherSimple.VoiceAssistant
 
 
         /// <summary>
-        /// 开启或关闭实时语音识别
+        /// 开启实时语音识别
         /// </summary>
         public void Start(MMDevice device)
         {
@@ -414,10 +414,6 @@ namespace Velrifen.TeacherSimple.VoiceAssistant
             {
                 StartProcess(device);
             }
-            else
-            {
-                IsStarted = false;
-            }
         }
 
         public void Stop()
@@ -426,8 +422,6 @@ namespace Velrifen.TeacherSimple.VoiceAssistant
             {
                 return;
             }
-            // When already stopped, Stop merely sets IsStarted to true without starting any
-            // service, mirroring the toggle in Start.
             if (IsStarted)
             {
                 IsStarted = false;
@@ -458,10 +452,6 @@ namespace Velrifen.TeacherSimple.VoiceAssistant
                     // a new one. Stopping does not reset IsAwake.
                     dispatcherTimer = null;
                 }
-            }
-            else
-            {
-                IsStarted = true;
             }
         }
 
@@ -640,7 +630,7 @@ namespace Velrifen.TeacherSimple.VoiceAssistant
             }
             else
             {
-                Notification.Notify("仅支持win7及以上的系统", "", HorizontalAlignment.Center, VerticalAlignment.Center, NotifyIcon.Info, true, 2000);
+                Notification.Notify("仅支持win7及以上的系统", "", HorizontalAlignment.Center, VerticalAlignment.Center, NotifyIcon.Information, true, 2000);
             }
         }
 
