@@ -90,13 +90,13 @@ namespace Velrifen.TeacherSimple.Homework.Views
         }
 
         /// <summary>
-        /// Handles only the final Sucess and Fail statuses and ignores progress reports. The work
+        /// Handles only the final IsDownCompleted and IsDownError statuses and ignores progress reports. The work
         /// is posted to the application dispatcher because it changes view-model state that the UI
         /// binds to. A failed file clears its pending entry just as a finished one does.
         /// </summary>
         void PublishFileDownloader_DownloadEvent(string savePath, string url, DownLoadStatuses status, long downloadCount, long totalCount)
         {
-            if (status == DownLoadStatuses.Sucess || status == DownLoadStatuses.Fail)
+            if (status == DownLoadStatuses.IsDownCompleted || status == DownLoadStatuses.IsDownError)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -123,7 +123,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
         /// </summary>
         void SubjectFileDownloader_DownloadEvent(string savePath, string url, DownLoadStatuses status, long downloadCount, long totalCount)
         {
-            if (status == DownLoadStatuses.Sucess || status == DownLoadStatuses.Fail)
+            if (status == DownLoadStatuses.IsDownCompleted || status == DownLoadStatuses.IsDownError)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -360,7 +360,10 @@ namespace Velrifen.TeacherSimple.Homework.Views
                     // FileFullName names the local file as soon as the note is queued, before the
                     // download finishes.
                     p.FileFullName = savePath;
-                    voices.Add(savePath, p);
+                    if (!voices.ContainsKey(savePath))
+                    {
+                        voices.Add(savePath, p);
+                    }
                     publishFileDownloader.Download(savePath, fileName, 1);
                 }
             }

@@ -102,7 +102,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
         {
             // Progress events are ignored. A failed download is handled like a finished one, so
             // the UI reads whatever is at the path.
-            if (status == DownLoadStatuses.FINISH || status == DownLoadStatuses.FAIL)
+            if (status == DownLoadStatuses.IsDownCompleted || status == DownLoadStatuses.IsDownError)
             {
                 //SelectItem是资源,否则是头像Portrait
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -123,7 +123,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
                             // student who shares this portrait.
                             stu.Portrait = stu.Portrait;
                         }
-                        resourceFiles.Remove(savePath);
+                        studentPortraits.Remove(savePath);
                     }
 
                 }));
@@ -182,7 +182,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
                                 exerciseItem.IsFirst = true;
                                 isFirst = true;
                             }
-                            exerciseItem.ResourceFileType = ResourceFileTypes.Voice;
+                            exerciseItem.ResourceFileType = ResourceFileTypes.Music;
                             ObservableCollection<ResourceFileModel> voices = new ObservableCollection<ResourceFileModel>();
                             exerciseItem.Tag = voices;
 
@@ -196,7 +196,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
                                 string md5String = MD5Encrypt.Encrypt(voiceInfo.VoicePath);
                                 string fileExtension = System.IO.Path.GetExtension(voiceInfo.VoicePath);
                                 string savePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", ViewModel.UserName, "HomeWork", ViewModel.HomeworkID.ToString(), "HomeWorkSubmit", md5String + fileExtension);
-                                resourceFileModel.FileType = ResourceFileTypes.Voice;
+                                resourceFileModel.FileType = ResourceFileTypes.Music;
                                 resourceFileModel.FileFullName = savePath;
                                 resourceFileModel.Number = number;
                                 resourceFileModel.Tag = voiceInfo;
@@ -232,10 +232,10 @@ namespace Velrifen.TeacherSimple.Homework.Views
                                 exerciseItem.IsFirst = true;
                                 isFirst = true;
                             }
-                            exerciseItem.ResourceFileType = ResourceFileTypes.Content;
+                            exerciseItem.ResourceFileType = ResourceFileTypes.Text;
                             ResourceFileModel resourceFileModel = new ResourceFileModel();
                             exerciseItem.Tag = resourceFileModel;
-                            resourceFileModel.FileType = ResourceFileTypes.Content;
+                            resourceFileModel.FileType = ResourceFileTypes.Text;
                             resourceFileModel.Tag = homeworkSubmitDetailInfo.Content;
                             resourceFileModel.Number = number;
                             ViewModel.Items.Add(number, resourceFileModel);
@@ -258,13 +258,13 @@ namespace Velrifen.TeacherSimple.Homework.Views
                                     exerciseItem.IsFirst = true;
                                     isFirst = true;
                                 }
-                                exerciseItem.ResourceFileType = ResourceFileTypes.Image;
+                                exerciseItem.ResourceFileType = ResourceFileTypes.Picture;
                                 string tagPath = path;
                                 ResourceFileModel resourceFileModel = new ResourceFileModel();
                                 exerciseItem.Tag = resourceFileModel;
                                 resourceFileModel.Tag = previousPictureItemNumber;
                                 previousPictureItemNumber++;
-                                resourceFileModel.FileType = ResourceFileTypes.Image;
+                                resourceFileModel.FileType = ResourceFileTypes.Picture;
                                 // DisplayName holds the student's name, not a file name.
                                 resourceFileModel.DisplayName = stu.Student.Name;//复用
                                 string md5String = MD5Encrypt.Encrypt(path);

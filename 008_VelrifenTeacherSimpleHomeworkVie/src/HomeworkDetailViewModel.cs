@@ -124,7 +124,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
         {
             // Audio entries carry their MyHomeWorkVoiceInfo in Tag, and PlayVoice reads the local
             // file path from it.
-            if (rf.FileType == ResourceFileTypes.Audio)
+            if (rf.FileType == ResourceFileTypes.Music)
             {
                 PlayVoice(rf.Tag as MyHomeWorkVoiceInfo);
             }

@@ -71,9 +71,9 @@ namespace Velrifen.TeacherSimple.Homework.Views
 
         private void FileDownloader_DownloadEvent(string savePath, string url, DownLoadStatuses status, long downloadCount, long totalCount)
         {
-            // Existed is handled the same as Complete, so a thumbnail already on disk from an
+            // IsExist is handled the same as IsDownCompleted, so a thumbnail already on disk from an
             // earlier run counts as ready.
-            if (status == DownLoadStatuses.Complete || status == DownLoadStatuses.Existed)
+            if (status == DownLoadStatuses.IsDownCompleted || status == DownLoadStatuses.IsExist)
             {
                 // The downloader reports from its own context, so thumbImages and the view model
                 // are only touched on the UI dispatcher.

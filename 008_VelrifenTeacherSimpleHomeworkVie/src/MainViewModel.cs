@@ -21,6 +21,7 @@ using WpfUtility.Controls;
 using System.ComponentModel.Composition;
 using Velrifen.TeacherSimple.Infrastructure.Modules;
 using Velrifen.TeacherSimple.Infrastructure.Option;
+using UIUtility;
 
 namespace Velrifen.TeacherSimple.Homework.Views
 {  
@@ -222,7 +223,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
             // FileFullName is the local path that NewMainView.PublishDownload assigns; until that
             // download finishes the file is absent and only a notice is shown.
             if (!System.IO.File.Exists(myHomeWorkVoiceInfo.FileFullName)){
-                Notification.Notify("文件不存在", "", HorizontalAlignment.Center, VerticalAlignment.Center, NotifyIcon.Info, true, 2000);
+                Notification.Notify("文件不存在", "", HorizontalAlignment.Center, VerticalAlignment.Center, NotifyIcon.Information, true, 2000);
                 return;
             }
            

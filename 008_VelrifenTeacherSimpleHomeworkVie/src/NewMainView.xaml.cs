@@ -404,9 +404,9 @@ namespace Velrifen.TeacherSimple.Homework.Views
         /// <param name="totalCount"></param>
         private void PublishFileDownloader_DownloadEvent(string savePath, string url, DownLoadStatuses status, long downloadCount, long totalCount)
         {
-            if (status == DownLoadStatuses.Completed || status == DownLoadStatuses.Exist)
+            if (status == DownLoadStatuses.IsDownCompleted || status == DownLoadStatuses.IsExist)
             {
-                // Completed and Exist both mean the file is on disk. The map lookups and
+                // IsDownCompleted and IsExist both mean the file is on disk. The map lookups and
                 // view-model writes are queued onto the UI dispatcher, the same thread where the
                 // maps are filled.
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
@@ -439,7 +439,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
         /// <param name="totalCount"></param>
         private void SubjectFileDownloader_DownloadEvent(string savePath, string url, DownLoadStatuses status, long downloadCount, long totalCount)
         {
-            if (status == DownLoadStatuses.Completed || status == DownLoadStatuses.Exist)
+            if (status == DownLoadStatuses.IsDownCompleted || status == DownLoadStatuses.IsExist)
             {
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
@@ -563,7 +563,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
             // in the overlay.
             var imageUrl = (sender as FrameworkElement).DataContext as string;
            
-            ShowImage(this.ViewModel.CurrentHomework.HomeWorkPublish, imageUrl);
+            ShowImage(this.ViewModel.CurrentHomeWork.HomeWorkPublish, imageUrl);
         }
 
 
@@ -621,7 +621,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
                         }
                         else
                         {
-                            Notification.Notify("文件未下载完成", "", HorizontalAlignment.Center, VerticalAlignment.Center, NotifyIcon.Info, true, 2000);
+                            Notification.Notify("文件未下载完成", "", HorizontalAlignment.Center, VerticalAlignment.Center, NotifyIcon.Information, true, 2000);
                             return;
                         }
                     }
@@ -689,7 +689,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
             var homeworkData = (sender as FrameworkElement).DataContext as MyClassHomeWorkPublishData;
             // The homework is set before the overlay is shown, so the overlay's ContentControl
             // already has its content when it becomes visible.
-            this.ViewModel.CurrentHomework = homeworkData;
+            this.ViewModel.CurrentHomeWork = homeworkData;
             this.ViewModel.IsShowMore = true;
         }
         //图层遮罩

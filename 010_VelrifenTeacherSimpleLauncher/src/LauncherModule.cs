@@ -282,9 +282,9 @@ namespace Velrifen.TeacherSimple.Launcher
         private void Downloader_DownloadEvent(string savePath, string url, DownLoadStatuses status, long downloadCount, long totalCount)
         {
             //当下载状态为下载完成和没有找到源文件
-            if (status == DownLoadStatuses.Completed || status == DownLoadStatuses.NoDownload)
+            if (status == DownLoadStatuses.IsDownCompleted || status == DownLoadStatuses.IsDownError)
             {
-                // NoDownload is treated like Completed, so waiting users and notices are released
+                // IsDownError is treated like IsDownCompleted, so waiting users and notices are released
                 // even when no file was fetched.
                 Application.Current.Dispatcher.BeginInvoke(
                     new Action(() =>
@@ -487,6 +487,7 @@ namespace Velrifen.TeacherSimple.Launcher
             {
                 if (noticeType != NoticeTypes.DeclareSchoolTerm)
                 {
+                    Notification.Notify("班级有新消息", string.Empty, HorizontalAlignment.Right, VerticalAlignment.Bottom, NotifyIcon.Information, true, 2000);
                 }
             }
         }
@@ -650,7 +651,7 @@ namespace Velrifen.TeacherSimple.Launcher
                 // and display.
                 switch (noticeInfo.Category)
                 {
-                    case (int)NoticeTypes.IntelligentClass://如果是视频推送
+                    case (int)NoticeTypes.Video://如果是视频推送
                         {
                             NoticeModel model = new NoticeModel();
                             model.BrandDeviceID = noticeManager.ClassBinding.BrandDeviceID;

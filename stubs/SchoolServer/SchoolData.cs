@@ -1,9 +1,9 @@
 // Stand-in for the school web server that 005's adaptors call: its data and the calls it answers.
-// The data (users, schools, classes, students, homework, lives, clocks, conduct items and logs,
-// activations, the demo account, device bindings) is loaded from a JSON file and kept in memory;
-// QR codes, device bindings, clock states and conduct logs change with the calls. Answers only the
-// calls the adaptors make, plus Qrcode/ScanQrcode, which stands for the phone app confirming a
-// scanned code.
+// The data (users, schools, classes with their subjects, students, homework, lesson preparations,
+// lives, clocks, conduct items and logs, activations, the demo account, device bindings) is loaded
+// from a JSON file and kept in memory; QR codes, device bindings, clock states and conduct logs
+// change with the calls. Answers only the calls the adaptors make, plus Qrcode/ScanQrcode, which
+// stands for the phone app confirming a scanned code.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -55,6 +55,9 @@ namespace SchoolServer
                     case "homework/getteacherhomework": return TeacherHomework(f);
                     case "homework/studentstatus": return StudentStatus(f);
                     case "homework/getcompletehomework": return CompleteHomework(f);
+                    case "lesson/getclasslessonsubject": return ClassSubjects(f);
+                    case "lesson/getprelessonlist": return LessonList(f);
+                    case "lesson/getprelessondetail": return LessonDetail(f);
                     case "classbrand/bindbranddevice": return Bind(f);
                     case "classbrand/unbindbranddevice": return Unbind(f);
                     case "classbrand/getclassinfobybranddevice": return ClassByDevice(f);
@@ -241,6 +244,51 @@ namespace SchoolServer
         private static bool IsComplete(JObject sub)
         {
             return CompleteStatus.Contains(S(sub, "status"));
+        }
+
+        /// <summary>The class's subjects, each with its teachers.</summary>
+        private Reply ClassSubjects(NameValueCollection f)
+        {
+            JObject c = Find("classes", "classId", f["classId"]);
+            if (c == null)
+                return Fail("班级不存在");
+            return Ok(new JArray((c["subjects"] as JArray ?? new JArray()).OfType<JObject>().Select(s => new JObject
+            {
+                ["subject"] = s["subject"],
+                ["subjectName"] = s["subjectName"],
+                ["teacherList"] = new JArray(Table("users").Where(u => Has(s, "teachers", S(u, "userId"))).Select(u => UserOut(u, false)))
+            })));
+        }
+
+        /// <summary>A page of the lessons shared with the class in the subject, newest first, by the given teacher when one is given; without files.</summary>
+        private Reply LessonList(NameValueCollection f)
+        {
+            var list = Table("lessons").Where(l => Has(l, "classIds", f["classId"]) && S(l, "subject") == f["subjectId"]
+                && (f["teacherId"] == null || S(l, "userId") == f["teacherId"])).OrderByDescending(l => Long(S(l, "createAt"))).ToList();
+            int page = (int)Long(f["page"]), size = (int)Long(f["pageSize"]);
+            return Ok(new JArray(list.Skip((page - 1) * size).Take(size).Select(l => LessonOut(l, false))), list.Count.ToString());
+        }
+
+        private Reply LessonDetail(NameValueCollection f)
+        {
+            JObject l = Find("lessons", "id", f["preId"]);
+            if (l == null || S(l, "userId") != f["userId"])
+                return Fail("备课不存在");
+            return Ok(LessonOut(l, true));
+        }
+
+        private JObject LessonOut(JObject l, bool withFiles)
+        {
+            JObject o = Pick(l, "id", "title", "userId", "schoolId", "grade", "subject", "versionId", "chapterId", "sonChapterId",
+                "remark", "status", "fileTypes", "createAt");
+            JObject author = Find("users", "userId", S(l, "userId"));
+            o["realName"] = author == null ? null : author["realName"];
+            o["portrait"] = author == null ? null : author["portrait"];
+            JArray files = l["file"] as JArray ?? new JArray();
+            o["fileIds"] = string.Join(",", files.Select(x => S(x, "fileId")));
+            if (withFiles)
+                o["file"] = files.DeepClone();
+            return o;
         }
 
         #endregion

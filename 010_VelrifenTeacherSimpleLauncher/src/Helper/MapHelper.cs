@@ -5,6 +5,7 @@
 using Velrifen.Adaptor.Common.Models;
 using Velrifen.TeacherSimple.Launcher.Models;
 using Nelibur.ObjectMapper;
+using System.Collections.Generic;
 
 namespace Velrifen.TeacherSimple.Launcher.Helper
 {
@@ -31,6 +32,9 @@ namespace Velrifen.TeacherSimple.Launcher.Helper
                 config.Bind(x => x.imId, y => y.ImID);
                 config.Bind(x => x.portrait, y => y.Portrait);
             });
+
+            // TinyMapper 3 maps a list only through a binding of the list types.
+            TinyMapper.Bind<List<UserModel>, List<UserInfo>>();
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Velrifen.TeacherSimple.Launcher.Helper
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("<html lang=\"en\">");
             sb.AppendLine("<head>");
-            sb.AppendLine("<meta charset=\"UTF - 8\">");
+            sb.AppendLine("<meta charset=\"UTF-8\">");
             sb.AppendLine("<title>加载...</title>");
             sb.AppendLine("</head>");
             sb.AppendLine("<div>");

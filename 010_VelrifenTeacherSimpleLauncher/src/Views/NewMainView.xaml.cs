@@ -76,6 +76,11 @@ namespace Velrifen.TeacherSimple.Launcher.Views
             // appears centered over the whole grid.
             this.CenterPopup.CustomPopupPlacementCallback = new CustomPopupPlacementCallback(this.placePopup);
 
+            // Each notice row takes the height the view model gives for it, again when the list's
+            // width changes.
+            this.NoticeListBox.ItemContainerGenerator.StatusChanged += NoticeListBox_ItemHeightChanged;
+            this.NoticeListBox.SizeChanged += NoticeListBox_ItemHeightChanged;
+
             // The pool's handler is wired once, here, while the pool is started and disposed with
             // Loaded and Unloaded.
             this.voicePools.ProcessDataEvent += VoicePools_ProcessDataEvent;
@@ -127,6 +132,19 @@ namespace Velrifen.TeacherSimple.Launcher.Views
                 }));
             }
 
+        }
+
+        private void NoticeListBox_ItemHeightChanged(object sender, EventArgs e)
+        {
+            var getItemHeight = this.ViewModel.GetItemHeightEvent;
+            foreach (var item in this.NoticeListBox.Items)
+            {
+                var container = this.NoticeListBox.ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement;
+                if (container != null)
+                {
+                    container.Height = getItemHeight(this.NoticeListBox, item);
+                }
+            }
         }
 
         private void DispatcherTimer_Tick(object sender, EventArgs e)
@@ -354,7 +372,7 @@ namespace Velrifen.TeacherSimple.Launcher.Views
             // Local recognition gives the menu name itself, so no pinyin scoring is done; it acts
             // only for custom commands while the assistant is awake and the center popup is
             // closed.
-            if (voiceLocalRcognitionModel.VoiceType == VoiceLocalTypes.Custom &&
+            if (voiceLocalRcognitionModel.VoiceType == VoiceLocalTypes.Menu &&
                 this.ViewModel.VoiceAssistant.IsAwake &&
                 !this.CenterPopup.IsOpen)
             {

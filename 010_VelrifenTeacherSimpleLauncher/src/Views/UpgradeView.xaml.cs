@@ -32,7 +32,7 @@ namespace Velrifen.TeacherSimple.Launcher.Views
 
         public void Cancel()
         {
-            this.isCancel = false;
+            this.isCancel = true;
             try
             {
                 if (request != null)
