@@ -9,6 +9,7 @@ using Velrifen.Adaptor.Common.Models;
 using Velrifen.TeacherSimple.StudentFile.Models;
 using Nelibur.ObjectMapper;
 using System;
+using System.Collections.Generic;
 
 namespace Velrifen.TeacherSimple.StudentFile.Helper
 {
@@ -90,6 +91,9 @@ namespace Velrifen.TeacherSimple.StudentFile.Helper
                 config.Bind(x => x.RealName, y => y.realName);
                 config.Bind(x => x.SchoolID, y => y.schoolId);
             });
+            // MainView maps whole lists, which TinyMapper 3 maps only for a bound list pair.
+            TinyMapper.Bind<List<UserModel>, List<TeacherInfo>>();
+            TinyMapper.Bind<List<StudentModel>, List<MyStudentInfo>>();
         }
     }
 }
