@@ -1,8 +1,8 @@
 // Stand-in for the school web server that 005's adaptors call: its data and the calls it answers.
-// The data (users, schools, classes with their subjects, students, homework, lesson preparations,
-// lives, clocks, conduct items and logs, activations, the demo account, device bindings) is loaded
-// from a JSON file and kept in memory; QR codes, device bindings, clock states and conduct logs
-// change with the calls. Answers only the calls the adaptors make, plus Qrcode/ScanQrcode, which
+// The data (users, schools with their zones and grades, classes with their subjects, students,
+// homework, lesson preparations, lives, clocks, conduct items and logs, activations, released
+// versions, the demo account, device bindings) is loaded from a JSON file and kept in memory; QR
+// codes, device bindings, clock states, conduct logs and uploaded activation logs change with the calls. Answers only the calls the adaptors make, plus Qrcode/ScanQrcode, which
 // stands for the phone app confirming a scanned code.
 using System;
 using System.Collections.Generic;
@@ -67,12 +67,17 @@ namespace SchoolServer
                     case "classbrand/getclockdetailbydate": return ClockDetail(f);
                     case "classbrand/changeclocknormal": return ChangeClockNormal(f);
                     case "monitor/getschoollist": return SchoolList(f);
+                    case "monitor/getschoolzonelist": return ZoneList(f);
+                    case "monitor/getgradelist": return GradeList(f);
+                    case "monitor/getclasslist": return SchoolClassList(f);
                     case "pcstudentmien/getmienmixinfo": return MienMix(f);
                     case "pcstudentmien/getscorelogbyclassid": return ClassMienLog(f);
                     case "studentmienlog/getscorelog": return StudentMienLog(f);
                     case "studentmienlog/addscore": return ChangeScore(f, 1);
                     case "studentmienlog/subscore": return ChangeScore(f, -1);
                     case "activatecode/getactivateinfo": return ActivateInfo(f);
+                    case "activatecode/uploadactivateddata": return UploadActivated(f);
+                    case "app/getlatestversion": return LatestVersion(f);
                     case "intelligentdevice/getuserlist": return DeviceUsers(f);
                     default: return new Reply("404", "no such call: " + controller + "/" + action, null);
                 }
@@ -440,6 +445,49 @@ namespace SchoolServer
             return Ok(new JArray(Table("schools").Where(s => Has(s, "managers", f["userID"])).Select(s => Pick(s, "schoolId", "name"))));
         }
 
+        private Reply ZoneList(NameValueCollection f)
+        {
+            JObject s = Find("schools", "schoolId", f["schoolId"]);
+            if (s == null)
+                return Fail("学校不存在");
+            return Ok(new JArray((s["zones"] as JArray ?? new JArray()).OfType<JObject>().Select(z =>
+            {
+                JObject o = Pick(z, "schoolZoneId", "schoolZoneName");
+                o["schoolId"] = s["schoolId"];
+                return o;
+            })));
+        }
+
+        /// <summary>The school's grades that have a class in the zone.</summary>
+        private Reply GradeList(NameValueCollection f)
+        {
+            JObject s = Find("schools", "schoolId", f["schoolID"]);
+            if (s == null)
+                return Fail("学校不存在");
+            var classes = ZoneClasses(f["schoolID"], f["schoolZoneID"]).ToList();
+            return Ok(new JArray((s["grades"] as JArray ?? new JArray()).OfType<JObject>()
+                .Where(g => classes.Any(c => S(c, "grade") == S(g, "grade"))).Select(g =>
+                {
+                    JObject o = Pick(g, "grade", "gradeName");
+                    o["schoolId"] = s["schoolId"];
+                    o["schoolZoneId"] = f["schoolZoneID"];
+                    return o;
+                })));
+        }
+
+        private Reply SchoolClassList(NameValueCollection f)
+        {
+            if (Find("schools", "schoolId", f["schoolID"]) == null)
+                return Fail("学校不存在");
+            return Ok(new JArray(ZoneClasses(f["schoolID"], f["schoolZoneID"]).Where(c => S(c, "grade") == f["gradeID"])
+                .Select(c => Pick(c, "grade", "classId", "name", "classNumber", "gradeYear", "schoolId", "rowNum", "columnNum"))));
+        }
+
+        private IEnumerable<JObject> ZoneClasses(string schoolId, string zoneId)
+        {
+            return Where("classes", "schoolId", schoolId).Where(c => S(c, "schoolZoneId") == zoneId);
+        }
+
         private Reply MienMix(NameValueCollection f)
         {
             if (Find("classes", "classId", f["classId"]) == null)
@@ -542,6 +590,22 @@ namespace SchoolServer
         {
             JObject a = Find("activations", "registerCode", f["registerCode"]);
             return a == null ? Fail("该注册码未激活") : Ok(Pick(a, "activateCode", "registerCode"));
+        }
+
+        /// <summary>Keeps the uploaded activation log.</summary>
+        private Reply UploadActivated(NameValueCollection f)
+        {
+            var log = new JObject { ["id"] = NextId("activatedLogs") };
+            foreach (string key in new[] { "registerCode", "type", "provience", "city", "activatedTime", "ip" })
+                log[key] = f[key];
+            ((JArray)db["activatedLogs"]).Add(log);
+            return Ok(null);
+        }
+
+        private Reply LatestVersion(NameValueCollection f)
+        {
+            JObject v = Table("versions").FirstOrDefault(x => S(x, "platForm") == f["platForm"] && S(x, "port") == f["port"]);
+            return v == null ? Fail("没有发布的版本") : Ok(Pick(v, "appVersion", "url", "note"));
         }
 
         #endregion

@@ -189,6 +189,32 @@ namespace Adaptor.Tests
         }
 
         [Fact]
+        public void Monitor_ZonesGradesAndClassesOfASchool()
+        {
+            var monitor = new MonitorAdaptorPart1(server.Url);
+            Assert.Equal(new[] { "1:本部", "2:分校" }, monitor.GetSchoolZoneList(1).Select(z => z.schoolZoneId + ":" + z.schoolZoneName));
+            Assert.Equal(new[] { "1:一年级:1", "3:三年级:1" }, monitor.GetGradeList(1, 1).Select(g => g.grade + ":" + g.gradeName + ":" + g.schoolZoneId));
+            Assert.Empty(monitor.GetGradeList(1, 2));
+            Assert.Equal("201", Assert.Single(monitor.GetClassList(1, 1, 3)).classId);
+            Assert.Throws<MsgException>(() => monitor.GetSchoolZoneList(9));
+        }
+
+        [Fact]
+        public void UploadActivatedData_IsTaken()
+        {
+            Assert.True(new ActivateCodeAdaptorPart1(server.Url).UploadActivatedData("REG-0002", null, null, null, 1709251200L));
+        }
+
+        [Fact]
+        public void LatestVersion_OfThePlatformAndPort()
+        {
+            var adaptor = new AppAdaptor(server.Url);
+            var version = adaptor.GetLatestVersion();
+            Assert.Equal(new[] { "1.1.63.0", "http://localhost/download/teacher-1.1.63.0.exe" }, new[] { version.appVersion, version.url });
+            Assert.Throws<MsgException>(() => adaptor.GetLatestVersion("mac"));
+        }
+
+        [Fact]
         public void ActivateInfo_OfARecordedRegisterCode()
         {
             var adaptor = new ActivateCodeAdaptorPart2(server.Url);
