@@ -7,19 +7,19 @@ using SchoolServer;
 namespace Adaptor.Tests
 {
     /// <summary>
-    /// The stand-in school server on a free 127.0.0.1 port, fresh from the shipped sample data for each test.
+    /// The stand-in school server on a free 127.0.0.1 port, fresh from a data file (the shipped sample by default) for each test.
     /// </summary>
     public sealed class TestServer : IDisposable
     {
         private readonly SchoolWebServer server;
 
-        public TestServer()
+        public TestServer(string dataFile = "sample-data.json")
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            server = new SchoolWebServer(SchoolData.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample-data.json")));
+            server = new SchoolWebServer(SchoolData.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dataFile)));
             server.Start("http://127.0.0.1:" + port + "/");
             Url = "http://127.0.0.1:" + port;
         }

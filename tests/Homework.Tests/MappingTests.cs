@@ -1,3 +1,4 @@
+using Adaptor.Tests;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,7 +27,7 @@ namespace Homework.Tests
             LessonMapHelper.CreateBing();
         }
 
-        private readonly TestServer server = new TestServer();
+        private readonly TestServer server = new TestServer("homework-data.json");
 
         public void Dispose()
         {
