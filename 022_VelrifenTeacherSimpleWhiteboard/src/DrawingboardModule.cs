@@ -9,7 +9,12 @@ using System.Windows;
 using Velrifen.TeacherSimple.Whiteboard.View;
 using System.Windows.Media.Animation;
 using Microsoft.Practices.Prism.Events;
-using UIUtility.Behaviors;
+using Microsoft.Practices.Prism.Modularity;
+using Nelibur.ObjectMapper;
+using Velrifen.TeacherSimple.Whiteboard.MyCycle;
+using Velrifen.TeacherSimple.Whiteboard.MyEllipse;
+using Velrifen.TeacherSimple.Whiteboard.MyImage;
+using Velrifen.TeacherSimple.Whiteboard.MySquare;
 using System.IO;
 
 namespace Velrifen.TeacherSimple.Whiteboard
@@ -21,7 +26,7 @@ namespace Velrifen.TeacherSimple.Whiteboard
     [PartCreationPolicy(CreationPolicy.Shared)]
     [Export(typeof(IDrawingboardModule))]
     [ModuleExExport(typeof(IDrawingboardModule), typeof(DrawingboardModule))]
-    public class DrawingboardModule : NotificationObject, IDrawingboardModule
+    public class DrawingboardModule : NotificationObject, IDrawingboardModule, IModule
     {
         Window w;
         ContainerView containerView;
@@ -89,8 +94,16 @@ namespace Velrifen.TeacherSimple.Whiteboard
             IsStarted = false;
         }
 
+        /// <summary>
+        /// The shape handlers and the picture move command copy these models with TinyMapper,
+        /// which needs each pair bound first.
+        /// </summary>
         public void Initialize()
         {
+            TinyMapper.Bind<CycleModel, CycleModel>();
+            TinyMapper.Bind<EllipseModel, EllipseModel>();
+            TinyMapper.Bind<SquareModel, SquareModel>();
+            TinyMapper.Bind<ImageModel, ImageModel>();
         }
     }
 }

@@ -39,6 +39,10 @@ namespace Velrifen.TeacherSimple.Whiteboard.MyEllipse
             ellipse.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(Ellipse_PreviewMouseLeftButtonDown);
             ellipse.PreviewMouseMove += new MouseEventHandler(Ellipse_PreviewMouseMove);
             ellipse.PreviewMouseLeftButtonUp += new MouseButtonEventHandler(Ellipse_PreviewMouseLeftButtonUp);
+            ellipse.PreviewMouseWheel += new MouseWheelEventHandler(Ellipse_PreviewMouseWheel);
+            ellipse.ManipulationStarting += new EventHandler<ManipulationStartingEventArgs>(Ellipse_ManipulationStarting);
+            ellipse.ManipulationDelta += new EventHandler<ManipulationDeltaEventArgs>(Ellipse_ManipulationDelta);
+            ellipse.ManipulationCompleted += new EventHandler<ManipulationCompletedEventArgs>(Ellipse_ManipulationCompleted);
         }
         #endregion
 

@@ -3,7 +3,6 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows;
 using System.Windows.Shapes;
-using WpfUtility.Shapes;
 using Velrifen.TeacherSimple.Whiteboard.MyUtility;
 
 namespace Velrifen.TeacherSimple.Whiteboard.MyEllipse

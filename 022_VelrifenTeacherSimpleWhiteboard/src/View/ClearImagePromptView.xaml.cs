@@ -67,7 +67,7 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
         {
             this.imageController = controller;
             List<CommandItem> cmds = new List<CommandItem>();
-            foreach (Image img in imageController.Children)
+            foreach (Image img in imageController.Children.OfType<Image>())
             {
                 var cmd = imageController.GetRemoveCmd(img, Panel.GetZIndex(img)) as ImageAddOrRemoveCmd;
                 cmds.Add(cmd);

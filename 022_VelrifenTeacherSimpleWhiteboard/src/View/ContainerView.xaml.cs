@@ -13,7 +13,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using Velrifen.TeacherSimple.Whiteboard.MyCanvas;
 using System.IO;
 using UIUtility;
 using WpfUtility;
@@ -89,7 +88,7 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
             CanvasModel model = this.canvasListBox.SelectedItem as CanvasModel;
             // When the board already holds images, the prompt offering to clear them opens, but
             // the new image is still added straight after without waiting for an answer.
-            if (model.MyCanvas.ImageController.Children.Count > 0)
+            if (model.MyCanvas.ImageController.Children.OfType<Image>().Any())
             {
                 var promptViewer = ServiceLocator.Current.GetInstance<ClearImagePromptView>();
                 promptViewer.Init(model.MyCanvas.ImageController);
@@ -402,6 +401,31 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
                 {
                     this.AddCanvas();
                 }
+            }
+        }
+
+        /// <summary>
+        /// 上一张白板
+        /// </summary>
+        private void turnLeftButton_Click(object sender, RoutedEventArgs e)
+        {
+            SelectCanvas(canvasListBox.SelectedIndex - 1);
+        }
+
+        /// <summary>
+        /// 下一张白板
+        /// </summary>
+        private void turnRightButton_Click(object sender, RoutedEventArgs e)
+        {
+            SelectCanvas(canvasListBox.SelectedIndex + 1);
+        }
+
+        private void SelectCanvas(int index)
+        {
+            if (index >= 0 && index < ViewModel.Canvas.Count)
+            {
+                this.canvasListBox.SelectedIndex = index;
+                this.canvasListBox.ScrollIntoView(ViewModel.Canvas[index]);
             }
         }
 

@@ -37,13 +37,15 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
                 this.popup.Closed += new EventHandler(Popup_Closed);
             }
             // Cleared on every load, so a background file chosen earlier is not resent on close
-            // unless picked again.
+            // unless picked again, and a dialog opened in an earlier showing no longer holds
+            // back the final event.
             ViewModel.BackgroudFileName = null;
+            ViewModel.ImageSelecting = false;
         }
 
         /// <summary>
-        /// Closing the popup sends a final event unless a file dialog was opened; ImageSelecting is
-        /// never reset here, so after one dialog later closes send nothing.
+        /// Closing the popup sends a final event unless a file dialog was opened while it was
+        /// shown.
         /// </summary>
         void Popup_Closed(object sender, EventArgs e)
         {

@@ -8,7 +8,6 @@ using Velrifen.TeacherSimple.Whiteboard.MySquare;
 using Velrifen.TeacherSimple.Whiteboard.MyStroke;
 using Velrifen.TeacherSimple.Whiteboard.MyUtility;
 using Velrifen.TeacherSimple.Whiteboard.Properties;
-using Velrifen.TeacherSimple.Whiteboard.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -141,7 +140,8 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
                 // For example, 800.4 x 600.6 becomes 800 x 601. The canvas needs a nonzero size,
                 // so this should run after layout.
                 RenderTargetBitmap renderBitmap = new RenderTargetBitmap((int)Math.Round(w), (int)Math.Round(h), 96d, 96d, PixelFormats.Default);
-                renderBitmap.Render(mainCanvas);
+                // mainGrid holds the white ground and the background picture under the ink.
+                renderBitmap.Render(mainGrid);
                 var encoder = new JpegBitmapEncoder { Frames = { BitmapFrame.Create(renderBitmap) } };
                 encoder.Save(memory);
                 // The JPEG stream is decoded into a System.Drawing Bitmap for callers using GDI+.
@@ -271,6 +271,7 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
             mainCanvas.Children.Clear();
             mainCanvas.Strokes.Clear();
             ViewModel.BackgroudImage.Source = null;
+            ViewModel.TempImageName = null;
 
             foreach (var controller in controllers)
             {
