@@ -188,7 +188,10 @@ namespace Link.Kernel
         /// <param name="cmd"></param>
         public void SendCmd(string cmd)
         {
-            this.assistantServer.SendCmd(cmd);
+            if (this.assistantServer != null)
+            {
+                this.assistantServer.SendCmd(cmd);
+            }
         }
 
 
@@ -197,7 +200,10 @@ namespace Link.Kernel
         /// </summary>
         public void Disconnect()
         {
-            this.assistantServer.Disconnect();
+            if (this.assistantServer != null)
+            {
+                this.assistantServer.Disconnect();
+            }
         }
 
 
@@ -337,7 +343,7 @@ namespace Link.Kernel
                 this.DeviceName = string.Empty;
                 if (this.disConnectedPrompt)
                 {
-                    Notification.Notify("课堂助手断开连接", NotifyIcon.Break, true, 2000);
+                    Notification.Notify("课堂助手断开连接", NotifyIcon.Error, true, 2000);
                 }
             }));
         }

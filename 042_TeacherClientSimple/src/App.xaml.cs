@@ -9,6 +9,8 @@ using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using Link.Infrastructure.Modules;
+using Link.PptShare;
 using Microsoft.Practices.Prism.Events;
 using Microsoft.Practices.Prism.MefExtensions;
 using Microsoft.Practices.Prism.Modularity;
@@ -22,6 +24,10 @@ namespace TeacherClientSimple
     public partial class App : Application
     {
         private static readonly string[] moduleAssemblies = { "Velrifen.TeacherSimple.*.dll", "Link.*.dll", "IPCommon.dll", "ProcessHandle.dll", "UIUtility.dll" };
+        /// <summary>
+        /// The data type the phone app puts in front of its UDP commands; the repo fixes no value.
+        /// </summary>
+        private const short AssistantDataType = 1;
         private CompositionContainer container;
 
         protected override void OnStartup(StartupEventArgs e)
@@ -40,7 +46,7 @@ namespace TeacherClientSimple
 
             var moduleManager = ServiceLocator.Current.GetInstance<IModuleManager>();
             foreach (var contract in new[] { typeof(ILauncherModule), typeof(IRegisterModule), typeof(IGeneralSettingModule), typeof(IFloatingModule),
-                typeof(ILoginStatusModule), typeof(IStudentFileModule) })
+                typeof(ILoginStatusModule), typeof(IStudentFileModule), typeof(IAssistantKernelModule) })
             {
                 moduleManager.LoadModule(contract.FullName);
             }
@@ -71,6 +77,13 @@ namespace TeacherClientSimple
             {
                 ServiceLocator.Current.GetInstance<IGeneralSettingModule>().Show(httpPortError: true);
             }
+
+            string dataDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+            string pptConvertDir = Path.Combine(dataDir, "PptConvert");
+            var kernel = ServiceLocator.Current.GetInstance<IAssistantKernelModule>();
+            kernel.Init(netOption.HttpPort);
+            kernel.Start(pptConvertDir, Path.Combine(dataDir, "Photo"), AssistantDataType);
+            ServiceLocator.Current.GetInstance<PptShareModule>().Init(pptConvertDir);
         }
 
         /// <summary>
@@ -96,6 +109,8 @@ namespace TeacherClientSimple
         {
             if (container != null)
             {
+                Stop<PptShareModule>(m => m.Release());
+                Stop<IAssistantKernelModule>(m => m.Stop());
                 Stop<IVoiceAssistantModule>(m => { m.StopHttp(); m.Stop(); });
                 Stop<IStudentFileModule>(m => m.Stop());
                 Stop<ILoginStatusModule>(m => m.Stop());

@@ -12,9 +12,45 @@ using Microsoft.Practices.Prism.ViewModel;
 using Microsoft.Practices.ServiceLocation;
 using Newtonsoft.Json;
 using Velrifen.TeacherSimple.Infrastructure;
+using WpfUtility.Controls;
 
 namespace Velrifen.TeacherSimple.LinkGuide.Views
 {
+    /// <summary>
+    /// ThirdView.xaml 的交互逻辑:向导第3步,显示电脑名称和教师
+    /// </summary>
+    [Export(typeof(ThirdView))]
+    [PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.NonShared)]
+    public partial class ThirdView : UserControl
+    {
+        public ThirdView()
+        {
+            InitializeComponent();
+        }
+
+        [Import]
+        public ThirdViewModel ViewModel
+        {
+            set { this.DataContext = value; }
+            get { return (ThirdViewModel)this.DataContext; }
+        }
+
+        private void PreviousButton_Click(object sender, RoutedEventArgs e)
+        {
+            GuideMainView MainView = this.FindParentByVisual<GuideMainView>();
+            MainView.Go(2);
+        }
+
+        private void FinishButton_Click(object sender, RoutedEventArgs e)
+        {
+            Window window = Window.GetWindow(this);
+            if (window != null)
+            {
+                window.Close();
+            }
+        }
+    }
+
     [Export(typeof(ThirdViewModel))]
     [PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.NonShared)]
     public class ThirdViewModel : NotificationObject

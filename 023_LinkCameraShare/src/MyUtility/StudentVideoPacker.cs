@@ -57,6 +57,13 @@ namespace Link.CameraShare.MyUtility
                             lastLenght = 0;
                         }
                     }
+                    // The frame ends with its final packet: a frame left incomplete by a lost
+                    // packet is dropped, so its packets never mix into the next frame.
+                    if (package.PackageIndex + 1 == package.PackageNumber)
+                    {
+                        packages.Clear();
+                        lastLenght = 0;
+                    }
                 }
             }
             return result;

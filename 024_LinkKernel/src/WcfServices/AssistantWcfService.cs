@@ -323,16 +323,19 @@ namespace Link.Kernel.WcfServices
 
                     if (int.TryParse(id, out attendId))
                     {
-                        if (!this.assistantServer.IsStarted)
+                        if (!this.assistantServer.IsStarted && !this.assistantServer.Start())
                         {
-                            this.assistantServer.Start();
+                            returnData.Code = "110";
+                            returnData.Msg = "tcp listen failed";
                         }
-
-                        returnData.Data = new
+                        else
                         {
-                            tcpPort = this.assistantServer.LocalTcpPort,
-                            udpPort = this.assistantServer.LocalUdpPort
-                        };
+                            returnData.Data = new
+                            {
+                                tcpPort = this.assistantServer.LocalTcpPort,
+                                udpPort = this.assistantServer.LocalUdpPort
+                            };
+                        }
                     }
                     else
                     {
@@ -364,6 +367,10 @@ namespace Link.Kernel.WcfServices
                 count++;
 
                 string filename = Path.Combine(saveFolder, count.ToString() + ext);
+                while (File.Exists(filename))
+                {
+                    filename = Path.Combine(saveFolder, (++count).ToString() + ext);
+                }
                 if (!File.Exists(filename))
                 {
                     byte[] bytes = new byte[stream.Length];

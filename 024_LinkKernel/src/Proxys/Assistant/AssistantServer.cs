@@ -58,11 +58,9 @@ namespace Link.Kernel.Proxys.Assistant
                     this.tcpServer = new TcpServer("0.0.0.0", 0, this, new DefaultResolver(),
                         new DefaultPacker());
                     this.isStarted = this.tcpServer.Start();
-                    // Read even when Start failed, so LocalTcpPort may hold whatever the server
-                    // reports for an unopened listener.
-                    this.LocalTcpPort = tcpServer.LocalPort;
                     if (this.isStarted)
                     {
+                        this.LocalTcpPort = tcpServer.LocalPort;
                         // The UDP peer and the sweep timer are only created once TCP is listening,
                         // so a failed start leaves nothing to stop.
                         this.assistantPeer = new AssistantPeer(this.assistantDataType);
@@ -75,8 +73,13 @@ namespace Link.Kernel.Proxys.Assistant
             return this.isStarted;
         }
 
+        /// <summary>
+        /// The TCP server is stopped outside the lock: its disconnect callbacks take the same lock
+        /// while holding the server's own.
+        /// </summary>
         public void Stop()
         {
+            TcpServer server = null;
             lock (this.lockObj)
             {
                 if (this.isStarted)
@@ -84,10 +87,7 @@ namespace Link.Kernel.Proxys.Assistant
                     // Cleared first so a sweep already running sees it under the lock and does not
                     // re-arm the timer after disposal.
                     this.isStarted = false;
-                    if (this.tcpServer != null)
-                    {
-                        this.tcpServer.Stop();
-                    }
+                    server = this.tcpServer;
                     if (this.assistantPeer != null)
                     {
                         this.assistantPeer.Stop();
@@ -100,6 +100,10 @@ namespace Link.Kernel.Proxys.Assistant
                     }
                     this.ConnectedSession = string.Empty;
                 }
+            }
+            if (server != null)
+            {
+                server.Stop();
             }
         }
 
