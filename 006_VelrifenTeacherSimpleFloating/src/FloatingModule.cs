@@ -101,9 +101,6 @@ namespace Velrifen.TeacherSimple.Floating
                 w.Focusable = false;
                 w.Focusable = false;
                 w.Topmost = true;
-                // Owning it to the main window ties its lifetime and minimise state to the
-                // application's main window.
-                w.Owner = Application.Current.MainWindow;
                 w.ShowInTaskbar = false;
 
                 w.Content = roundPlateView;

@@ -1,7 +1,7 @@
 /*
  * The program's start: loads the options, builds the MEF container over the module assemblies
  * beside the exe, shows the shell, runs the licence gate, shows the main screen and starts the
- * background services; on exit it stops them in reverse.
+ * background services and the tray icon; on exit it stops them in reverse.
  */
 using System;
 using System.ComponentModel.Composition;
@@ -29,6 +29,7 @@ namespace TeacherClientSimple
         /// </summary>
         private const short AssistantDataType = 1;
         private CompositionContainer container;
+        private System.Windows.Forms.NotifyIcon trayIcon;
 
         protected override void OnStartup(StartupEventArgs e)
         {
@@ -66,6 +67,9 @@ namespace TeacherClientSimple
 
             var launcher = ServiceLocator.Current.GetInstance<ILauncherModule>();
             launcher.Show(shell.MainGrid);
+            // The way back from ILauncherModule.Tray, which hides the shell and takes it off the taskbar.
+            trayIcon = new System.Windows.Forms.NotifyIcon { Icon = System.Drawing.Icon.ExtractAssociatedIcon(System.Windows.Forms.Application.ExecutablePath), Text = shell.Title, Visible = true };
+            trayIcon.Click += (sender, args) => launcher.UnTray();
             launcher.VersionCheckBegin(false);
             ServiceLocator.Current.GetInstance<ILoginStatusModule>().Start();
             ServiceLocator.Current.GetInstance<IStudentFileModule>().Start();
@@ -107,6 +111,10 @@ namespace TeacherClientSimple
 
         protected override void OnExit(ExitEventArgs e)
         {
+            if (trayIcon != null)
+            {
+                trayIcon.Dispose();
+            }
             if (container != null)
             {
                 Stop<PptShareModule>(m => m.Release());

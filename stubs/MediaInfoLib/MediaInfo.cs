@@ -1,6 +1,6 @@
 // Plain stand-in for the MediaInfo .NET wrapper (MediaInfoLib.MediaInfo over the native MediaInfo
 // library). There is no library behind it: Open keeps the file name and reports nothing opened (0),
-// and Get answers an empty string, as MediaInfo does for a value it does not know.
+// and Get answers "0" for the numeric fields its callers read (sizes, rotation), which it can't know.
 namespace MediaInfoLib
 {
     public enum StreamKind
@@ -20,7 +20,7 @@ namespace MediaInfoLib
 
         public string Get(StreamKind streamKind, int streamNumber, string parameter)
         {
-            return string.Empty;
+            return "0";
         }
 
         public void Close()

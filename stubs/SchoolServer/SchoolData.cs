@@ -3,7 +3,8 @@
 // homework, lesson preparations, lives, clocks, conduct items and logs, activations, released
 // versions, the demo account, device bindings) is loaded from a JSON file and kept in memory; QR
 // codes, device bindings, clock states, conduct logs and uploaded activation logs change with the calls. Answers only the calls the adaptors make, plus Qrcode/ScanQrcode, which
-// stands for the phone app confirming a scanned code.
+// stands for the phone app confirming a scanned code. Files the data names lie in FilesDir; paths the
+// client hands to its downloader unchanged (portraits, submitted work) are answered as absolute URLs.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -23,6 +24,8 @@ namespace SchoolServer
         // uploaded QR code -> null while waiting, the confirming user's id once scanned
         private readonly Dictionary<string, string> qrcodes = new Dictionary<string, string>();
         private int nextDeviceId;
+        // this server's address as the current call reached it, e.g. "http://localhost:8080"
+        private string baseUrl = "";
 
         public SchoolData(JObject db)
         {
@@ -32,15 +35,19 @@ namespace SchoolServer
             nextDeviceId = Table("bindings").Select(b => (int)Long(S(b, "deviceId"))).DefaultIfEmpty(0).Max() + 1;
         }
 
+        /// <summary>The folder of the files the data names: "files" beside the data file.</summary>
+        public string FilesDir { get; private set; }
+
         public static SchoolData Load(string file)
         {
-            return new SchoolData(JObject.Parse(File.ReadAllText(file, Encoding.UTF8)));
+            return new SchoolData(JObject.Parse(File.ReadAllText(file, Encoding.UTF8))) { FilesDir = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(file)), "files") };
         }
 
-        public Reply Handle(string controller, string action, NameValueCollection f)
+        public Reply Handle(string controller, string action, NameValueCollection f, string baseUrl = "")
         {
             lock (locker)
             {
+                this.baseUrl = baseUrl;
                 switch ((controller + "/" + action).ToLowerInvariant())
                 {
                     case "user/login": return Login(f);
@@ -225,6 +232,10 @@ namespace SchoolServer
             if (sub == null || !IsComplete(sub))
                 return Fail("作业未提交");
             JObject o = Pick(sub, "incId", "userId", "statusUpdateTime", "content", "imagePath", "voice");
+            if (o["imagePath"] is JArray)
+                o["imagePath"] = new JArray(o["imagePath"].Select(Url));
+            foreach (JObject voice in (o["voice"] as JArray ?? new JArray()).OfType<JObject>())
+                voice["voicePath"] = Url(voice["voicePath"]);
             o["homeworkId"] = h["homeworkId"];
             JObject student = Find("students", "userId", S(sub, "userId"));
             o["realName"] = student == null ? null : student["realName"];
@@ -288,7 +299,7 @@ namespace SchoolServer
                 "remark", "status", "fileTypes", "createAt");
             JObject author = Find("users", "userId", S(l, "userId"));
             o["realName"] = author == null ? null : author["realName"];
-            o["portrait"] = author == null ? null : author["portrait"];
+            o["portrait"] = author == null ? null : Url(author["portrait"]);
             JArray files = l["file"] as JArray ?? new JArray();
             o["fileIds"] = string.Join(",", files.Select(x => S(x, "fileId")));
             if (withFiles)
@@ -671,13 +682,23 @@ namespace SchoolServer
             return a != null && value != null && a.Any(t => t.ToString() == value);
         }
 
-        private static JObject Pick(JObject o, params string[] keys)
+        /// <summary>Copies the keys present; a portrait is made absolute (see Url).</summary>
+        private JObject Pick(JObject o, params string[] keys)
         {
             var r = new JObject();
             foreach (string k in keys)
                 if (o[k] != null)
-                    r[k] = o[k].DeepClone();
+                    r[k] = k == "portrait" ? Url(o[k]) : o[k].DeepClone();
             return r;
+        }
+
+        /// <summary>A relative file path made absolute on this server's address; empty and absolute ones are kept.</summary>
+        private JToken Url(JToken path)
+        {
+            string p = path == null || path.Type == JTokenType.Null ? null : path.ToString();
+            if (string.IsNullOrEmpty(p) || p.StartsWith("http", StringComparison.OrdinalIgnoreCase))
+                return path == null ? null : path.DeepClone();
+            return baseUrl + "/" + p;
         }
 
         #endregion

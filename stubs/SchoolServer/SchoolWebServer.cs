@@ -1,5 +1,6 @@
 // Stand-in for the school web server that 005's adaptors call: the HTTP side. It takes
-// POST .../api/{Controller}/{action} with a form-encoded body and replies {code,msg,data,nums} as JSON.
+// POST .../api/{Controller}/{action} with a form-encoded body and replies {code,msg,data,nums} as JSON,
+// and answers GET of a file under the data's FilesDir (homework, portraits, lesson files).
 using System;
 using System.Collections.Specialized;
 using System.IO;
@@ -50,6 +51,20 @@ namespace SchoolServer
         {
             try
             {
+                if (ctx.Request.HttpMethod == "GET")
+                {
+                    string file = Path.Combine(data.FilesDir, Uri.UnescapeDataString(ctx.Request.Url.AbsolutePath).TrimStart('/'));
+                    if (!File.Exists(file))
+                    {
+                        ctx.Response.StatusCode = 404;
+                        return;
+                    }
+                    byte[] content = File.ReadAllBytes(file);
+                    ctx.Response.ContentType = "application/octet-stream";
+                    ctx.Response.ContentLength64 = content.Length;
+                    ctx.Response.OutputStream.Write(content, 0, content.Length);
+                    return;
+                }
                 string[] parts = ctx.Request.Url.AbsolutePath.Trim('/').Split('/');
                 int i = Array.FindLastIndex(parts, p => p.Equals("api", StringComparison.OrdinalIgnoreCase));
                 if (ctx.Request.HttpMethod != "POST" || i < 0 || i + 3 != parts.Length)
@@ -66,7 +81,7 @@ namespace SchoolServer
                 Reply reply;
                 try
                 {
-                    reply = data.Handle(parts[i + 1], parts[i + 2], form);
+                    reply = data.Handle(parts[i + 1], parts[i + 2], form, ctx.Request.Url.GetLeftPart(UriPartial.Authority));
                 }
                 catch (Exception ex)
                 {

@@ -1,7 +1,11 @@
 using Adaptor.Tests;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using HttpCommon.FileDownload;
 using Nelibur.ObjectMapper;
 using Velrifen.Adaptor.Common.Adaptors;
 using Velrifen.Adaptor.Common.Models;
@@ -90,7 +94,7 @@ namespace Homework.Tests
             List<MyStudentInfo> students = TinyMapper.Map<List<MyStudentInfo>>(new StudentAdaptor(server.Url).GetStudentsByClassID(201));
             MyStudentInfo first = students.Single(s => s.ID == 301);
             Assert.Equal("张三", first.Name);
-            Assert.Equal("p/301.png", first.Portrait);
+            Assert.Equal(server.Url + "/p/301.png", first.Portrait);
             Assert.Equal(new[] { 301, 302 }, students.Select(s => s.ID).OrderBy(i => i));
         }
 
@@ -101,9 +105,9 @@ namespace Homework.Tests
             MyHomeworkSubmitDetailInfo detail = Assert.Single(details);
             Assert.Equal(301, detail.StuID);
             Assert.Equal("已背诵", detail.Content);
-            Assert.Equal(new[] { "sub/501.jpg" }, detail.ImagePath);
+            Assert.Equal(new[] { server.Url + "/sub/501.jpg" }, detail.ImagePath);
             MyHomeWorkVoiceInfo voice = Assert.Single(detail.Voice);
-            Assert.Equal("sub/501.mp3", voice.VoicePath);
+            Assert.Equal(server.Url + "/sub/501.mp3", voice.VoicePath);
             Assert.Null(voice.FileFullName);
 
             Assert.Empty(new HomeWorkAdaptor(server.Url).GetHomeWork(402));
@@ -151,6 +155,39 @@ namespace Homework.Tests
             Assert.Equal("口诀表.docx", Assert.Single(maths[1].Files).Name);
             Assert.Equal(new[] { 902 }, Lessons(adaptor.GetPreparations(0, 2, 201, 2, 1)).Select(l => l.ID));
             Assert.Equal(new[] { 902 }, Lessons(adaptor.GetPreparations(102, 2, 201, 1, 10)).Select(l => l.ID));
+        }
+
+        // The submission detail's downloads, against the shipped sample data and its files.
+        [Fact]
+        public void SubmittedFilesAndPortraitsDownloadFromThePathsAsAnswered()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "hw-" + Guid.NewGuid().ToString("N"));
+            var statuses = new ConcurrentDictionary<string, DownLoadStatuses>();
+            var downloader = new FileDownloader(5, false);
+            downloader.DownloadEvent += (savePath, url, status, count, total) =>
+            {
+                if (status >= DownLoadStatuses.IsDownCompleted)
+                    statuses[url] = status;
+            };
+            using (var server = new TestServer())
+            {
+                MyHomeworkSubmitDetailInfo detail = Assert.Single(TinyMapper.Map<List<MyHomeworkSubmitDetailInfo>>(new HomeWorkAdaptor(server.Url).GetHomeWork(401)));
+                MyStudentInfo student = TinyMapper.Map<List<MyStudentInfo>>(new StudentAdaptor(server.Url).GetStudentsByClassID(201)).Single(s => s.ID == 301);
+                // HomeworkDetailView hands these paths to its downloader unchanged.
+                var urls = new[] { detail.ImagePath.Single(), detail.Voice.Single().VoicePath, student.Portrait };
+                downloader.Start();
+                foreach (string url in urls)
+                    downloader.Download(Path.Combine(dir, Path.GetFileName(url)), url, 1);
+                for (int i = 0; i < 100 && statuses.Count < urls.Length; i++)
+                    Thread.Sleep(100);
+                downloader.Stop();
+
+                Assert.All(urls, url => Assert.Equal(DownLoadStatuses.IsDownCompleted, statuses[url]));
+                string files = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "files");
+                Assert.Equal(File.ReadAllBytes(Path.Combine(files, "submit", "501.png")), File.ReadAllBytes(Path.Combine(dir, "501.png")));
+                Assert.Equal(File.ReadAllBytes(Path.Combine(files, "voice", "501.mp3")), File.ReadAllBytes(Path.Combine(dir, "501.mp3")));
+            }
+            Directory.Delete(dir, true);
         }
     }
 }

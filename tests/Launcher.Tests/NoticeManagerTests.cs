@@ -75,6 +75,9 @@ namespace Launcher.Tests
             Assert.True(manager.ClassBinding.DeviceID > 0);
             Assert.Equal("class201", manager.ClassBinding.UserName);
             Assert.Equal("im-pw-201", manager.ClassBinding.Password);
+            // the seat grid the Homework tile passes on
+            Assert.Equal(2, manager.ClassBinding.RowNum);
+            Assert.Equal(2, manager.ClassBinding.ColumnNum);
         }
 
         [Fact]

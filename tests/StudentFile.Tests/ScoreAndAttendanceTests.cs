@@ -107,14 +107,18 @@ namespace StudentFile.Tests
             var moudles = scoreImpl.GetMoudles(201, new List<int> { 302, 303 });
             StudentScoreDetailInfo add = moudles[303].Single().Details.Single(x => x.Item.ID == 11).Detail;
             StudentScoreDetailInfo deduct = moudles[302].Single().Details.Single(x => x.Item.ID == 11).Detail;
+            StudentScoreDetailInfo late = moudles[303].Single().Details.Single(x => x.Item.ID == 12).Detail;
 
             // as the score view's Add and Reduce commands do
             add.Score += 2;
             scoreImpl.StudentScoreDetailChanged(add, 2, 1, 101, 201);
             deduct.Score -= 2;
             scoreImpl.StudentScoreDetailChanged(deduct, -2, 1, 101, 201);
+            // "+" on item 12 (-1) applies the item: the server must move by -1 too
+            late.Score += -1;
+            scoreImpl.StudentScoreDetailChanged(late, -1, 1, 101, 201);
 
-            Assert.Equal(new[] { "303:2", "302:-2" }, changes.ToArray());
+            Assert.Equal(new[] { "303:2", "302:-2", "303:-1" }, changes.ToArray());
             var stored = scoreImpl.GetMoudles(201, new List<int> { 302, 303 });
             Assert.Equal(2, stored[303].Single().Details.Single(x => x.Item.ID == 11).Detail.Score);
             Assert.Equal(0, stored[302].Single().Details.Single(x => x.Item.ID == 11).Detail.Score);
@@ -122,9 +126,9 @@ namespace StudentFile.Tests
             scoreImpl.StartUpload();
             try
             {
-                Assert.True(WaitFor(() => ServerTotals()["303"] == "2" && ServerTotals()["302"] == "0"));
+                Assert.True(WaitFor(() => ServerTotals()["303"] == "1" && ServerTotals()["302"] == "0"));
                 Thread.Sleep(1500);
-                Assert.Equal("2", ServerTotals()["303"]);
+                Assert.Equal("1", ServerTotals()["303"]);
                 Assert.Equal("0", ServerTotals()["302"]);
             }
             finally
@@ -132,7 +136,7 @@ namespace StudentFile.Tests
                 scoreImpl.StopUpload();
             }
             var log = new StudentMienLogAdaptor(server.Url).GetLog(1, 10, 101, 1, 201, 303);
-            Assert.Equal("上课认真", log.detail.Single().mienName);
+            Assert.Equal(new[] { "上课认真", "迟到" }, log.detail.Select(x => x.mienName).OrderBy(x => x, StringComparer.Ordinal).ToArray());
         }
 
         [Fact]

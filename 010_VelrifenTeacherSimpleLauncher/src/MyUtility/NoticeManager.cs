@@ -211,6 +211,11 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
                     temp.Password = result.password;
                     temp.DeviceID = int.Parse(result.deviceId);
                     temp.DeviceName = result.deviceName;
+                    int num = 0;
+                    int.TryParse(result.columnNum, out num);
+                    temp.ColumnNum = num;
+                    int.TryParse(result.rowNum, out num);
+                    temp.RowNum = num;
                     // When the server reports another class, the new model goes out through the
                     // event while ClassBinding and the IM session stay unchanged; the subscriber
                     // decides what happens next.

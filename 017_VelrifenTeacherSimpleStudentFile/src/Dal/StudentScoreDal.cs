@@ -1,7 +1,7 @@
 /*
  * Uploads the queued score changes (T_ScoreLogInfo rows not yet uploaded) to the school server,
- * oldest first: a positive change through StudentMienLogAdaptor.AddScore, a negative one through
- * SubScore. A row that fails counts a failure and waits RetrySeconds before it is tried again; the
+ * oldest first: a change with the sign of its item's own score through StudentMienLogAdaptor.AddScore
+ * (the server applies the item), any other through SubScore (the server takes the item back). A row that fails counts a failure and waits RetrySeconds before it is tried again; the
  * pass ends at the first failure. Stop aborts the request in flight and ends the current pass.
  */
 using System;
@@ -20,12 +20,14 @@ namespace Velrifen.TeacherSimple.StudentFile.Dal
     {
         private const int RetrySeconds = 30;
         private readonly BaseDao<StudentScoreLogInfo> studentScoreLogDao;
+        private readonly BaseDao<StudentScoreItemInfo> studentScoreItemDao;
         private readonly StudentMienLogAdaptor studentMienLogAdaptor;
         private volatile bool stopping;
 
-        public StudentScoreDal(BaseDao<StudentScoreLogInfo> studentScoreLogDao)
+        public StudentScoreDal(BaseDao<StudentScoreLogInfo> studentScoreLogDao, BaseDao<StudentScoreItemInfo> studentScoreItemDao)
         {
             this.studentScoreLogDao = studentScoreLogDao;
+            this.studentScoreItemDao = studentScoreItemDao;
             this.studentMienLogAdaptor = new StudentMienLogAdaptor(OptionMgr.Instance.GetSettings<NetOption>().AdaptHttpUrl);
         }
 
@@ -44,7 +46,8 @@ namespace Velrifen.TeacherSimple.StudentFile.Dal
                 bool uploaded = false;
                 try
                 {
-                    if (log.Score < 0)
+                    StudentScoreItemInfo item = this.studentScoreItemDao.SingleById(log.ItemID, null);
+                    if ((log.Score < 0) != (item != null && item.Score < 0))
                     {
                         this.studentMienLogAdaptor.SubScore(log.TeacherID, log.SchoolID, log.CategoryID, log.ClassID, log.ItemID, log.StudentID);
                     }

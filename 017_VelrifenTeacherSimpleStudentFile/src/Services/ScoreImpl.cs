@@ -87,8 +87,8 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
             this.studentScoreItemDao = new BaseDao<StudentScoreItemInfo>(dir, this.locker);
             this.studentScoreLogDetailDao = new BaseDao<StudentScoreLogDetailInfo>(dir, this.locker);
             // The upload dal works over the same log dao that StudentScoreDetailChanged adds rows
-            // to.
-            this.studentScoreDal = new StudentScoreDal(this.studentScoreLogDao);
+            // to, and reads each row's item to choose the server call.
+            this.studentScoreDal = new StudentScoreDal(this.studentScoreLogDao, this.studentScoreItemDao);
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
-using Utility.Serialize;
 
 namespace UpgradeDownloadCommon.MyUtility
 {
@@ -28,7 +27,7 @@ namespace UpgradeDownloadCommon.MyUtility
                 JObject jsons = (JObject)JsonConvert.DeserializeObject(result);
                 string timestampStr = JsonConvert.SerializeObject(jsons["data"]["timestamp"]);
                 long tempSecond = JsonConvert.DeserializeObject<long>(timestampStr);
-                DateTime dt = TimeHelper.UTCToDateTimeS(tempSecond);
+                DateTime dt = UTCToDateTimeS(tempSecond);
                 return dt;
             }
             catch (Exception ex)
@@ -52,6 +51,35 @@ namespace UpgradeDownloadCommon.MyUtility
             {
                 return null;
             }
+        }
+
+        private DateTime UTCToDateTimeS(long l)
+        {
+            DateTime sTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
+            sTime = sTime.AddSeconds(l);
+            return sTime.ToLocalTime();
+        }
+        private long DateTimeToUtcS(DateTime vDate)
+        {
+            TimeZone tz = TimeZone.CurrentTimeZone;
+            vDate = vDate.ToUniversalTime();
+            DateTime old = new DateTime(1970, 1, 1, 0, 0, 0);
+            TimeSpan _span = vDate.Subtract(old);
+            return (long)_span.TotalSeconds;
+        }
+        private DateTime UTCToDateTime(long l)
+        {
+            DateTime sTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
+            sTime = sTime.AddMilliseconds(l);
+            return sTime.ToLocalTime();
+        }
+        private long DateTimeToUTC(DateTime vDate)
+        {
+            TimeZone tz = TimeZone.CurrentTimeZone;
+            vDate = vDate.ToUniversalTime();
+            DateTime old = new DateTime(1970, 1, 1, 0, 0, 0);
+            TimeSpan _span = vDate.Subtract(old);
+            return (long)_span.TotalMilliseconds;
         }
 
         private string HttpGetter(string url, string contentType = "application/x-www-form-urlencoded; charset=utf-8")
