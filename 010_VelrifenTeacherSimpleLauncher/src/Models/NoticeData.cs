@@ -10,6 +10,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using Utility.Serialize;
 
 namespace Velrifen.TeacherSimple.Launcher.Models
 {
@@ -27,6 +28,18 @@ namespace Velrifen.TeacherSimple.Launcher.Models
             {
                 notice = value;
                 this.RaisePropertyChanged(() => this.Notice);
+                this.RaisePropertyChanged(() => this.Time);
+            }
+        }
+
+        /// <summary>
+        /// The notice's LocalTime (Unix milliseconds) as a local time, for the notice rows to show.
+        /// </summary>
+        public DateTime Time
+        {
+            get
+            {
+                return notice == null ? DateTime.MinValue : TimeHelper.UTCToDateTime(notice.LocalTime);
             }
         }
         String fileFullName;

@@ -116,7 +116,7 @@ namespace Velrifen.TeacherSimple.Launcher.Views
         public ObservableCollection<UserInfo> Users
         {
             get { return users; }
-            set { users = value; }
+            set { users = value; this.RaisePropertyChanged(() => this.Users); }
         }
 
     }
