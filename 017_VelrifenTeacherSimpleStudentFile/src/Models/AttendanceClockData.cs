@@ -4,7 +4,10 @@
  * even when the new value equals the old, so bindings refresh on every assignment.
  */
 using Microsoft.Practices.Prism.ViewModel;
+using System;
 using System.Collections.Generic;
+using Utility.PropertySupport;
+using Utility.Serialize;
 
 namespace Velrifen.TeacherSimple.StudentFile.Models
 {
@@ -39,7 +42,29 @@ namespace Velrifen.TeacherSimple.StudentFile.Models
         public AttendanceClockInfo AttendanceClock
         {
             get { return attendanceClock; }
-            set { attendanceClock = value; RaisePropertyChanged(() => AttendanceClock); }
+            set { attendanceClock = value; RaisePropertyChanged(() => AttendanceClock); RaisePropertyChanged(() => Time); RaisePropertyChanged(() => TypeName); }
+        }
+
+        /// <summary>
+        /// The record's Time (Unix seconds) as a local time and its Type's AttendanceMode display
+        /// name, for the log rows to show.
+        /// </summary>
+        public DateTime Time
+        {
+            get { return attendanceClock == null ? DateTime.MinValue : attendanceClock.Time.UTCToDateTimeS(); }
+        }
+
+        public string TypeName
+        {
+            get
+            {
+                string name = null;
+                if (attendanceClock != null)
+                {
+                    EnumHelper.GetDisplayName(typeof(AttendanceMode)).TryGetValue(attendanceClock.Type, out name);
+                }
+                return name;
+            }
         }
     }
 }
