@@ -1,7 +1,8 @@
 /*
  * Uploads the queued score changes (T_ScoreLogInfo rows not yet uploaded) to the school server,
  * oldest first: a change with the sign of its item's own score through StudentMienLogAdaptor.AddScore
- * (the server applies the item), any other through SubScore (the server takes the item back). A row that fails counts a failure and waits RetrySeconds before it is tried again; the
+ * (the server applies the item), any other through SubScore (the server takes the item back). A row
+ * that fails counts a failure and waits RetrySeconds before it is tried again; the
  * pass ends at the first failure. Stop aborts the request in flight and ends the current pass.
  */
 using System;
