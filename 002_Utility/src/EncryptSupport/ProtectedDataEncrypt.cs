@@ -30,7 +30,7 @@ namespace Utility.EncryptSupport
             }
             catch (CryptographicException)
             {
-                return string.Empty;
+                throw;
             }
         }
 
