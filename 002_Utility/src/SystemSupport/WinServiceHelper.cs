@@ -80,8 +80,14 @@ namespace Utility.SystemSupport
                 },
                 Context = new InstallContext()
             };
-            installer.Uninstall(null);
-            installer.Dispose();
+            try
+            {
+                installer.Uninstall(null);
+            }
+            finally
+            {
+                installer.Dispose();
+            }
         }
 
         /// <summary>
