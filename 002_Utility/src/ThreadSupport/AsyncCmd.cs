@@ -69,10 +69,10 @@ namespace Utility.ThreadSupport
             }
             else
             {
-                // If the action throws, no wait happens and the command stays registered with
-                // started true.
+                // If the action throws, no wait happens and the command is unregistered and stopped.
                 this.AsyncResult = AsyncResultTypes.RequestError;
                 this.Error = ex;
+                this.Stop();
             }
         }
 
