@@ -38,6 +38,8 @@ namespace Utility.ThreadSupport
                     catch (Exception ex2)
                     {
                         ex = ex2;
+                        asyncManager.Remove(this);
+                        started = false;
                     }
                     if (ex == null)
                     {
