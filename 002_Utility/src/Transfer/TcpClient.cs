@@ -58,6 +58,10 @@ namespace Utility.Transfer
                     }
                     catch (Exception ex)
                     {
+                        if (!started && this.session != null && this.session.Client != null)
+                        {
+                            this.session.Client.Close();
+                        }
                         this.tcpObserver.OnException(ex);
                     }
                 }
@@ -115,6 +119,8 @@ namespace Utility.Transfer
                 }
                 catch (Exception ex)
                 {
+                    this.tcpObserver.OnException(ex);
+                    this.Stop();
                 }
             }
             return sendlen;
@@ -171,7 +177,13 @@ namespace Utility.Transfer
             }
             catch (Exception ex)
             {
-                this.Stop();
+                lock (locker)
+                {
+                    if (session == this.session)
+                    {
+                        this.Stop();
+                    }
+                }
             }
         }
     }
