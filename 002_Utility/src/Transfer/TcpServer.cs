@@ -209,6 +209,15 @@ namespace Utility.Transfer
                 // or Disconnect.
                 lock (locker)
                 {
+                    if (!started)
+                    {
+                        try
+                        {
+                            socket.Close();
+                        }
+                        catch { }
+                        return;
+                    }
                     this.sessions.Add(item);
                     if (this.tcpObserver != null)
                     {
@@ -225,6 +234,11 @@ namespace Utility.Transfer
             }
             catch (Exception ex)
             {
+                if (item != null)
+                {
+                    LogMgr.Instance.LogException(ex);
+                    this.Disconnect(item);
+                }
                 
             }
 
