@@ -205,9 +205,16 @@ namespace Utility.Transfer
                 UdpClient c = (ar.AsyncState as UdpClient);
                 try
                 {
-                    var receiveData = c.EndReceive(ar, ref remote);
+                    byte[] receiveData = null;
+                    try
+                    {
+                        receiveData = c.EndReceive(ar, ref remote);
+                    }
+                    catch (SocketException ex)
+                    {
+                    }
                     c.BeginReceive(new AsyncCallback(ReceiveEnd), c);
-                    if (udpObserver != null) udpObserver.OnReceived(remote, receiveData);
+                    if (receiveData != null && udpObserver != null) udpObserver.OnReceived(remote, receiveData);
                 }
                 catch (Exception ex)
                 {
