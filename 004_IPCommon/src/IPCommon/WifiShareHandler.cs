@@ -160,6 +160,8 @@ namespace IPCommon
                 strRandom += str.Substring((int)(BitConverter.ToUInt32(bytes, 0) % (uint)str.Length), 1);
             }
 
+            rng.Dispose();
+
             return strRandom;
         }
 
@@ -210,8 +212,8 @@ namespace IPCommon
 
         /// <summary>
         /// Enables Internet Connection Sharing from the publicStr connection to privateStr,
-        /// matching connections by display name. It returns false only when an EnableSharing call
-        /// throws, so a connection that is not found still counts as success.
+        /// matching connections by display name. It returns false when either connection is not
+        /// found or an EnableSharing call throws.
         /// </summary>
         bool Shared(string publicStr, string privateStr)
         {
@@ -297,6 +299,11 @@ namespace IPCommon
                 {
                     ret = false;
                 }
+            }
+
+            if (pubConn == null || priConn == null)
+            {
+                ret = false;
             }
 
             return ret;
