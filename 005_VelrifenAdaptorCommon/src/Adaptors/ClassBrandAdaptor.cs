@@ -179,9 +179,9 @@ namespace Velrifen.Adaptor.Common.Adaptors
             HttpCommon.ReturnData responseDataDt = JsonConvert.DeserializeObject<HttpCommon.ReturnData>(result);
             if (responseDataDt.Code == "200")
             {
-                // Unlike ClassAdaptor, this does not check Data for null, so a 200 response with
-                // no data throws a NullReferenceException.
-                ret = JsonConvert.DeserializeObject<List<NoticeLiveModel>>(responseDataDt.Data.ToString());
+                // A 200 response with no data leaves the list null.
+                if (responseDataDt.Data != null)
+                    ret = JsonConvert.DeserializeObject<List<NoticeLiveModel>>(responseDataDt.Data.ToString());
             }
             else if (responseDataDt.Code == "110")
             {
@@ -211,7 +211,8 @@ namespace Velrifen.Adaptor.Common.Adaptors
             HttpCommon.ReturnData responseDataDt = JsonConvert.DeserializeObject<HttpCommon.ReturnData>(result);
             if (responseDataDt.Code == "200")
             {
-                ret = JsonConvert.DeserializeObject<List<NoticeHeadTeacherModel>>(responseDataDt.Data.ToString());
+                if (responseDataDt.Data != null)
+                    ret = JsonConvert.DeserializeObject<List<NoticeHeadTeacherModel>>(responseDataDt.Data.ToString());
             }
             else if (responseDataDt.Code == "110")
             {
