@@ -140,8 +140,16 @@ namespace Velrifen.Adaptor.Common.Adaptors
                                     // student. That is N+1 calls, each with its own 100000
                                     // timeout, and responseDataDt is overwritten as the loop runs.
                                     responseDataDt = JsonConvert.DeserializeObject<HttpCommon.ReturnData>(httpMethod.HttpPostKvFormClassUrlDic(urlHelper.GetUrl<IHomeworkController, HomeworkSubmitDetailModel>(c => c.GetCompleteHomework(0)), null, new { id = statusModel.incId }, "application/x-www-form-urlencoded; charset=utf-8", 100000));
-                                    // A failing per-entry request is skipped silently, with no
-                                    // exception. Only the first StudentStatus response can throw.
+                                    // A failing per-entry request throws, using the same error-code
+                                    // handling as the first StudentStatus response.
+                                    if (responseDataDt.Code == "110")
+                                    {
+                                        throw new MsgException(responseDataDt.Msg);
+                                    }
+                                    else if (responseDataDt.Code != "200")
+                                    {
+                                        throw new MsgException(string.Format("http error:{0}", responseDataDt.Code));
+                                    }
                                     if (responseDataDt.Code == "200" && responseDataDt.Data != null)
                                     {
                                         List<HomeworkSubmitDetailModel> sumitDetailList = JsonConvert.DeserializeObject<List<HomeworkSubmitDetailModel>>(JsonConvert.SerializeObject(responseDataDt.Data));
