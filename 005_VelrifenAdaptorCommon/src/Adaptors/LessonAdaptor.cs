@@ -99,7 +99,10 @@ namespace Velrifen.Adaptor.Common.Adaptors
                                         // field is copied onto the list item.
                                         PreparationLessonModel itemRtn = JsonConvert.DeserializeObject<PreparationLessonModel>(JsonConvert.SerializeObject(rtnData.Data));
 
-                                        item.file = itemRtn.file;
+                                        if (itemRtn != null)
+                                        {
+                                            item.file = itemRtn.file;
+                                        }
                                     }
                                     else if (rtnData.Code == "110")
                                     {
