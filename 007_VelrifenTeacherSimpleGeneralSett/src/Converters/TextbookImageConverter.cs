@@ -45,10 +45,12 @@ namespace Velrifen.TeacherSimple.GeneralSetting.Converters
         public ImageSource GetIcon(string fileName)
         {
             //通过.net 根据文件扩展名关联图标  
-            System.Drawing.Icon NetIcon = System.Drawing.Icon.ExtractAssociatedIcon(fileName);
-            //把.net转化成WPF图标  
-            ImageSource ico = Imaging.CreateBitmapSourceFromHIcon(NetIcon.Handle, new Int32Rect(0, 0, NetIcon.Width, NetIcon.Height), BitmapSizeOptions.FromEmptyOptions());
-            return ico;
+            using (System.Drawing.Icon NetIcon = System.Drawing.Icon.ExtractAssociatedIcon(fileName))
+            {
+                //把.net转化成WPF图标  
+                ImageSource ico = Imaging.CreateBitmapSourceFromHIcon(NetIcon.Handle, new Int32Rect(0, 0, NetIcon.Width, NetIcon.Height), BitmapSizeOptions.FromEmptyOptions());
+                return ico;
+            }
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
