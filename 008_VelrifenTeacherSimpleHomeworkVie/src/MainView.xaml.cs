@@ -79,6 +79,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
                 // are only touched on the UI dispatcher.
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    lock (thumbImages)
                     if (thumbImages.Contains(savePath))
                     {
                         // Reassigns NetOption to its own value, so any logic in that setter runs
@@ -108,6 +109,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
 
         private void MainView_Loaded(object sender, RoutedEventArgs e)
         {
+            closed = false;
             // Passes the teacher ID to LoadBegin, and LoadEnd casts its argument to the
             // List<MyClassInfo> that LoadBegin returns.
             BackgroundThread.Run(ViewModel.LoginStatus.TeacherID, mainGrid, LoadBegin, LoadEnd);
@@ -261,7 +263,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
             // Stopping, clearing and restarting drops anything still queued for the previous class
             // before the new class's thumbnails are added.
             fileDownloader.Stop();
-            thumbImages.Clear();
+            lock (thumbImages) thumbImages.Clear();
 
             //下载作业缩略图队列
             fileDownloader.Start();
@@ -322,7 +324,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
                         var savePath = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", teacherName, "HomeWork", model.homeworkId, "HomeWorkPublish",
                             string.Format("{0}{1}", fileName, exName));
 
-                        thumbImages.Add(savePath);
+                        lock (thumbImages) thumbImages.Add(savePath);
 
                         fileDownloader.Download(savePath, url, 1);
 
