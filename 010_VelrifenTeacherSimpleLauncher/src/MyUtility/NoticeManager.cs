@@ -55,6 +55,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
         /// Stop.
         /// </summary>
         bool esaeIsStarted;
+        readonly object easeLock = new object();
         /// <summary>
         /// The lookup currently running, or null when none is running. Stop cancels it through this
         /// field.
@@ -137,6 +138,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
         int retryTime;
         private void DispatcherTimer_Tick(object sender, EventArgs e)
         {
+            dispatcherTimer.Stop();
             TryGetClassInfo();
         }
 
@@ -179,7 +181,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
         /// </summary>
         private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!e.Cancelled)
+            if (!e.Cancelled && !((BackgroundWorker)sender).CancellationPending)
             {
                 var args = e.Result as Tuple<ClassImUserModel, bool, string>;
                 var result = args.Item1;
@@ -404,15 +406,22 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
             var result = true;
             // Without stored credentials the login is skipped and result stays true, so the loop
             // ends without a login.
-            if (easeShell != null && !String.IsNullOrEmpty(this.ClassBinding.UserName) && !String.IsNullOrEmpty(this.ClassBinding.Password))
+            lock (easeLock)
             {
-                result = easeShell.Login(this.ClassBinding.UserName, this.ClassBinding.Password);
-            }
+                if (esaeIsStarted == false)
+                {
+                    return;
+                }
+                if (easeShell != null && !String.IsNullOrEmpty(this.ClassBinding.UserName) && !String.IsNullOrEmpty(this.ClassBinding.Password))
+                {
+                    result = easeShell.Login(this.ClassBinding.UserName, this.ClassBinding.Password);
+                }
 
-            // The timer restarts only when a login failed and Stop has not run since.
-            if (esaeIsStarted == true && result == false)
-            {
-                timer.Start();
+                // The timer restarts only when a login failed and Stop has not run since.
+                if (esaeIsStarted == true && result == false)
+                {
+                    timer.Start();
+                }
             }
         }
 
@@ -430,15 +439,18 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
             {
                 worker.CancelAsync();
             }
-            if (esaeIsStarted != false)
+            lock (easeLock)
             {
-                esaeIsStarted = false;
-                if (easeShell != null)
+                if (esaeIsStarted != false)
                 {
-                    easeShell.Logout();
-                    easeShell.Release();
+                    esaeIsStarted = false;
+                    if (easeShell != null)
+                    {
+                        easeShell.Logout();
+                        easeShell.Release();
+                    }
+                    easeTimer.Stop();
                 }
-                easeTimer.Stop();
             }
             ErrorInfo = null;
         }
