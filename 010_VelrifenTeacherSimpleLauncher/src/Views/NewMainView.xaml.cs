@@ -825,9 +825,9 @@ namespace Velrifen.TeacherSimple.Launcher.Views
 
             byte[] data = Encoding.UTF8.GetBytes(sb.ToString());
 
-            // The ".html" suffix is added to the generated temp name so the shell opens the file
-            // in the default browser.
-            string tempPath = Path.GetTempFileName() + ".html";
+            // A single ".html" file in the temp folder is reused on every click, and the shell
+            // opens it in the default browser.
+            string tempPath = Path.Combine(Path.GetTempPath(), "TeacherSimpleFeedback.html");
 
             FileStream fs = File.Create(tempPath);
             fs.Write(data, 0, data.Length);
