@@ -72,7 +72,7 @@ namespace Velrifen.TeacherSimple.Launcher.Views
             if (this.IsVisible)
             {
                 var userInfo = obj as ClassBrandDemoModel;
-                if (userInfo.classId == brandClassID.ToString())
+                if (userInfo != null && userInfo.classId == brandClassID.ToString())
                 {
                     int id = 0;
                     if (int.TryParse(userInfo.userId, out id))
