@@ -175,7 +175,7 @@ namespace Velrifen.TeacherSimple.LinkGuide.Views
                     }
                     if (string.IsNullOrEmpty(b.WifiPassword))
                     {
-                        b.WifiPassword = "123456789";
+                        b.WifiPassword = ViewModel.WifiShare.GetRandomString(9);
                     }
                     ViewModel.WifiName = b.WifiName;
                     ViewModel.WifiPassword = b.WifiPassword;
