@@ -241,7 +241,8 @@ namespace Velrifen.TeacherSimple.LinkGuide.Views
             try
             {
                
-                System.Diagnostics.Process p = new System.Diagnostics.Process();
+                using (System.Diagnostics.Process p = new System.Diagnostics.Process())
+                {
                 System.Diagnostics.ProcessStartInfo pInfo = new System.Diagnostics.ProcessStartInfo();
                 // control.exe is resolved from the system folder, not the search path, and opens
                 // the Network and Sharing Center page by its canonical name.
@@ -249,6 +250,7 @@ namespace Velrifen.TeacherSimple.LinkGuide.Views
                 pInfo.Arguments = "/name Microsoft.NetworkAndSharingCenter";
                 p.StartInfo = pInfo;
                 p.Start();
+                }
             }
             catch
             { }
