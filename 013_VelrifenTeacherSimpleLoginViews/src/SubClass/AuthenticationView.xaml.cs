@@ -93,6 +93,7 @@ namespace Velrifen.TeacherSimple.Login.Views.SubClass
                 this.InitScanCode();
                 // The first tick fires after 1 ms so registration starts at once; the tick itself
                 // then sets the 3000 ms polling interval.
+                this.sacnTimer.AutoReset = false;
                 this.sacnTimer.Interval = 1;
                 this.sacnTimer.Start();
                 this.watch.Restart();
@@ -193,6 +194,9 @@ namespace Velrifen.TeacherSimple.Login.Views.SubClass
                         this.StopScanLoop();
                         return;
                     }
+
+                    if (!this.ViewModel.IsScanLoop)
+                        return;
 
                     this.sacnTimer.Enabled = true;
                 }));
