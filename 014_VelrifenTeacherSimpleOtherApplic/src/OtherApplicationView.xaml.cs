@@ -201,17 +201,18 @@ namespace Velrifen.TeacherSimple.OtherApplication.Views
 
                 if (appDrag.IsDrag == false)
                 {
-                    // The threshold compares this position with the one from the previous move
-                    // event, not with the press point.
+                    // The threshold compares this position with the last one seen before the
+                    // button was pressed.
                     Point lastPoint = lastWaitPoint;
-                    lastWaitPoint = e.GetPosition(mainBord);
+                    Point current = e.GetPosition(mainBord);
                     Point p = e.GetPosition(border);
 
-                    // X and Y must both exceed the system drag distances. Example: previous
-                    // (100,100), current (110,106), minimums of 4 give 10 > 4 and 6 > 4, so the
-                    // drag starts; a purely sideways move never does.
-                    if (Math.Abs(lastWaitPoint.X - lastPoint.X) > SystemParameters.MinimumHorizontalDragDistance && Math.Abs(lastWaitPoint.Y - lastPoint.Y) > SystemParameters.MinimumVerticalDragDistance)
+                    // X or Y must exceed its system drag distance. Example: press point
+                    // (100,100), current (110,101), minimums of 4 give 10 > 4, so the
+                    // drag starts.
+                    if (Math.Abs(current.X - lastPoint.X) > SystemParameters.MinimumHorizontalDragDistance || Math.Abs(current.Y - lastPoint.Y) > SystemParameters.MinimumVerticalDragDistance)
                     {
+                        lastWaitPoint = current;
                         // The grab point inside the border is kept as Offset so the adorner stays
                         // under the cursor where the icon was grabbed.
                         appDrag.Offset = p;
@@ -230,6 +231,8 @@ namespace Velrifen.TeacherSimple.OtherApplication.Views
                     }
                 }
             }
+            else
+                lastWaitPoint = e.GetPosition(mainBord);
         }
 
         /// <summary>
@@ -307,11 +310,12 @@ namespace Velrifen.TeacherSimple.OtherApplication.Views
                     // lastDistributionPoint tracks only this handler's moves, measured on
                     // mainBord.
                     Point lastPoint = lastDistributionPoint;
-                    lastDistributionPoint = e.GetPosition(mainBord);
+                    Point current = e.GetPosition(mainBord);
                     Point p = e.GetPosition(border);
 
-                    if (Math.Abs(lastDistributionPoint.X - lastPoint.X) > SystemParameters.MinimumHorizontalDragDistance && Math.Abs(lastDistributionPoint.Y - lastPoint.Y) > SystemParameters.MinimumVerticalDragDistance)
+                    if (Math.Abs(current.X - lastPoint.X) > SystemParameters.MinimumHorizontalDragDistance || Math.Abs(current.Y - lastPoint.Y) > SystemParameters.MinimumVerticalDragDistance)
                     {
+                        lastDistributionPoint = current;
                         appDrag.Offset = p;
                         appDrag.IsDrag = true;
                         appDrag.DragAdorner.UpdateSize(border.ActualWidth, border.ActualHeight);
@@ -326,6 +330,8 @@ namespace Velrifen.TeacherSimple.OtherApplication.Views
                     }
                 }
             }
+            else
+                lastDistributionPoint = e.GetPosition(mainBord);
         }
 
         /// <summary>
