@@ -103,6 +103,7 @@ namespace Velrifen.TeacherSimple.StudentFile
                         mainView = null; 
                         this.Students = null;
                         this.Teachers = null;
+                        this.SelectedTeacher = null;
                     }
                 }
 
