@@ -486,6 +486,7 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
                 this.voicePools.Stop(1000);
                 eventAggregator.GetEvent<VoiceLocalRecognitionEvent>().Unsubscribe(OnLoaclVoice);
                 eventAggregator.GetEvent<VoiceRecognitionEvent>().Unsubscribe(OnVoiceRecognitionEvent);
+                eventAggregator.GetEvent<VoiceLocalRecognitionEvent>().Unsubscribe(OnLoaclVoice);
                 classBrandAdaptor.Stop();
                 studentAdaptor.Stop();
                 fileDownloader.Stop();
@@ -1042,12 +1043,12 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
         private void LateButton_Click(object sender, RoutedEventArgs e)
         {
             var has = false;
-            var attendStatus = AttendanceStatus.Late;
+            var attendStatus = AttendanceStatus.EarlyOut;
             // The chosen state depends on the period: morning and afternoonIn periods record
-            // EarlyOut, and the others record Late. Absent students are unchecked but not changed.
+            // Late, and the others record EarlyOut. Absent students are unchecked but not changed.
             if (ViewModel.SelectedAttendanceMoment.Type == (int)AttendanceMode.afternoonIn || ViewModel.SelectedAttendanceMoment.Type == (int)AttendanceMode.morning)
             {
-                attendStatus = AttendanceStatus.EarlyOut;
+                attendStatus = AttendanceStatus.Late;
             }
             foreach (var studentItem in ViewModel.StudentItems)
             {
@@ -1203,7 +1204,7 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
             var students = info.Item2;
             var teachers = info.Item3;
             var voiceAssistant = info.Item4;
-            rankTime = DateTime.Now;
+            rankTime = DateTime.Now.Date;
             if (teachers == null)
             {
                 teachers = TinyMapper.Map<List<TeacherInfo>>(classAdaptor.GetTeacherList(classID));
