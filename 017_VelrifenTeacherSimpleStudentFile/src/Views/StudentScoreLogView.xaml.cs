@@ -168,9 +168,12 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
             var detailResult = obj.Item3;
             // Totals are taken from the server on every page, not summed locally; SubScore is
             // forced non-positive, so both "5" and "-5" show as -5.
-            ViewModel.TotalScore = int.Parse(modelResult.totalScore.totalScore);
-            ViewModel.SubScore = -Math.Abs(int.Parse(modelResult.totalScore.subScore));
-            ViewModel.AddScore = int.Parse(modelResult.totalScore.addScore);
+            if (modelResult != null)
+            {
+                ViewModel.TotalScore = int.Parse(modelResult.totalScore.totalScore);
+                ViewModel.SubScore = -Math.Abs(int.Parse(modelResult.totalScore.subScore));
+                ViewModel.AddScore = int.Parse(modelResult.totalScore.addScore);
+            }
             // Page 1 always clears, and a non-append request clears again once rows arrive; a
             // request that returns no rows leaves currentPage unchanged. Example: currentPage is 2
             // and page 3 comes back empty, so currentPage stays 2 and the next bottom scroll asks
