@@ -145,7 +145,7 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
             // Templates are scanned only when no close command scored above 0.6; the best value is
             // then reset so templates compete alone, and scoreTemplateModel follows the best one.
             // Example: close best 0.5, template A 0.7, template B 0.9 selects B.
-            if (similarValue <= 0.6)
+            if (similarValue <= 0.6f)
             {
                 similarValue = 0.0f;
                 foreach (var item in templates)
