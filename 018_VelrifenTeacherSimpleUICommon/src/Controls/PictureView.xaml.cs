@@ -147,7 +147,7 @@ namespace Velrifen.TeacherSimple.UICommon.Controls
         //触摸屏开始信号
         void img_ManipulationStarting(object sender, ManipulationStartingEventArgs e)
         {
-            e.ManipulationContainer = img;
+            e.ManipulationContainer = scrollViewer;
             e.Mode = ManipulationModes.All;
         }
 
@@ -324,6 +324,10 @@ namespace Velrifen.TeacherSimple.UICommon.Controls
 
         private void ToBoardButton_Click(object sender, RoutedEventArgs e)
         {
+            if (ViewModel.Current == null)
+            {
+                return;
+            }
             Window.GetWindow(this).Close();
             ServiceLocator.Current.GetInstance<IModuleManager>().LoadModule(typeof(IDrawingboardModule).FullName);
 
