@@ -66,7 +66,7 @@ namespace Velrifen.TeacherSimple.UICommon.Controls
 
         /// <summary>
         /// Files waiting for the current playback to stop; Stop leaves at most one entry, Start
-        /// during a stop appends more, and Events_PlayerStopped opens only the first.
+        /// during a stop replaces it, and Events_PlayerStopped opens only the first.
         /// </summary>
         List<String> waits = new List<string>();
         /// <summary>
@@ -200,7 +200,13 @@ namespace Velrifen.TeacherSimple.UICommon.Controls
                     // stops, completing the stop-then-open sequence that Start and Stop begin.
                     var container = this.waits[0];
                     this.waits.RemoveAt(0);
-                    OpenFile(container);
+                    try
+                    {
+                        OpenFile(container);
+                    }
+                    catch (FormatException)
+                    {
+                    }
                     
                 }
             }));
@@ -224,8 +230,18 @@ namespace Velrifen.TeacherSimple.UICommon.Controls
             MI.Open(fileName);
             // int.Parse throws if the first video stream's size is not an integer, and OpenFile
             // then ends before the renderer or player are touched.
-            int width = int.Parse(MI.Get(MediaInfoLib.StreamKind.Video, 0, "Sampled_Width"));
-            int height = int.Parse(MI.Get(MediaInfoLib.StreamKind.Video, 0, "Sampled_Height"));
+            int width;
+            int height;
+            try
+            {
+                width = int.Parse(MI.Get(MediaInfoLib.StreamKind.Video, 0, "Sampled_Width"));
+                height = int.Parse(MI.Get(MediaInfoLib.StreamKind.Video, 0, "Sampled_Height"));
+            }
+            catch
+            {
+                MI.Close();
+                throw;
+            }
 
             //【2014/2/7】要考虑到旋转
             double rotationAngle = 0;
@@ -255,12 +271,19 @@ namespace Velrifen.TeacherSimple.UICommon.Controls
             this.ViewModel.VideoWidth = width;
             this.ViewModel.VideoHeight = height;
             // A new media object is created for each file and its events subscribed; the previous
-            // m_media is simply replaced.
+            // m_media is released once the new one is opened.
+            var oldMedia = m_media;
             m_media = m_factory.CreateMedia<Declarations.Media.IMediaFromFile>(fileName);
             m_media.Events.DurationChanged += Events_DurationChanged;
             m_media.Events.StateChanged += Events_StateChanged;
 
             m_player.Open(m_media);
+            if (oldMedia != null)
+            {
+                oldMedia.Events.DurationChanged -= Events_DurationChanged;
+                oldMedia.Events.StateChanged -= Events_StateChanged;
+                oldMedia.Dispose();
+            }
 
             // The total time text arrives later through Events_DurationChanged, subscribed just
             // above.
@@ -412,8 +435,9 @@ namespace Velrifen.TeacherSimple.UICommon.Controls
             //如果前面播放停止了
             if (this.isStopping)
             {
-                // A stop is pending, so the file is appended and opened later by
+                // A stop is pending, so the file replaces any waiting one and is opened later by
                 // Events_PlayerStopped.
+                this.waits.Clear();
                 this.waits.Add(fileName);
             }
             else
