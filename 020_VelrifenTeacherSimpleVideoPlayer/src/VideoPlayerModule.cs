@@ -73,12 +73,14 @@ namespace Velrifen.TeacherSimple.VideoPlayer
                 timer.Interval = 1200000;//20分钟
             // A class ID of 0 means no class is set, either before Init or after Release. In that
             // case nothing is fetched and the timer is not restarted.
-            if(currentClassID != 0)
+            int classID = currentClassID;
+            string deviceID = currentDeviceID;
+            if(classID != 0)
             {
                 List<Adaptor.Common.Models.NoticeLiveModel> models = null;
                 try
                 {
-                    models = classBrandAdaptor.GetLiveList(currentClassID, currentDeviceID);
+                    models = classBrandAdaptor.GetLiveList(classID, deviceID);
                 }
                 catch { }
                 if (models != null)
@@ -89,8 +91,8 @@ namespace Velrifen.TeacherSimple.VideoPlayer
                     {
                         VideoNoticeInfo vn = new VideoNoticeInfo();
 
-                        vn.BrandDeviceID = currentDeviceID;
-                        vn.ClassID = currentClassID;
+                        vn.BrandDeviceID = deviceID;
+                        vn.ClassID = classID;
                         vn.LocalTime = localime;
                         long mid = 0;
                         // An id that does not parse ends the loop. Items already collected are
@@ -127,18 +129,16 @@ namespace Velrifen.TeacherSimple.VideoPlayer
                                 {
                                     VideoMsgModel vmm = new VideoMsgModel();
                                     vmm.VideoMsg = videoNoticeInfo;
-                                    // The open list is kept newest first. An item at least as new
-                                    // as the last entry goes to the top, and anything else goes to
-                                    // the end.
+                                    // The open list is kept newest first. An item goes before the
+                                    // first entry that is not newer than it, or at the end.
                                     if (televisionView.ViewModel.Videos.Count == 0)
                                         televisionView.ViewModel.Videos.Add(vmm);
                                     else
                                     {
-                                        VideoMsgModel last = televisionView.ViewModel.Videos[televisionView.ViewModel.Videos.Count - 1];
-                                        if (vmm.VideoMsg.TimeSpan >= last.VideoMsg.TimeSpan)
-                                            televisionView.ViewModel.Videos.Insert(0, vmm);
-                                        else
-                                            televisionView.ViewModel.Videos.Add(vmm);
+                                        int index = 0;
+                                        while (index < televisionView.ViewModel.Videos.Count && televisionView.ViewModel.Videos[index].VideoMsg.TimeSpan > vmm.VideoMsg.TimeSpan)
+                                            index++;
+                                        televisionView.ViewModel.Videos.Insert(index, vmm);
                                     }
                                 }
                                 else
