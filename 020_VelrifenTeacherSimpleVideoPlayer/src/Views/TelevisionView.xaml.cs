@@ -271,6 +271,12 @@ namespace Velrifen.TeacherSimple.VideoPlayer.Views
 
                 if (!ViewModel.IsPlayed)
                 {
+                    if (m_media != null)
+                    {
+                        m_media.Events.DurationChanged -= Events_DurationChanged;
+                        m_media.Events.StateChanged -= Events_StateChanged;
+                        DisposeNative(m_media);
+                    }
                     if (mediaModel.IsFile)
                     {
                         // Files use the file-specific media type; any other address uses the
@@ -369,6 +375,23 @@ namespace Velrifen.TeacherSimple.VideoPlayer.Views
             {
                 // Disposes the embedded browser only if Loaded created one.
                 this.cefWebBrowser.Dispose();
+            }
+            this.dispatcherTimer.Stop();
+            this.handleDispatcherTimer.Stop();
+            DisposeNative(m_player);
+            m_player = null;
+            DisposeNative(m_media);
+            m_media = null;
+            DisposeNative(m_factory);
+            m_factory = null;
+        }
+
+        private static void DisposeNative(object target)
+        {
+            IDisposable disposable = target as IDisposable;
+            if (disposable != null)
+            {
+                disposable.Dispose();
             }
         }
 
@@ -522,6 +545,11 @@ namespace Velrifen.TeacherSimple.VideoPlayer.Views
                 {
                     this.m_player.Pause();
                     ViewModel.IsPaused = true;
+                }
+                else if (ViewModel.IsPlayed && !isStopping && ViewModel.IsPaused && this.m_player != null)
+                {
+                    this.m_player.Play();
+                    ViewModel.IsPaused = false;
                 }
                 else
                 {
