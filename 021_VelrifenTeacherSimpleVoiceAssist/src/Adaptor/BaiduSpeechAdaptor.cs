@@ -17,7 +17,8 @@ namespace Velrifen.TeacherSimple.VoiceAssistant.Adaptor
         public TokenModel GetToken(string url)
         {
             Uri uri = new Uri(url);
-            request = (HttpWebRequest)WebRequest.Create(uri);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
+            this.request = request;
             // Five seconds covers both the connection and the wait for the response; a slow
             // service raises WebException here rather than MsgException.
             request.Timeout = 5000;
@@ -55,7 +56,8 @@ namespace Velrifen.TeacherSimple.VoiceAssistant.Adaptor
         public string[] Recognition(string url, byte[] data)
         {
             Uri uri = new Uri(url);
-            request = (HttpWebRequest)WebRequest.Create(uri);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
+            this.request = request;
             request.Timeout = 5000;
             request.Method = "POST";
             // The body must be raw 16 kHz PCM to match this header; the service reads the rate
@@ -116,11 +118,12 @@ namespace Velrifen.TeacherSimple.VoiceAssistant.Adaptor
         /// </summary>
         public void Stop()
         {
-            if (request != null)
+            HttpWebRequest current = request;
+            if (current != null)
             {
                 try
                 {
-                    request.Abort();
+                    current.Abort();
                 }
                 catch { }
                 request = null;
