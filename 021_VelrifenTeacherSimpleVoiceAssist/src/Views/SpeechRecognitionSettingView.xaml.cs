@@ -46,8 +46,8 @@ namespace Velrifen.TeacherSimple.VoiceAssistant.Views
 
         private void CancelButton_Click(object sender, RoutedEventArgs e)
         {
-            // Only the detector is reverted here. The option object keeps the slider value in
-            // memory but is not saved.
+            // Both the option object and the detector are reverted here; nothing is saved.
+            ViewModel.VoiceAssistantOption.SilenceThreshold = oldtSilenceThreshold;
             ViewModel.VoiceAssistant.OnDetectVolumeChanged(oldtSilenceThreshold);
 
             Window.GetWindow(this).Close();
