@@ -119,7 +119,10 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
                     {
                         info.Create();
                     }
-                    System.Drawing.Image.FromFile(fileName).Save(filePath, ImageFormat.Png);
+                    using (System.Drawing.Image image = System.Drawing.Image.FromFile(fileName))
+                    {
+                        image.Save(filePath, ImageFormat.Png);
+                    }
                 }
 
                 BitmapImage bitmap = new BitmapImage(new Uri(filePath, UriKind.Absolute));
@@ -217,7 +220,10 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
                         {
                             info.Create();
                         }
-                        System.Drawing.Image.FromFile(fileName).Save(filePath, ImageFormat.Png);
+                        using (System.Drawing.Image image = System.Drawing.Image.FromFile(fileName))
+                        {
+                            image.Save(filePath, ImageFormat.Png);
+                        }
                     }
 
                     bitmap = new BitmapImage(new Uri(filePath, UriKind.Absolute));
@@ -286,7 +292,7 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
             // not.
             try
             {
-                System.Drawing.Image.FromFile(fileName);
+                System.Drawing.Image.FromFile(fileName).Dispose();
                 return true;
             }
             catch (Exception)
@@ -395,6 +401,10 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
                     for (int i = 0; i < ViewModel.Canvas.Count; i++)
                     {
                         ViewModel.Canvas[i].Order = i + 1;
+                    }
+                    if (this.canvasListBox.SelectedItem == null)
+                    {
+                        this.canvasListBox.SelectedItem = ViewModel.Canvas[0];
                     }
                 }
                 else
