@@ -146,7 +146,11 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
                 encoder.Save(memory);
                 // The JPEG stream is decoded into a System.Drawing Bitmap for callers using GDI+.
                 // The caller owns the returned bitmap and must dispose it.
-                bitmap = (Bitmap)Bitmap.FromStream(memory);
+                memory.Position = 0;
+                using (System.Drawing.Image decoded = System.Drawing.Image.FromStream(memory))
+                {
+                    bitmap = new Bitmap(decoded);
+                }
                 memory.Close();
             }
             return bitmap;
@@ -336,7 +340,9 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
             g.InterpolationMode = InterpolationMode.HighQualityBicubic;
             g.DrawImage(oldBm, new System.Drawing.Rectangle(0, 0, size.Width, size.Height), 0, 0, oldBm.Width, oldBm.Height, GraphicsUnit.Pixel);
             g.Dispose();
-            return BitmapCursor.CreateBmpCursor(bm);
+            var cursor = BitmapCursor.CreateBmpCursor(bm);
+            bm.Dispose();
+            return cursor;
         }
 
         private Cursor GetPenCursor(System.Windows.Media.Color color, Bitmap oldBm, int radius)
@@ -353,12 +359,16 @@ namespace Velrifen.TeacherSimple.Whiteboard.View
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.Default;
             g.InterpolationMode = InterpolationMode.High;
             g.DrawImage(oldBm, hDistance / 2 + radius, 0, vDistance, vDistance);
-            g.FillEllipse(new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B)), middle - radius, middle - radius, radius * 2, radius * 2);
+            using (var brush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B)))
+            {
+                g.FillEllipse(brush, middle - radius, middle - radius, radius * 2, radius * 2);
+            }
 
             g.Flush();
             g.Dispose();
 
             var cursor = BitmapCursor.CreateBmpCursor(bm);
+            bm.Dispose();
             // oldBm is disposed after use. The eraser cursor path does not dispose its source.
             oldBm.Dispose();
             return cursor;
