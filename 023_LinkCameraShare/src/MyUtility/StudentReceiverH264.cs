@@ -25,10 +25,11 @@ namespace Link.CameraShare.MyUtility
         private readonly object lockObj = new object();
         bool isStarted;
         /// <summary>
-        /// This holds the orientation of the packet seen most recently. The decoder callback stamps
-        /// it on each output image, so an image can carry the orientation of a later packet.
+        /// This holds the orientation of the frame currently passed to the decoder. The decoder
+        /// callback stamps it on each output image.
         /// </summary>
         byte direction;
+        System.Collections.Concurrent.ConcurrentQueue<byte> frameDirections = new System.Collections.Concurrent.ConcurrentQueue<byte>();
 
         System.Diagnostics.Stopwatch countWatcher = new System.Diagnostics.Stopwatch();
         
@@ -69,14 +70,13 @@ namespace Link.CameraShare.MyUtility
 
         void packagMessagePool_ProcessDataEvent(AssistantVideoPackage t)
         {
-            // The orientation is saved before reassembly, so it reflects the newest packet even
-            // when that packet does not complete a frame.
-            direction = t.Direction;
+            // The orientation is queued with each whole frame, in the same order as the frames.
             // The packer returns null until the last packet of the expected frame arrives. Only a
             // whole frame is queued for decoding.
             byte[] data = studentVideoPacker.Add(t);
             if (data != null && data.Length > 0)
             {
+                frameDirections.Enqueue(t.Direction);
                 h264MessagePool.Add(data);
             }
         }
@@ -86,6 +86,9 @@ namespace Link.CameraShare.MyUtility
 
             // A decode failure on one frame is swallowed, so the decode pool keeps running for the
             // frames after it.
+            byte frameDirection;
+            if (frameDirections.TryDequeue(out frameDirection))
+                direction = frameDirection;
             if (decoder != null)
             {
                 try
@@ -126,6 +129,8 @@ namespace Link.CameraShare.MyUtility
                     // Clearing the packer resets the expected frame index to 0, so a restarted
                     // sender can number its frames from zero again.
                     studentVideoPacker.Clear();
+                    byte dropped;
+                    while (frameDirections.TryDequeue(out dropped)) { }
                     decoder.Release();
                 }
                 return isStarted;
