@@ -20,8 +20,14 @@ namespace Link.CameraShare.MyUtility
             byte[] result = null;
             lock (locker)
             {
-                // Packets from any other frame are dropped, including early ones. A lost final
-                // packet therefore stalls every later frame.
+                // Packets from older frames are dropped. A packet from a newer frame discards
+                // any partial frame and moves the expected index to that frame.
+                if (package.FrameIndex > currentFrameIndex)
+                {
+                    packages.Clear();
+                    lastLenght = 0;
+                    currentFrameIndex = package.FrameIndex;
+                }
                 if (package.FrameIndex == currentFrameIndex)
                 {
                     // The expected index moves forward as soon as the final packet arrives, even
@@ -30,6 +36,11 @@ namespace Link.CameraShare.MyUtility
                     {
                         if (package.FrameIndex == currentFrameIndex)
                             currentFrameIndex++;
+                        if (package.PackageIndex != packages.Count)
+                        {
+                            packages.Clear();
+                            lastLenght = 0;
+                        }
                     }
                     // A packet is used only if it is the next in sequence. A duplicate or
                     // out-of-order packet is ignored.
