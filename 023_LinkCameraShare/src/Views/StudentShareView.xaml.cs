@@ -134,9 +134,9 @@ namespace Link.CameraShare.Views
 
                 if (screen != IntPtr.Zero)
                 {
-                    SDL2.SDL.SDL_DestroyWindow(screen);
                     SDL2.SDL.SDL_RaiseWindow(screen);
                     SDL2.SDL.SDL_RestoreWindow(screen);
+                    SDL2.SDL.SDL_DestroyWindow(screen);
                 }
 
                 // Wraps the existing panel handle instead of opening a separate window, so SDL
@@ -177,6 +177,18 @@ namespace Link.CameraShare.Views
                     if (pixelsSize < requiredSize)
                     {
                         return -1;
+                    }
+
+                    // The texture is made again whenever a frame's size differs from its own.
+                    uint texFormat;
+                    int texAccess, texWidth, texHeight;
+                    if (SDL2.SDL.SDL_QueryTexture(sdltexture, out texFormat, out texAccess, out texWidth, out texHeight) != 0 || texWidth != width || texHeight != height)
+                    {
+                        if (sdltexture != IntPtr.Zero)
+                        {
+                            SDL2.SDL.SDL_DestroyTexture(sdltexture);
+                        }
+                        sdltexture = SDL2.SDL.SDL_CreateTexture(sdlrenderer, SDL2.SDL.SDL_PIXELFORMAT_YV12, (int)SDL2.SDL.SDL_TextureAccess.SDL_TEXTUREACCESS_STREAMING, width, height);
                     }
 
                     sdlrect.x = 0;
@@ -259,9 +271,9 @@ namespace Link.CameraShare.Views
 
                 if (screen != IntPtr.Zero)
                 {
-                    SDL2.SDL.SDL_DestroyWindow(screen);
                     SDL2.SDL.SDL_RaiseWindow(screen);
                     SDL2.SDL.SDL_RestoreWindow(screen);
+                    SDL2.SDL.SDL_DestroyWindow(screen);
                     screen = IntPtr.Zero;
                 }
                 return 0;
