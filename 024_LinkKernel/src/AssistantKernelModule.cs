@@ -377,7 +377,15 @@ namespace Link.Kernel
             stb.MaxConcurrentCalls = 10;
             wh.Description.Behaviors.Add(stb);
 
-            wh.Open();
+            try
+            {
+                wh.Open();
+            }
+            catch
+            {
+                wh.Abort();
+                throw;
+            }
             return wh;
         }
 
