@@ -177,7 +177,7 @@ namespace Link.Kernel.Proxys.Assistant
                 if (this.timer != null)
                 {
                     this.tcpSession.Send(new byte[][] { AssistantChannel.HeartBeatBuffer });
-                    this.timer = new Timer(new TimerCallback(HeartBeat), null, AssistantChannel.HeartBeatSpan, -1);
+                    this.timer.Change(AssistantChannel.HeartBeatSpan, -1);
                 }
             }
         }
