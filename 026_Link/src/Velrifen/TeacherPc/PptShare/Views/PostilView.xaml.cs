@@ -87,6 +87,7 @@ namespace Velrifen.TeacherPc.PptShare.Views
             // Every press starts a new stroke id, and moves are keyed to it until the button is
             // released.
             id = Guid.NewGuid();
+            Mouse.Capture(sender as IInputElement);
             var p = e.GetPosition(inkContentControl);
             // A command is sent only when the local stroke accepted the start, so the receiver
             // never gets a stroke the local ink lacks.
@@ -113,6 +114,7 @@ namespace Velrifen.TeacherPc.PptShare.Views
             // Resetting to the empty id stops moves after release from extending the finished
             // stroke.
             id = Guid.Empty;
+            Mouse.Capture(null);
         }
 
 
