@@ -57,13 +57,13 @@ namespace OfficeUtility.PdfSupport
     public class GhostScript64 : IDisposable
     {
         private const string GSDLL = "gsdll64.dll";
-        private int handle;
+        private IntPtr handle;
 
         [DllImport("kernel32")]
-        private static extern int LoadLibrary(string filename);
+        private static extern IntPtr LoadLibrary(string filename);
 
         [DllImport("kernel32")]
-        private static extern bool FreeLibrary(int handle);
+        private static extern bool FreeLibrary(IntPtr handle);
 
         [DllImport(GSDLL)]
         internal static extern int gsapi_new_instance(out IntPtr pinstance, out IntPtr caller_handle);
@@ -81,7 +81,7 @@ namespace OfficeUtility.PdfSupport
 
         public void Dispose()
         {
-            if (handle != -1)
+            if (handle != new IntPtr(-1))
             {
                 FreeLibrary(handle);
             }
