@@ -20,6 +20,10 @@ namespace OfficeUtility.PdfSupport
         /// to call.
         /// </summary>
         private bool is64BitProcess;
+        /// <summary>
+        /// Ghostscript's gs_error_Quit, returned when the interpreter quits normally.
+        /// </summary>
+        private const int GsErrorQuit = -101;
 
         public GhostScriptConvert(string catalog)
         {
@@ -41,13 +45,14 @@ namespace OfficeUtility.PdfSupport
         /// <returns>以0结尾的字节序列</returns>
         private byte[] StringToAnsiZ(string str)
         {
-            // Each char is cast to a byte, keeping its low 8 bits, and a 0 byte is appended; for
+            // The string is encoded in the system ANSI code page and a 0 byte is appended; for
             // example, "-q" becomes the three bytes 0x2D 0x71 0x00.
-            int len = str.Length;
+            byte[] ansi = System.Text.Encoding.Default.GetBytes(str);
+            int len = ansi.Length;
             byte[] Buf = new byte[len + 1];
             for (int i = 0; i < len; i++)
             {
-                byte ch = (byte)(str[i]);
+                byte ch = ansi[i];
                 Buf[i] = ch;
             }
             Buf[len] = 0;
@@ -72,7 +77,7 @@ namespace OfficeUtility.PdfSupport
         private void Convert(string inputFile, string outputFile, int firstPage, int lastPage, int resolution)
         {
             int ret;
-            IntPtr gsInstancePtr;
+            IntPtr gsInstancePtr = IntPtr.Zero;
 
             string[] gsArgsStr = GetGeneratedArgs(inputFile, outputFile, firstPage, lastPage, resolution);
 
@@ -99,17 +104,21 @@ namespace OfficeUtility.PdfSupport
 
             IntPtr caller_handle = IntPtr.Zero;
 
-            if (is64BitProcess == true)
-            {
-                ret = GhostScript64.gsapi_new_instance(out gsInstancePtr, out caller_handle);
-            }
-            else
-            {
-                ret = GhostScript32.gsapi_new_instance(out gsInstancePtr, out caller_handle);
-            }
-
             try
             {
+                if (is64BitProcess == true)
+                {
+                    ret = GhostScript64.gsapi_new_instance(out gsInstancePtr, out caller_handle);
+                }
+                else
+                {
+                    ret = GhostScript32.gsapi_new_instance(out gsInstancePtr, out caller_handle);
+                }
+                if (ret < 0)
+                {
+                    throw new ExternalException("gsapi_new_instance failed", ret);
+                }
+
                 if (is64BitProcess == true)
                 {
                     ret = GhostScript64.gsapi_init_with_args(gsInstancePtr, argsCnt, argsp);
@@ -118,9 +127,14 @@ namespace OfficeUtility.PdfSupport
                 {
                     ret = GhostScript32.gsapi_init_with_args(gsInstancePtr, argsCnt, argsp);
                 }
+                if (ret < 0 && ret != GsErrorQuit)
+                {
+                    throw new ExternalException("gsapi_init_with_args failed", ret);
+                }
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
@@ -132,15 +146,18 @@ namespace OfficeUtility.PdfSupport
                 }
                 gcargs.Free();
 
-                if (is64BitProcess == true)
+                if (gsInstancePtr != IntPtr.Zero)
                 {
-                    GhostScript64.gsapi_exit(gsInstancePtr);
-                    GhostScript64.gsapi_delete_instance(gsInstancePtr);
-                }
-                else
-                {
-                    GhostScript32.gsapi_exit(gsInstancePtr);
-                    GhostScript32.gsapi_delete_instance(gsInstancePtr);
+                    if (is64BitProcess == true)
+                    {
+                        GhostScript64.gsapi_exit(gsInstancePtr);
+                        GhostScript64.gsapi_delete_instance(gsInstancePtr);
+                    }
+                    else
+                    {
+                        GhostScript32.gsapi_exit(gsInstancePtr);
+                        GhostScript32.gsapi_delete_instance(gsInstancePtr);
+                    }
                 }
             }
         }
