@@ -148,9 +148,12 @@ namespace OfficeUtility
 
                 // PowerPoint is quit only when no presentation is left, so an instance still
                 // holding files keeps running.
-                if (powerApplication != null && powerApplication.IsDisposed == false && powerApplication.Presentations.Count == 0)
+                if (powerApplication != null && powerApplication.IsDisposed == false)
                 {
-                    powerApplication.Quit();
+                    if (powerApplication.Presentations.Count == 0)
+                    {
+                        powerApplication.Quit();
+                    }
                     powerApplication.Dispose();
                 }
             }
@@ -217,6 +220,7 @@ namespace OfficeUtility
                 {
                     key.SetValue("EnableOnload", 0);
                 }
+                key.Close();
             }
         }
     }
