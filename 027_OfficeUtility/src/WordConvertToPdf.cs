@@ -33,10 +33,12 @@ namespace OfficeUtility
 
                 // EnableOnload is set to 0 whenever this version's key exists, with no check of
                 // its current value.
-                Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(string.Format($@"SOFTWARE\Microsoft\Office\{wordApplication.Version}\Word\Security\FileValidation"), true);
-                if (key != null)
+                using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(string.Format($@"SOFTWARE\Microsoft\Office\{wordApplication.Version}\Word\Security\FileValidation"), true))
                 {
-                    key.SetValue("EnableOnload", 0);
+                    if (key != null)
+                    {
+                        key.SetValue("EnableOnload", 0);
+                    }
                 }
 
                 //导出为PDF
