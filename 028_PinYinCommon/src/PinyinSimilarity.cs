@@ -193,7 +193,7 @@ namespace PinYinCommon
                 else if (Regex.Match(strInputWord, @"^[0-9]{1}$").Success)//是阿拉伯数字
                 {
                     // numberString.IndexOf of an Arabic digit is -1, so GetRange throws here. The
-                    // catch then makes the method return an empty string.
+                    // catch then makes the method return the input character.
                     strInputPinyin = numberPinYin.GetRange(numberString.IndexOf(strInputWord), 1)[0];
                     isChangeNeed = true;
                 }
@@ -330,6 +330,7 @@ namespace PinYinCommon
             }
             catch (Exception)
             {
+                strOutput = strInputWord;
             }
             return strOutput;
         }
@@ -377,9 +378,9 @@ namespace PinYinCommon
                                     else
                                         if (strPinyin.IndexOf('N') == 0)
                                         {
-                                            // Replace changes every N, including an N in the
-                                            // final, such as in "NIN".
-                                            result = strPinyin.Replace("N", "L");
+                                            // Only the leading N is changed, so an N in the
+                                            // final, such as in "NIN", stays.
+                                            result = "L" + strPinyin.Substring(1);
                                         }
                                         else
                                         {
@@ -437,13 +438,15 @@ namespace PinYinCommon
             // The result is an index into listPinYin and must be used against the same strSource.
             // It is -1 when nothing fits.
             int result = 0;
+            string strBase = stripTone(strPinyin);
             foreach (var item in listPinYin)
             {
-                if (item.Contains(strPinyin))
+                string itemBase = stripTone(item);
+                if (itemBase.Contains(strBase) && item.Substring(itemBase.Length) == strPinyin.Substring(strBase.Length))
                 {
                     // Requiring a length difference of exactly one limits this to near matches,
                     // such as "JIN" inside "JING", and skips looser containment.
-                    if (strPinyin.Length == item.Length - 1)
+                    if (strBase.Length == itemBase.Length - 1)
                     {
                         return result;
                     }
@@ -451,6 +454,11 @@ namespace PinYinCommon
                 result++;
             }
             return -1;
+        }
+
+        private static string stripTone(string strPinyin)
+        {
+            return strPinyin.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9');
         }
 
     }
