@@ -81,7 +81,7 @@ namespace PptAutomation
                         if (newOpendPresentation != null)
                         {
                             result = new PptStartDescription();
-                            result.FullName = newOpendPresentation.FullName;
+                            result.FullName = fullName;
                             result.SlideCount = newOpendPresentation.Slides.Count;
                             result.Md5 = MD5Encrypt.EncryptFile(result.FullName);
 
@@ -174,8 +174,16 @@ namespace PptAutomation
                 !int.TryParse(text2, out result))
             {
                 powerConvertToImage.Stop();
-                Directory.Delete(text, recursive: true);
-                Directory.CreateDirectory(text);
+                try
+                {
+                    Directory.Delete(text, recursive: true);
+                    Directory.CreateDirectory(text);
+                }
+                catch (System.Exception e)
+                {
+                    OnPptError(false, e.Message);
+                    return;
+                }
                 powerConvertToImage.Start(pptStartDescription.FullName, text, "{0}.jpg", false);
                 try
                 {
