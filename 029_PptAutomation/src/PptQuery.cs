@@ -150,7 +150,19 @@ namespace PptAutomation
                                     {
                                         // Each file is opened read-only without a window only to
                                         // count its slides, and then closed.
-                                        var presentation= TmpPowerPoint.Presentations.Open(item, MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoFalse);
+                                        PowerPoint.Presentation presentation = null;
+                                        try
+                                        {
+                                            presentation = TmpPowerPoint.Presentations.Open(item, MsoTriState.msoTrue, MsoTriState.msoFalse, MsoTriState.msoFalse);
+                                        }
+                                        catch (System.Exception ex)
+                                        {
+                                            PptErrorDescription pptErrorDescription = new PptErrorDescription();
+                                            pptErrorDescription.IsWps = true;
+                                            pptErrorDescription.Msg = ex.Message;
+
+                                            errors.Add(pptErrorDescription);
+                                        }
                                         if (presentation != null)
                                         {
                                             try
