@@ -23,6 +23,8 @@ namespace PptAutomation
 
         private PowerPoint.Presentation currentPresentation;
 
+        private readonly object stateLock = new object();
+
         public override PptStartDescription TryStart(string fullName, string saveCatalog, out int startNumber)
         {
             convertSaveCatalog = saveCatalog;
@@ -132,7 +134,8 @@ namespace PptAutomation
                 {
                     // Closes only instances this class created, because a reused presentation has
                     // no stored application.
-                    currentPresentation.Close();
+                    if (currentPresentation != null)
+                        currentPresentation.Close();
                     currentPowerApplication.Quit();
                 }
             }
@@ -158,39 +161,46 @@ namespace PptAutomation
         protected override void ConvertPPt(object obj)
         {
             PptStartDescription pptStartDescription = obj as PptStartDescription;
-            string text = Path.Combine(convertSaveCatalog, pptStartDescription.Md5);
-            if (!Directory.Exists(text))
+            try
             {
-                Directory.CreateDirectory(text);
-            }
-
-            string[] files = Directory.GetFiles(text, "*.jpg");
-            string text2 = string.Empty;
-            int result = 0;
-            if (files != null && files.Length > 0)
-            {
-                text2 = Path.GetFileNameWithoutExtension(files[0]);
-            }
-
-            if (files == null || files.Length != pptStartDescription.SlideCount || files.Length == 0 || !int.TryParse(text2, out result))
-            {
-                powerConvertToImageByWps.Stop();
-                Directory.Delete(text, recursive: true);
-                Directory.CreateDirectory(text);
-                powerConvertToImageByWps.StartEx(currentPresentation, text, "{0}.jpg", false);
-                try
+                string text = Path.Combine(convertSaveCatalog, pptStartDescription.Md5);
+                if (!Directory.Exists(text))
                 {
-                    currentPresentation.SlideShowWindow.Activate();
+                    Directory.CreateDirectory(text);
                 }
-                catch
+
+                string[] files = Directory.GetFiles(text, "*.jpg");
+                string text2 = string.Empty;
+                int result = 0;
+                if (files != null && files.Length > 0)
                 {
+                    text2 = Path.GetFileNameWithoutExtension(files[0]);
                 }
+
+                if (files == null || files.Length != pptStartDescription.SlideCount || files.Length == 0 || !int.TryParse(text2, out result))
+                {
+                    powerConvertToImageByWps.Stop();
+                    Directory.Delete(text, recursive: true);
+                    Directory.CreateDirectory(text);
+                    powerConvertToImageByWps.StartEx(currentPresentation, text, "{0}.jpg", false);
+                    try
+                    {
+                        currentPresentation.SlideShowWindow.Activate();
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+            catch
+            {
             }
         }
 
         protected override void CheckState(object obj)
         {
-            if (currentPresentation != null)
+            PowerPoint.Presentation presentation = currentPresentation;
+            if (presentation != null)
             {
                 int num = 0;
                 bool flag = false;
@@ -198,7 +208,7 @@ namespace PptAutomation
                 {
                     // Reads the slide from the first show window of the application, not from the
                     // presentation's own window.
-                    num = currentPresentation.Application.SlideShowWindows[1].View.Slide.SlideIndex;
+                    num = presentation.Application.SlideShowWindows[1].View.Slide.SlideIndex;
                 }
                 catch
                 {
@@ -206,7 +216,7 @@ namespace PptAutomation
 
                 try
                 {
-                    if (currentPresentation.Application.SlideShowWindows.Count == 0)
+                    if (presentation.Application.SlideShowWindows.Count == 0)
                     {
                         flag = true;
                     }
@@ -222,14 +232,28 @@ namespace PptAutomation
                     OnSlideSelectionChanged(num);
                 }
 
-                if (flag)
+                bool ended = false;
+                lock (stateLock)
                 {
-                    Stop();
-                    OnSlideShowEnd();
+                    if (currentPresentation != presentation)
+                    {
+                        return;
+                    }
+
+                    if (flag)
+                    {
+                        Stop();
+                        ended = true;
+                    }
+                    else
+                    {
+                        timer = new Timer(CheckState, null, 500, -1);
+                    }
                 }
-                else
+
+                if (ended)
                 {
-                    timer = new Timer(CheckState, null, 500, -1);
+                    OnSlideShowEnd();
                 }
             }
         }
@@ -293,33 +317,36 @@ namespace PptAutomation
         /// </summary>
         public override void Stop()
         {
-            try
+            lock (stateLock)
             {
-                if (currentPresentation != null)
+                try
                 {
-                    currentPresentation.SlideShowWindow.View.Exit();
+                    if (currentPresentation != null)
+                    {
+                        currentPresentation.SlideShowWindow.View.Exit();
 
-                    currentPresentation = null;
+                        currentPresentation = null;
+                    }
                 }
-            }
-            catch (System.Exception ex)
-            {
-            }
-            try
-            {
-                if (currentPowerApplication != null)
+                catch (System.Exception ex)
                 {
-                    currentPowerApplication.Quit();
-                    currentPowerApplication = null;
                 }
-            }
-            catch (System.Exception ex)
-            {
-            }
-            if (timer != null)
-            {
-                timer.Dispose();
-                timer = null;
+                try
+                {
+                    if (currentPowerApplication != null)
+                    {
+                        currentPowerApplication.Quit();
+                        currentPowerApplication = null;
+                    }
+                }
+                catch (System.Exception ex)
+                {
+                }
+                if (timer != null)
+                {
+                    timer.Dispose();
+                    timer = null;
+                }
             }
         }
         #endregion
