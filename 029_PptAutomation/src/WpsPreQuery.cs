@@ -35,18 +35,36 @@ namespace PptAutomation
                     System.Runtime.InteropServices.ComTypes.IBindCtx bindCtx;
                     CreateBindCtx(0, out bindCtx);
                     string displayName;
-                    currentMoniker[0].GetDisplayName(bindCtx, null, out displayName);
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(bindCtx);
+                    try
+                    {
+                        currentMoniker[0].GetDisplayName(bindCtx, null, out displayName);
+                    }
+                    catch (Exception)
+                    {
+                        displayName = null;
+                    }
+                    finally
+                    {
+                        System.Runtime.InteropServices.Marshal.ReleaseComObject(bindCtx);
+                    }
 
                     // The display name must equal fileName exactly. Any difference in case or path
                     // form makes the search fall back to opening the file.
                     if (!string.IsNullOrEmpty(displayName) && displayName == fileName)
                     {
                         object getppTobj = null;
-                        var retValue = rot.GetObject(currentMoniker[0], out getppTobj);
+                        try
+                        {
+                            var retValue = rot.GetObject(currentMoniker[0], out getppTobj);
+                        }
+                        finally
+                        {
+                            System.Runtime.InteropServices.Marshal.ReleaseComObject(currentMoniker[0]);
+                        }
                         // Returns null when the object that is found is not a Presentation.
                         return getppTobj as Presentation;
                     }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(currentMoniker[0]);
                 }
                 return null;
             }
