@@ -75,7 +75,7 @@ namespace ProcessHandle.Helper
             string autoRecoverFilePath = string.Empty;
             try
             {
-                var key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Kingsoft\Office");
+                using (var key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Kingsoft\Office"))
                 if (key != null)
                 {
                     string compareKey = string.Empty;
@@ -94,7 +94,10 @@ namespace ProcessHandle.Helper
                     if (string.IsNullOrEmpty(compareKey) == false)
                     {
                         // A missing subkey throws here and is caught, leaving the path empty.
-                        autoRecoverFilePath = key.OpenSubKey(string.Format(@"{0}\wpp\Application Settings", compareKey)).GetValue("AutoRecoverFilePath") as string;
+                        using (var subKey = key.OpenSubKey(string.Format(@"{0}\wpp\Application Settings", compareKey)))
+                        {
+                            autoRecoverFilePath = subKey.GetValue("AutoRecoverFilePath") as string;
+                        }
                     }
                 }
             }
