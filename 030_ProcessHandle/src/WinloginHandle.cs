@@ -132,6 +132,10 @@ namespace ProcessHandle
                         catch
                         {
                         }
+                        finally
+                        {
+                            process.Dispose();
+                        }
                     }
                 }
                 catch
