@@ -45,10 +45,16 @@ namespace ResourceBrowser.Views
         /// is used.
         /// </summary>
         Point startPoint;
+        private bool isLeftButtonDown;
         private void contentGrid_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             Point clickPoint = e.GetPosition(contentGrid);
             contentImage.ReleaseMouseCapture();
+            if (!isLeftButtonDown)
+            {
+                return;
+            }
+            isLeftButtonDown = false;
             // A positive difference is a drag to the right and goes to the previous item, a
             // negative one goes to the next, and zero does nothing.
             var x = clickPoint.X - startPoint.X;
@@ -77,6 +83,7 @@ namespace ResourceBrowser.Views
         private void contentGrid_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             startPoint = e.GetPosition(contentGrid);
+            isLeftButtonDown = true;
             // Capture keeps the button-up event coming to the image, so it bubbles to contentGrid
             // even when the pointer is released outside the grid.
             contentImage.CaptureMouse();
