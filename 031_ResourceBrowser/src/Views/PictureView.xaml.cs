@@ -37,9 +37,9 @@ namespace ResourceBrowser.Views
             img.ManipulationStarting += img_ManipulationStarting;
             img.ManipulationDelta += img_ManipulationDelta;
             img.ManipulationCompleted += img_ManipulationCompleted;
-            // A display settings change resets the image transform to identity through the handler
-            // below.
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+            // While loaded, a display settings change resets the image transform to identity through
+            // the handler below.
+            Unloaded += PictureView_Unloaded;
             // Built after InitializeComponent so the named elements it receives already exist.
             PictureProcess = new PictureProcessing(img, scrollViewer, content);
         }
@@ -54,6 +54,8 @@ namespace ResourceBrowser.Views
 
         private void PictureView_Loaded(object sender, RoutedEventArgs e)
         {
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
             if (!isLoad)
             {
                 isLoad = true;
@@ -67,6 +69,11 @@ namespace ResourceBrowser.Views
                     img.Source = null;
                 }
             }
+        }
+
+        private void PictureView_Unloaded(object sender, RoutedEventArgs e)
+        {
+            Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         #region IBaseView 接口
@@ -160,8 +167,9 @@ namespace ResourceBrowser.Views
 
         private void img_ManipulationStarting(object sender, ManipulationStartingEventArgs e)
         {
-            // Manipulation coordinates are reported relative to img itself.
-            e.ManipulationContainer = img;
+            // Manipulation coordinates are reported relative to scrollViewer, which the image's
+            // render transform does not move.
+            e.ManipulationContainer = scrollViewer;
             e.Mode = ManipulationModes.All;
         }
 
