@@ -32,7 +32,8 @@ namespace ResourceBrowser.Views
             textBlock.ManipulationStarting += textBlock_ManipulationStarting;
             textBlock.ManipulationDelta += textBlock_ManipulationDelta;
             textBlock.ManipulationCompleted += textBlock_ManipulationCompleted;
-            Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+            Loaded += (s, e) => { Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged; Microsoft.Win32.SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged; };
+            Unloaded += (s, e) => Microsoft.Win32.SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
         }
 
         void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
@@ -196,7 +197,7 @@ namespace ResourceBrowser.Views
         {
             // Paging needs either a move over a third of the viewer width or a block that already
             // fails the horizontal pageTurn check. Then the left edge (going back) or the point at
-            // ActualWidth times M11 (going forward) must map strictly inside the viewer
+            // ActualWidth (going forward) must map strictly inside the viewer
             // horizontally. Example: in a 900-wide viewer, a 301 move passes the distance test.
             var flag = false;
 
@@ -215,7 +216,7 @@ namespace ResourceBrowser.Views
             {
                 if (-x > scrollViewer.ActualWidth / 3 || !CanTranslate(matrixTransform.Matrix, 0, 0, true))
                 {
-                    var point = textBlock.TranslatePoint(new Point(textBlock.ActualWidth * matrixTransform.Matrix.M11, 0), scrollViewer);                    
+                    var point = textBlock.TranslatePoint(new Point(textBlock.ActualWidth, 0), scrollViewer);                    
                     if (point.X > 0 && point.X < scrollViewer.ActualWidth)
                     {
                         flag = true;
