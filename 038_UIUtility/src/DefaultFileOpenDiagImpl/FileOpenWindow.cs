@@ -102,7 +102,17 @@ namespace UIUtility.DefaultFileOpenDiagImpl
                     string fileName = dialog.FileName;
                     // Overwrites an existing target. Result is set and the window closed only
                     // after the copy returns, so a failing copy leaves the dialog open.
-                    System.IO.File.Copy(this.SrcFileName, fileName, true);
+                    try
+                    {
+                        System.IO.File.Copy(this.SrcFileName, fileName, true);
+                    }
+                    catch (Exception ex)
+                    {
+                        if (!(ex is IOException) && !(ex is UnauthorizedAccessException))
+                            throw;
+                        LogMgr.Instance.LogException(ex, "1.0.0.0");
+                        return;
+                    }
                     
                     this.Result = FileOpenResult.SaveAs;
                     this.Close();
