@@ -101,7 +101,7 @@ namespace UpgradeDownloadCommon.MyUtility
                     }
 
                     bool hasTemp = false;
-                    updateCallback.OnMax(filemodel.Files.Count);
+                    updateCallback.OnMax(remoteList.Count);
                     updateCallback.Report(0);
                     //筛选出真正需要下载的文件
                     for (int i = 0; i < remoteList.Count;)
@@ -176,6 +176,7 @@ namespace UpgradeDownloadCommon.MyUtility
                             }
                             catch (Exception ex)
                             {
+                                innerException = ex;
                                 nReTryCount++;
                                 hasException = false;
                             }
@@ -247,7 +248,7 @@ namespace UpgradeDownloadCommon.MyUtility
                             i++;
                         }
                     }
-                    if (fileConfigsInCatalog.Count > 0)
+                    if (fileConfigsInCatalog.Count > 0 && isLocalFile)
                     {
                         MoveFile(fileConfigsInCatalog, null, downloadFullCatalog, installFullCatalog, updateCallback, backgroundWorker);
                     }
