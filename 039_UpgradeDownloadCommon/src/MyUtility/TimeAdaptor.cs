@@ -92,14 +92,16 @@ namespace UpgradeDownloadCommon.MyUtility
             request.ContentLength = 0;
             request.Timeout = 5*1000;
             request.CookieContainer = new CookieContainer();
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            string responseContent = null;
-            Stream stream = response.GetResponseStream();
-            StreamReader sr = new StreamReader(stream, Encoding.UTF8);
-            responseContent = sr.ReadToEnd();
-            sr.Close();
-            stream.Close();
-            return responseContent;
+            using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+            using (Stream stream = response.GetResponseStream())
+            using (StreamReader sr = new StreamReader(stream, Encoding.UTF8))
+            {
+                string responseContent = null;
+                responseContent = sr.ReadToEnd();
+                sr.Close();
+                stream.Close();
+                return responseContent;
+            }
         }
 
         /// <summary>
