@@ -46,9 +46,9 @@ namespace WpfUtility.PictureProcess
             // Only the first term is divided by dpiScale; the image size term is already divided
             // inside GetCurrentStateImage*.
             TopLineOffset = imageLeftTopPoint.Y / dpiScale;
-            BottomLineOffset = imageLeftTopPoint.Y + GetCurrentStateImageHeight(matrix, angle) - ScrollViewer.ActualHeight / dpiScale;
+            BottomLineOffset = imageLeftTopPoint.Y / dpiScale + GetCurrentStateImageHeight(matrix, angle) - ScrollViewer.ActualHeight / dpiScale;
             LeftLineOffset = imageLeftTopPoint.X / dpiScale;
-            RightLineOffset = imageLeftTopPoint.X + GetCurrentStateImageWidth(matrix, angle) - ScrollViewer.ActualWidth / dpiScale;
+            RightLineOffset = imageLeftTopPoint.X / dpiScale + GetCurrentStateImageWidth(matrix, angle) - ScrollViewer.ActualWidth / dpiScale;
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace WpfUtility.PictureProcess
             else
             {
                 double currentScale = GetCurrentScale(matrix, angle);
-                if (currentScale / scale < 1 * originScale)
+                if (currentScale * scale < 1 * originScale)
                 {
                     return false;
                 }
