@@ -440,7 +440,7 @@ namespace WpfUtility.PictureProcess
             else if (pictureModel.DeltaX < 0)
             {
                 System.Windows.Media.Matrix matrix = Image.RenderTransform.Value;
-                if (calculateBoundary.GetCurrentScale(matrix, angle) < 1 * originScale)
+                if (calculateBoundary.GetCurrentScale(matrix, angle) <= 1 * originScale)
                 {
                     return;
                 }
