@@ -39,6 +39,16 @@ namespace LinkShare.Tests
         }
 
         [Fact]
+        public void PackerKeepsTheNextFrameAfterALostFinalPacket()
+        {
+            var packer = new StudentVideoPacker();
+            packer.Add(Package(0, 0, 2, 1));
+            // the final packet of frame 0 is lost
+            Assert.Null(packer.Add(Package(1, 0, 2, 10)));
+            Assert.Equal(new byte[] { 10, 11 }, packer.Add(Package(1, 1, 2, 11)));
+        }
+
+        [Fact]
         public void JpegReceiverHandsWholeFramesToTheView()
         {
             var receiver = new StudentReceiverJpg();
