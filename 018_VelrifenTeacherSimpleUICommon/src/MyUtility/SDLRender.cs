@@ -118,9 +118,9 @@ namespace Velrifen.TeacherSimple.UICommon.MyUtility
                 }
                 if (this.screen != IntPtr.Zero)
                 {
-                    SDL.SDL_DestroyWindow(this.screen);
                     SDL.SDL_RaiseWindow(this.screen);
                     SDL.SDL_RestoreWindow(this.screen);
+                    SDL.SDL_DestroyWindow(this.screen);
                 }
                 this.screen = SDL.SDL_CreateWindowFrom(intPtr);
                 SDL.SDL_ShowWindow(screen);
@@ -172,9 +172,9 @@ namespace Velrifen.TeacherSimple.UICommon.MyUtility
                 }
                 if (this.screen != IntPtr.Zero)
                 {
-                    SDL.SDL_DestroyWindow(this.screen);
                     SDL.SDL_RaiseWindow(this.screen);
                     SDL.SDL_RestoreWindow(this.screen);
+                    SDL.SDL_DestroyWindow(this.screen);
                     this.screen = IntPtr.Zero;
                 }
                 return 0;
