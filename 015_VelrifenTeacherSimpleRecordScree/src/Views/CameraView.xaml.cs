@@ -240,9 +240,9 @@ namespace Velrifen.TeacherSimple.RecordScreen.Views
                 }
                 if (screen != IntPtr.Zero)
                 {
-                    SDL.SDL_DestroyWindow(screen);
                     SDL.SDL_RaiseWindow(screen);
                     SDL.SDL_RestoreWindow(screen);               
+                    SDL.SDL_DestroyWindow(screen);
                 }
 
                 //创建SDL Window
@@ -313,9 +313,9 @@ namespace Velrifen.TeacherSimple.RecordScreen.Views
                 }
                 if (screen != IntPtr.Zero)
                 {
-                    SDL.SDL_DestroyWindow(screen);
                     SDL.SDL_RaiseWindow(screen);
                     SDL.SDL_RestoreWindow(screen);                    
+                    SDL.SDL_DestroyWindow(screen);
 
                     screen = IntPtr.Zero;
                 }
