@@ -40,5 +40,30 @@ namespace ProcessHandle.Tests
             Assert.All(names, n => Assert.Equal(0xFF, File.ReadAllBytes(Path.Combine(outDir, n))[0]));
             Directory.Delete(dir, true);
         }
+
+        /// <summary>
+        /// A page of a PDF in a folder with a Chinese name is rendered into that folder.
+        /// </summary>
+        [Fact]
+        public void PageInAFolderWithAChineseNameIsRendered()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "\u8bfe\u4ef6");
+            Directory.CreateDirectory(dir);
+            string pdf = Path.Combine(dir, "one.pdf");
+            using (var stream = new FileStream(pdf, FileMode.Create))
+            {
+                var document = new Document();
+                PdfWriter.GetInstance(document, stream);
+                document.Open();
+                document.Add(new Paragraph("page 1"));
+                document.Close();
+            }
+
+            string jpg = Path.Combine(dir, "p1.jpg");
+            new OfficeUtility.PdfSupport.GhostScriptConvert(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "x64")).ConvertPDF2Image(pdf, jpg, 1, 20);
+
+            Assert.True(File.Exists(jpg));
+            Directory.Delete(Path.GetDirectoryName(dir), true);
+        }
     }
 }
