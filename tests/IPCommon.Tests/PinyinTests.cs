@@ -29,6 +29,14 @@ namespace IPCommon.Tests
         }
 
         [Fact]
+        public void NearHomophonesBecomeTheCommandCharacters()
+        {
+            var similarity = new PinyinSimilarity(true, "加减");
+            // 宁 (ning2) is taken for 零 (ling2) by the fuzzy initial, and 假 (jia3) for 减 (jian3) by the near match.
+            Assert.Equal("零减", similarity.ChangeOurWordsWithPinyin("宁假"));
+        }
+
+        [Fact]
         public void SchoolSearchCodesAreToneLessReadingsAndTheirInitials()
         {
             Assert.Equal("beijingdi1zhongxuelv", Utility.PinYinHelper.PinYinHelper.GetPinyin("北京第1中学绿"));
