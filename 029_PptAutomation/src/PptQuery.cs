@@ -291,8 +291,16 @@ namespace PptAutomation
                     CreateBindCtx(0, out bindCtx);
                     string displayName;
                     // Each bind context is released at once, so one is not leaked per entry.
-                    currentMoniker[0].GetDisplayName(bindCtx, null, out displayName);
+                    try
+                    {
+                        currentMoniker[0].GetDisplayName(bindCtx, null, out displayName);
+                    }
+                    catch (System.Exception)
+                    {
+                        displayName = null;
+                    }
                     System.Runtime.InteropServices.Marshal.ReleaseComObject(bindCtx);
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(currentMoniker[0]);
 
                     if (!string.IsNullOrEmpty(displayName))
                     {
