@@ -198,9 +198,9 @@ namespace Velrifen.TeacherSimple.LinkGuide.Views
                 }
                 if (string.IsNullOrEmpty(ro.WifiPassword))
                 {
-                    // This default is nine digits, so it passes both the 8-64 length rule and the
-                    // letters-and-digits pattern on WifiPassword.
-                    ro.WifiPassword = "123456789";
+                    // The default is nine random digits and capitals, so it passes both the 8-64
+                    // length rule and the letters-and-digits pattern on WifiPassword.
+                    ro.WifiPassword = wifiShare.GetRandomString(9);
                 }
                 this.WifiName = ro.WifiName;
                 this.WifiPassword = ro.WifiPassword;
