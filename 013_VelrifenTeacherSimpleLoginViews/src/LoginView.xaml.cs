@@ -63,6 +63,7 @@ namespace Velrifen.TeacherSimple.Login.Views
 
             // Interval is set in StartScanLoop; the timer stays stopped until then.
             sacnTimer = new Timer();
+            sacnTimer.AutoReset = false;
             sacnTimer.Elapsed += sacnTimer_Elapsed;
         }
 
@@ -316,13 +317,12 @@ namespace Velrifen.TeacherSimple.Login.Views
         Timer sacnTimer;
 
         /// <summary>
-        /// Timer callback runs on a pool thread; Enabled is cleared first so polls never overlap,
-        /// and UI state is read and written through Dispatcher.Invoke.
+        /// Timer callback runs on a pool thread; AutoReset is off so polls never overlap, and UI
+        /// state is read and written through Dispatcher.Invoke.
         /// </summary>
         private void sacnTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             sacnTimer.Enabled = false;
-            sacnTimer.Interval = 3000;
             bool logined = false;
             Dispatcher.Invoke(new Action(()=> { logined = ViewModel.LoginStatus.Logined; }));
             string error = null;
@@ -380,6 +380,7 @@ namespace Velrifen.TeacherSimple.Login.Views
                 }
                 else
                 {
+                    sacnTimer.Interval = 3000;
                     sacnTimer.Enabled = true;
                 }
             }));
