@@ -38,6 +38,7 @@ namespace Velrifen.TeacherSimple.Launcher.Views
             qrcodeAdaptor = new QrcodeAdaptor(netOption.AdaptHttpUrl);
             classBrandAdaptor = new ClassBrandAdaptor(netOption.AdaptHttpUrl);
             sacnTimer = new Timer();
+            sacnTimer.AutoReset = false;
             sacnTimer.Elapsed += sacnTimer_Elapsed;
         }
 
@@ -173,7 +174,6 @@ namespace Velrifen.TeacherSimple.Launcher.Views
         private void sacnTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             sacnTimer.Enabled = false;
-            sacnTimer.Interval = 3000;
             string error = null;
 
             if (!qrCodeRegistered)
@@ -255,8 +255,9 @@ namespace Velrifen.TeacherSimple.Launcher.Views
                     {
                         this.StopScanLoop();
                     }
-                    else
+                    else if (this.ViewModel.IsScanLoop)
                     {
+                        sacnTimer.Interval = 3000;
                         sacnTimer.Enabled = true;
                     }
                 })); 
