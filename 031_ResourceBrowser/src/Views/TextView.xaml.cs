@@ -172,10 +172,10 @@ namespace ResourceBrowser.Views
             var x = p.X - mouseXY.X;
             var y = p.Y - mouseXY.Y;
 
-            // Both axes must exceed the system minimum drag distance. mouseXY only advances when a
+            // Either axis must exceed the system minimum drag distance. mouseXY only advances when a
             // step is applied, so a small or rejected move carries over and is retried with the
             // larger offset on the next event.
-            if (Math.Abs(x) > SystemParameters.MinimumHorizontalDragDistance && Math.Abs(y) > SystemParameters.MinimumHorizontalDragDistance && mouseDown)
+            if ((Math.Abs(x) > SystemParameters.MinimumHorizontalDragDistance || Math.Abs(y) > SystemParameters.MinimumVerticalDragDistance) && mouseDown)
             {
                 var currentMatrix = matrixTransform.Matrix;
                 if (CanTranslate(currentMatrix, x, y))
