@@ -139,7 +139,8 @@ namespace ResourceBrowser.Views
         {
             textBlock.ReleaseMouseCapture();
             var clickPoint = e.GetPosition(contentGrid);
-            var x = clickPoint.X - startPoint.X;
+            // A release without a press on the text (mouseDown false) turns no page.
+            var x = mouseDown ? clickPoint.X - startPoint.X : 0;
 
             if (x > 0)
             {
