@@ -191,7 +191,8 @@ namespace ResourceBrowser.Views
         private void content_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             var mp = Mouse.GetPosition(scrollViewer);
-            var x = mp.X - startPoint.X;
+            // A release without a press on the picture (no capture) turns no page.
+            var x = img.IsMouseCaptured ? mp.X - startPoint.X : 0;
             if (img.IsMouseCaptured) img.ReleaseMouseCapture();
             if (PictureProcess.TurnPage(x))
             {
