@@ -72,8 +72,17 @@ namespace Velrifen.TeacherSimple.UIImpliment.Controls
                 if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     string filename = saveFileDialog.FileName;
-                    // The third argument lets an existing file at the chosen path be replaced.
-                    File.Copy(SrcFileName, filename, true);
+                    // The third argument lets an existing file at the chosen path be replaced. A
+                    // failing copy is logged and leaves this window open.
+                    try
+                    {
+                        File.Copy(SrcFileName, filename, true);
+                    }
+                    catch (Exception exp) when (exp is IOException || exp is UnauthorizedAccessException)
+                    {
+                        LogMgr.Instance.LogException(exp);
+                        return;
+                    }
                     Result = FileOpenResult.SaveAs;
                     this.Close();
                 }
