@@ -252,7 +252,7 @@ namespace Link.Kernel.Proxys.Assistant
                 // Re-arms only while started, so a Stop during the sweep ends the cycle.
                 if (this.isStarted)
                 {
-                    this.checkTimer = new Timer(Check, null, CheckSpan, Timeout.Infinite);
+                    this.checkTimer.Change(CheckSpan, Timeout.Infinite);
                 }
             }
         }
