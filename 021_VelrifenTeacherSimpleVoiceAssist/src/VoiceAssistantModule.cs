@@ -660,7 +660,15 @@ namespace Velrifen.TeacherSimple.VoiceAssistant
                 host.Description.Behaviors.Add(serviceBehavior);
                 // Open throws if the port is taken or the URL is not reserved. StartHttp turns
                 // that into a false return.
-                host.Open();
+                try
+                {
+                    host.Open();
+                }
+                catch
+                {
+                    host.Abort();
+                    throw;
+                }
             }
 
 
