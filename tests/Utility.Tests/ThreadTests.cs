@@ -34,6 +34,21 @@ namespace Utility.Tests
         }
 
         [Fact]
+        public void AsyncCmdWhoseActionThrowsIgnoresLaterReplies()
+        {
+            var manager = new AsyncManager<int>();
+            var failing = new AsyncCmd<int>(() => { throw new InvalidOperationException(); }, manager, x => true, 100);
+            failing.Start();
+            manager.Receive(7);
+            Assert.Equal(AsyncResultTypes.RequestError, failing.AsyncResult);
+
+            var failingEx = new AsyncCmdEx<int>(() => { throw new InvalidOperationException(); }, manager, x => true, 100, 100);
+            failingEx.Start();
+            manager.Receive(7);
+            Assert.Equal(AsyncResultTypes.RequestError, failingEx.AsyncResult);
+        }
+
+        [Fact]
         public void MessagePoolHandsItemsOnInOrderAndStops()
         {
             var pool = new MessagePool<int>();
