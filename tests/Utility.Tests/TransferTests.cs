@@ -52,6 +52,26 @@ namespace Utility.Tests
             Assert.Equal("disconnected", clientSide.Next());
         }
 
+        class ThrowingObserver : Observer, ITcpObserver
+        {
+            void ITcpObserver.OnConnected(TcpSession tcpSession) { throw new InvalidOperationException(); }
+        }
+
+        [Fact]
+        public void ServerClosesASessionWhoseConnectHandlerThrows()
+        {
+            var serverSide = new ThrowingObserver();
+            var server = new TcpServer("127.0.0.1", 0, serverSide, new DefaultResolver(), new DefaultPacker());
+            Assert.True(server.Start());
+            var clientSide = new Observer();
+            var client = new Utility.Transfer.TcpClient("127.0.0.1", server.LocalPort, clientSide, new DefaultResolver(), new DefaultPacker());
+            Assert.True(client.Start());
+            Assert.Equal("connected", clientSide.Next());
+            Assert.Equal("disconnected", serverSide.Next());
+            Assert.Equal("disconnected", clientSide.Next());
+            server.Stop();
+        }
+
         [Fact]
         public void ServerJoinsSplitFramesAndSplitsJoinedOnes()
         {
