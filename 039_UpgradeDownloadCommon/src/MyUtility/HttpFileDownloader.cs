@@ -73,6 +73,11 @@ namespace UpgradeDownloadCommon.MyUtility
             catch (Exception ex)
             {
             }
+            finally
+            {
+                if (stream != null)
+                    stream.Close();
+            }
             return bytes;
 
         }
@@ -164,6 +169,11 @@ namespace UpgradeDownloadCommon.MyUtility
             }
             catch (Exception ex)
             {
+            }
+            finally
+            {
+                if (stream != null)
+                    stream.Close();
             }
             return bool_value;
 
