@@ -171,6 +171,8 @@ namespace Velrifen.TeacherSimple.Launcher.Views
             }
             finally
             {
+                if (response != null)
+                    response.Close();
                 Application.Current.Dispatcher.Invoke(new Action(() =>
                 {
                     this.ViewModel.IsDownloading = false;
