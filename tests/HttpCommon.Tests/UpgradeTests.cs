@@ -103,6 +103,25 @@ namespace HttpCommon.Tests
         }
 
         [Fact]
+        public void GoKeepsDownloadedDataFilesInTheInstallCatalog()
+        {
+            byte[] app = Encoding.UTF8.GetBytes("app"), data = Encoding.UTF8.GetBytes("data");
+            Publish(Tuple.Create("", "app.exe", app), Tuple.Create("data", "d.dat", data));
+            server.Files["/version.json"] = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new VersionModel { Version = "2", ServerFileListName = "files.json", ServerUpdateListName = "update.json", PackageVersion = 2 }));
+            server.Files["/update.json"] = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new FileModel { Catalog = "pkg", Files = new System.Collections.Generic.List<FileConfig>() }));
+            string exe = Path.Combine(root, "exe");
+            Directory.CreateDirectory(exe);
+            var cb = new Callback();
+
+            Assert.False(new FileUpdater(new TimeAdaptor()).Go("version.json", false, false, exe, Path.Combine(root, "down"), Path.Combine(root, "install"),
+                "app.exe", "data", new HttpFileDownloader(cb), cb, new BackgroundWorker { WorkerSupportsCancellation = true }));
+
+            Assert.Null(cb.Error);
+            Assert.Equal(data, File.ReadAllBytes(Path.Combine(root, "install", "data", "d.dat")));
+            Assert.Equal(app, File.ReadAllBytes(Path.Combine(root, "install", "app.exe")));
+        }
+
+        [Fact]
         public void GoReportsAnErrorWhenAZipIsMissing()
         {
             Publish(Tuple.Create("", "app.exe", new byte[] { 1, 2, 3 }));
