@@ -75,8 +75,9 @@ namespace Velrifen.TeacherSimple.Homework.Views
             // earlier run counts as ready.
             if (status == DownLoadStatuses.IsDownCompleted || status == DownLoadStatuses.IsExist)
             {
-                // The downloader reports from its own context, so thumbImages and the view model
-                // are only touched on the UI dispatcher.
+                // The downloader reports from its own context, so the view model is only touched
+                // on the UI dispatcher; thumbImages is locked because GetHomeworkBegin fills it on
+                // the worker thread.
                 System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                 {
                     lock (thumbImages)
@@ -95,8 +96,8 @@ namespace Velrifen.TeacherSimple.Homework.Views
         }
 
         /// <summary>
-        /// Set on unload and polled by GetHomeworkBegin's queuing loops so they stop adding
-        /// downloads once the view is gone.
+        /// Set on unload, cleared on load, and polled by GetHomeworkBegin's queuing loops so they
+        /// stop adding downloads once the view is gone.
         /// </summary>
         bool closed = false;
 

@@ -91,6 +91,15 @@ namespace SDL2
             return IntPtr.Zero;
         }
 
+        public static int SDL_QueryTexture(IntPtr texture, out uint format, out int access, out int w, out int h)
+        {
+            format = 0;
+            access = 0;
+            w = 0;
+            h = 0;
+            return texture == IntPtr.Zero ? -1 : 0;
+        }
+
         public static void SDL_DestroyTexture(IntPtr texture)
         {
         }

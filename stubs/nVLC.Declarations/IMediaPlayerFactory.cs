@@ -1,7 +1,9 @@
 // Stand-in for nVLC's Declarations.IMediaPlayerFactory (makes players and media over libvlc).
+using System;
+
 namespace Declarations
 {
-    public interface IMediaPlayerFactory
+    public interface IMediaPlayerFactory : IDisposable
     {
         T CreatePlayer<T>();
 

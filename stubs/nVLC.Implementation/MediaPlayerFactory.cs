@@ -24,6 +24,10 @@ namespace Implementation
         {
             return (T)(object)new MediaFromFile(input);
         }
+
+        public void Dispose()
+        {
+        }
     }
 
     internal class VideoPlayer : IVideoPlayer, IEventBroker
@@ -61,6 +65,10 @@ namespace Implementation
         {
         }
 
+        public void Dispose()
+        {
+        }
+
         public event EventHandler<MediaPlayerPositionChanged> PlayerPositionChanged;
 
         public event EventHandler<MediaPlayerTimeChanged> TimeChanged;
@@ -85,6 +93,10 @@ namespace Implementation
         }
 
         public void Parse(bool aSync)
+        {
+        }
+
+        public void Dispose()
         {
         }
 

@@ -118,6 +118,19 @@ namespace Launcher.Tests
         }
 
         [Fact]
+        public void ALookupStoppedBeforeItEndsChangesNothing()
+        {
+            BindOnServer(201, 101);
+            var binding = new ClassBindingModel { ClassID = 201, BrandDeviceID = RegisterCode };
+            manager.Start(binding);
+            manager.Stop();
+
+            Assert.False(raised.WaitOne(3000), "event after Stop");
+            Assert.Same(binding, manager.ClassBinding);
+            Assert.Null(manager.ErrorInfo);
+        }
+
+        [Fact]
         public void ImTextMessageBecomesANotice()
         {
             manager.ClassBinding = new ClassBindingModel { ClassID = 201, DeviceID = 5 };

@@ -197,7 +197,7 @@ namespace Utility.Transfer
             TcpSession item = null;
             try
             {
-                // After Stop closes the listener, EndAccept throws. The empty catch absorbs that,
+                // After Stop closes the listener, EndAccept throws. The catch absorbs that,
                 // and started is false, so no new accept is issued.
                 var socket = session.Client.EndAccept(ar);
 

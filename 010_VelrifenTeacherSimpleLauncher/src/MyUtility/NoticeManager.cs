@@ -181,7 +181,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
         /// </summary>
         private void Worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (!e.Cancelled && !((BackgroundWorker)sender).CancellationPending)
+            if (!e.Cancelled && sender == worker)
             {
                 var args = e.Result as Tuple<ClassImUserModel, bool, string>;
                 var result = args.Item1;
@@ -303,8 +303,12 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
                 }
             }
             // Clearing the field marks that no lookup is running, so Stop does not cancel a worker
-            // that has already finished.
-            worker = null;
+            // that has already finished. A lookup started meanwhile (by a Stop and Start from an
+            // event above) keeps its field.
+            if (worker == sender)
+            {
+                worker = null;
+            }
 
         }
 
@@ -438,6 +442,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
             if (worker!=null)
             {
                 worker.CancelAsync();
+                worker = null;
             }
             lock (easeLock)
             {

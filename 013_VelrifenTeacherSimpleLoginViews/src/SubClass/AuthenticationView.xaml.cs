@@ -102,10 +102,10 @@ namespace Velrifen.TeacherSimple.Login.Views.SubClass
 
         private void sacnTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            // Disabling the timer first keeps ticks from overlapping while network calls run; it
-            // is re-enabled at the end only if the loop should go on.
+            // AutoReset is off, so ticks do not overlap while network calls run; the 3000 ms
+            // interval is set and the timer re-enabled at the end only if the loop should go on
+            // (setting Interval here would already re-arm the timer).
             this.sacnTimer.Enabled = false;
-            this.sacnTimer.Interval = 3000;
 
             string error = null;
 
@@ -198,6 +198,7 @@ namespace Velrifen.TeacherSimple.Login.Views.SubClass
                     if (!this.ViewModel.IsScanLoop)
                         return;
 
+                    this.sacnTimer.Interval = 3000;
                     this.sacnTimer.Enabled = true;
                 }));
             }

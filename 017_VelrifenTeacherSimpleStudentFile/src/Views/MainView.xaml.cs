@@ -486,7 +486,6 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
                 this.voicePools.Stop(1000);
                 eventAggregator.GetEvent<VoiceLocalRecognitionEvent>().Unsubscribe(OnLoaclVoice);
                 eventAggregator.GetEvent<VoiceRecognitionEvent>().Unsubscribe(OnVoiceRecognitionEvent);
-                eventAggregator.GetEvent<VoiceLocalRecognitionEvent>().Unsubscribe(OnLoaclVoice);
                 classBrandAdaptor.Stop();
                 studentAdaptor.Stop();
                 fileDownloader.Stop();
@@ -1204,7 +1203,7 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
             var students = info.Item2;
             var teachers = info.Item3;
             var voiceAssistant = info.Item4;
-            rankTime = DateTime.Now.Date;
+            rankTime = DateTime.Now;
             if (teachers == null)
             {
                 teachers = TinyMapper.Map<List<TeacherInfo>>(classAdaptor.GetTeacherList(classID));

@@ -78,6 +78,11 @@ namespace Velrifen.TeacherSimple.VideoPlayer.Views
 
         //如果有节目停止播放,不需要其它进程再进行停止操作
         bool isStopping = false;
+
+        /// <summary>
+        /// The player's last asynchronous stop, which Release waits for before disposing.
+        /// </summary>
+        Task stopTask = Task.FromResult(0);
         #endregion
         public TelevisionView()
         {
@@ -275,7 +280,7 @@ namespace Velrifen.TeacherSimple.VideoPlayer.Views
                     {
                         m_media.Events.DurationChanged -= Events_DurationChanged;
                         m_media.Events.StateChanged -= Events_StateChanged;
-                        DisposeNative(m_media);
+                        m_media.Dispose();
                     }
                     if (mediaModel.IsFile)
                     {
@@ -333,7 +338,7 @@ namespace Velrifen.TeacherSimple.VideoPlayer.Views
                     if (ViewModel.IsPlayed)
                     {
                         isStopping = true;
-                        Task.Factory.StartNew(() =>
+                        stopTask = Task.Factory.StartNew(() =>
                         {
                             if (m_player != null)
                             {
@@ -378,21 +383,14 @@ namespace Velrifen.TeacherSimple.VideoPlayer.Views
             }
             this.dispatcherTimer.Stop();
             this.handleDispatcherTimer.Stop();
-            DisposeNative(m_player);
-            m_player = null;
-            DisposeNative(m_media);
-            m_media = null;
-            DisposeNative(m_factory);
-            m_factory = null;
-        }
-
-        private static void DisposeNative(object target)
-        {
-            IDisposable disposable = target as IDisposable;
-            if (disposable != null)
+            // The native objects are disposed only after a stop begun by Clear has ended.
+            stopTask.ContinueWith(t =>
             {
-                disposable.Dispose();
-            }
+                m_player.Dispose();
+                if (m_media != null)
+                    m_media.Dispose();
+                m_factory.Dispose();
+            });
         }
 
         private void MinButton_Click(object sender, RoutedEventArgs e)

@@ -36,11 +36,6 @@ namespace Link.CameraShare.MyUtility
                     {
                         if (package.FrameIndex == currentFrameIndex)
                             currentFrameIndex++;
-                        if (package.PackageIndex != packages.Count)
-                        {
-                            packages.Clear();
-                            lastLenght = 0;
-                        }
                     }
                     // A packet is used only if it is the next in sequence. A duplicate or
                     // out-of-order packet is ignored.

@@ -152,8 +152,8 @@ namespace Link.CameraShare.Views
 
                 sdlrenderer = SDL2.SDL.SDL_CreateRenderer(screen, -1, SDL2.SDL.SDL_RendererFlags.SDL_RENDERER_ACCELERATED);
 
-                // Streaming YV12 texture sized to the first frame; each later frame updates it
-                // through a rect of that frame's own size.
+                // Streaming YV12 texture sized to the first frame; SDL_Display makes it again for
+                // a frame of another size.
                 sdltexture = SDL2.SDL.SDL_CreateTexture(sdlrenderer, SDL2.SDL.SDL_PIXELFORMAT_YV12, (int)SDL2.SDL.SDL_TextureAccess.SDL_TEXTUREACCESS_STREAMING, width, height);
 
                 return 0;

@@ -43,8 +43,8 @@ namespace WpfUtility.PictureProcess
         public void CalculateImageOffset(System.Windows.Media.Matrix matrix, int angle)
         {
             Point imageLeftTopPoint = GetImageLeftTopPoint(matrix, ScrollViewer, angle);
-            // Only the first term is divided by dpiScale; the image size term is already divided
-            // inside GetCurrentStateImage*.
+            // The corner and viewer terms are divided by dpiScale; the image size term is already
+            // divided inside GetCurrentStateImage*.
             TopLineOffset = imageLeftTopPoint.Y / dpiScale;
             BottomLineOffset = imageLeftTopPoint.Y / dpiScale + GetCurrentStateImageHeight(matrix, angle) - ScrollViewer.ActualHeight / dpiScale;
             LeftLineOffset = imageLeftTopPoint.X / dpiScale;

@@ -1,10 +1,11 @@
 // Stand-in for nVLC's Declarations.Players.IVideoPlayer (a libvlc player with a custom renderer).
+using System;
 using Declarations.Events;
 using Declarations.Media;
 
 namespace Declarations.Players
 {
-    public interface IVideoPlayer
+    public interface IVideoPlayer : IDisposable
     {
         IEventBroker Events { get; }
 
