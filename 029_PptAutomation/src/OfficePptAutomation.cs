@@ -97,7 +97,7 @@ namespace PptAutomation
                         currentPresentation.SlideShowSettings.LoopUntilStopped = MsoTriState.msoFalse;
 
                         currentSlideNumber = 1;
-                        int num = 1;
+                        int startSlide = 1;
                         try
                         {
                             try
@@ -105,8 +105,8 @@ namespace PptAutomation
                                 // The second read overrides the first when a show is already
                                 // running. If either throws, the show starts on slide 1 or on the
                                 // slide selected in the editor.
-                                num = currentPowerApplication.ActiveWindow.Selection.SlideRange.SlideNumber;
-                                num = currentPresentation.SlideShowWindow.View.Slide.SlideIndex;
+                                startSlide = currentPowerApplication.ActiveWindow.Selection.SlideRange.SlideNumber;
+                                startSlide = currentPresentation.SlideShowWindow.View.Slide.SlideIndex;
                             }
                             catch
                             {
@@ -120,7 +120,7 @@ namespace PptAutomation
 
                         // currentSlideNumber is 1 here, so SelectSlide does nothing for slide 1
                         // and jumps only when the start slide differs.
-                        SelectSlide(num);
+                        SelectSlide(startSlide);
 
                         try
                         {
@@ -154,37 +154,37 @@ namespace PptAutomation
         protected override void ConvertPPt(object obj)
         {
             PptStartDescription pptStartDescription = obj as PptStartDescription;
-            string text = Path.Combine(convertSaveCatalog, pptStartDescription.Md5);
-            if (!Directory.Exists(text))
+            string imageFolder = Path.Combine(convertSaveCatalog, pptStartDescription.Md5);
+            if (!Directory.Exists(imageFolder))
             {
-                Directory.CreateDirectory(text);
+                Directory.CreateDirectory(imageFolder);
             }
 
-            string[] files = Directory.GetFiles(text, "*.jpg");
-            string text2 = string.Empty;
+            string[] files = Directory.GetFiles(imageFolder, "*.jpg");
+            string firstImageName = string.Empty;
             int result = 0;
             if (files != null && files.Length > 0)
             {
-                text2 = Path.GetFileNameWithoutExtension(files[0]);
+                firstImageName = Path.GetFileNameWithoutExtension(files[0]);
             }
 
             // The check looks only at the first file name, so any mismatch in count or naming
             // wipes the folder and renders again.
             if (files == null || files.Length != pptStartDescription.SlideCount || files.Length == 0 ||
-                !int.TryParse(text2, out result))
+                !int.TryParse(firstImageName, out result))
             {
                 powerConvertToImage.Stop();
                 try
                 {
-                    Directory.Delete(text, recursive: true);
-                    Directory.CreateDirectory(text);
+                    Directory.Delete(imageFolder, recursive: true);
+                    Directory.CreateDirectory(imageFolder);
                 }
                 catch (System.Exception e)
                 {
                     OnPptError(false, e.Message);
                     return;
                 }
-                powerConvertToImage.Start(pptStartDescription.FullName, text, "{0}.jpg", false);
+                powerConvertToImage.Start(pptStartDescription.FullName, imageFolder, "{0}.jpg", false);
                 try
                 {
                     // Rendering can take focus, so the show window is brought back to the front.
@@ -204,11 +204,11 @@ namespace PptAutomation
         {
             if (currentPresentation != null)
             {
-                int num = 0;
-                bool flag = false;
+                int slideIndex = 0;
+                bool showEnded = false;
                 try
                 {
-                    num = currentPresentation.SlideShowWindow.View.Slide.SlideIndex;
+                    slideIndex = currentPresentation.SlideShowWindow.View.Slide.SlideIndex;
                 }
                 catch
                 {
@@ -218,21 +218,21 @@ namespace PptAutomation
                 {
                     if (currentPresentation.Application.SlideShowWindows.Count == 0)
                     {
-                        flag = true;
+                        showEnded = true;
                     }
                 }
                 catch
                 {
-                    flag = true;
+                    showEnded = true;
                 }
 
-                if (num != 0 && num != currentSlideNumber)
+                if (slideIndex != 0 && slideIndex != currentSlideNumber)
                 {
-                    currentSlideNumber = num;
-                    OnSlideSelectionChanged(num);
+                    currentSlideNumber = slideIndex;
+                    OnSlideSelectionChanged(slideIndex);
                 }
 
-                if (flag)
+                if (showEnded)
                 {
                     Stop();
                     OnSlideShowEnd();

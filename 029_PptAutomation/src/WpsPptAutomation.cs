@@ -163,26 +163,26 @@ namespace PptAutomation
             PptStartDescription pptStartDescription = obj as PptStartDescription;
             try
             {
-                string text = Path.Combine(convertSaveCatalog, pptStartDescription.Md5);
-                if (!Directory.Exists(text))
+                string imageFolder = Path.Combine(convertSaveCatalog, pptStartDescription.Md5);
+                if (!Directory.Exists(imageFolder))
                 {
-                    Directory.CreateDirectory(text);
+                    Directory.CreateDirectory(imageFolder);
                 }
 
-                string[] files = Directory.GetFiles(text, "*.jpg");
-                string text2 = string.Empty;
+                string[] files = Directory.GetFiles(imageFolder, "*.jpg");
+                string firstImageName = string.Empty;
                 int result = 0;
                 if (files != null && files.Length > 0)
                 {
-                    text2 = Path.GetFileNameWithoutExtension(files[0]);
+                    firstImageName = Path.GetFileNameWithoutExtension(files[0]);
                 }
 
-                if (files == null || files.Length != pptStartDescription.SlideCount || files.Length == 0 || !int.TryParse(text2, out result))
+                if (files == null || files.Length != pptStartDescription.SlideCount || files.Length == 0 || !int.TryParse(firstImageName, out result))
                 {
                     powerConvertToImageByWps.Stop();
-                    Directory.Delete(text, recursive: true);
-                    Directory.CreateDirectory(text);
-                    powerConvertToImageByWps.StartEx(currentPresentation, text, "{0}.jpg", false);
+                    Directory.Delete(imageFolder, recursive: true);
+                    Directory.CreateDirectory(imageFolder);
+                    powerConvertToImageByWps.StartEx(currentPresentation, imageFolder, "{0}.jpg", false);
                     try
                     {
                         currentPresentation.SlideShowWindow.Activate();
@@ -202,13 +202,13 @@ namespace PptAutomation
             PowerPoint.Presentation presentation = currentPresentation;
             if (presentation != null)
             {
-                int num = 0;
-                bool flag = false;
+                int slideIndex = 0;
+                bool showEnded = false;
                 try
                 {
                     // Reads the slide from the first show window of the application, not from the
                     // presentation's own window.
-                    num = presentation.Application.SlideShowWindows[1].View.Slide.SlideIndex;
+                    slideIndex = presentation.Application.SlideShowWindows[1].View.Slide.SlideIndex;
                 }
                 catch
                 {
@@ -218,18 +218,18 @@ namespace PptAutomation
                 {
                     if (presentation.Application.SlideShowWindows.Count == 0)
                     {
-                        flag = true;
+                        showEnded = true;
                     }
                 }
                 catch
                 {
-                    flag = true;
+                    showEnded = true;
                 }
 
-                if (num != 0 && num != currentSlideNumber)
+                if (slideIndex != 0 && slideIndex != currentSlideNumber)
                 {
-                    currentSlideNumber = num;
-                    OnSlideSelectionChanged(num);
+                    currentSlideNumber = slideIndex;
+                    OnSlideSelectionChanged(slideIndex);
                 }
 
                 bool ended = false;
@@ -240,7 +240,7 @@ namespace PptAutomation
                         return;
                     }
 
-                    if (flag)
+                    if (showEnded)
                     {
                         Stop();
                         ended = true;
