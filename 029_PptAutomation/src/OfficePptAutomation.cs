@@ -133,7 +133,7 @@ namespace PptAutomation
 
                         // A one-shot timer with no period. CheckState re-arms it on each poll, so
                         // polls never overlap.
-                        timer = new Timer(CheckState, null, 500, -1);
+                        timer = new Timer(CheckState, null, CheckTimeSpan, -1);
                         // convert ppt to img
                         ThreadPool.QueueUserWorkItem(ConvertPPt, result);
                     }
@@ -239,7 +239,7 @@ namespace PptAutomation
                 }
                 else
                 {
-                    timer = new Timer(CheckState, null, 500, -1);
+                    timer = new Timer(CheckState, null, CheckTimeSpan, -1);
                 }
             }
         }

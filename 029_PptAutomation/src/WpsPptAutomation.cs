@@ -112,7 +112,7 @@ namespace PptAutomation
                     catch
                     {
                     }
-                    timer = new Timer(CheckState, null, 500, -1);
+                    timer = new Timer(CheckState, null, CheckTimeSpan, -1);
                     ThreadPool.QueueUserWorkItem(ConvertPPt, result);
                 }
             }
@@ -247,7 +247,7 @@ namespace PptAutomation
                     }
                     else
                     {
-                        timer = new Timer(CheckState, null, 500, -1);
+                        timer = new Timer(CheckState, null, CheckTimeSpan, -1);
                     }
                 }
 
