@@ -151,7 +151,7 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
                     // mapped to this class.
                     expression.LeftJoin<StudentScoreMoudleMapInfo>((x, y) => x.ID == y.MoudleID).Where<StudentScoreMoudleMapInfo>(x => (x.ClassID == classID));
                     var moudles = this.studentScoreMoudleDao.Select(expression, connection);
-                    SqlExpression<StudentScoreItemInfo> expression2 = OrmLiteConfig.DialectProvider.SqlExpression<StudentScoreItemInfo>();
+                    SqlExpression<StudentScoreItemInfo> itemExpression = OrmLiteConfig.DialectProvider.SqlExpression<StudentScoreItemInfo>();
                     // The first module starts the WHERE and each further module adds an OR. For
                     // modules 4 and 7 the filter becomes MoudleID = 4 OR MoudleID = 7.
                     for (int i = 0; i < moudles.Count; i++)
@@ -159,42 +159,42 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
                         StudentScoreMoudleInfo moudleInfo = moudles[i];
                         if (i == 0)
                         {
-                            expression2.Where<StudentScoreItemInfo>(x => (x.MoudleID == moudleInfo.ID));
+                            itemExpression.Where<StudentScoreItemInfo>(x => (x.MoudleID == moudleInfo.ID));
                         }
                         else
                         {
-                            expression2.Or<StudentScoreItemInfo>(x => (x.MoudleID == moudleInfo.ID));
+                            itemExpression.Or<StudentScoreItemInfo>(x => (x.MoudleID == moudleInfo.ID));
                         }
                     }
                     // With no module mapped the expression has no WHERE, so no item is selected.
-                    List<StudentScoreItemInfo> list2 = moudles.Count == 0 ? new List<StudentScoreItemInfo>() : this.studentScoreItemDao.Select(expression2, connection);
+                    List<StudentScoreItemInfo> items = moudles.Count == 0 ? new List<StudentScoreItemInfo>() : this.studentScoreItemDao.Select(itemExpression, connection);
                     connection.Close();
                     connection.Dispose();
                     this.lastTemplates = new List<ScoreTemplateModel>();
-                    foreach (StudentScoreItemInfo itemInfo in list2)
+                    foreach (StudentScoreItemInfo itemInfo in items)
                     {
-                        string s = null;
-                        ScoreTemplateModel model = new ScoreTemplateModel();
-                        model.ItemID = itemInfo.ID;
-                        model.IsAdd = true;
-                        model.ModuleID = itemInfo.MoudleID;
+                        string matchText = null;
+                        ScoreTemplateModel addTemplate = new ScoreTemplateModel();
+                        addTemplate.ItemID = itemInfo.ID;
+                        addTemplate.IsAdd = true;
+                        addTemplate.ModuleID = itemInfo.MoudleID;
                         // The match phrase is the item name followed by the add suffix. It goes
                         // through ChangeOurWordsWithPinyin, and CreateWidhtPolyphone with the
                         // lowercase, tone-number format then yields SimilarPinyins.
-                        model.MatchName = string.Format("{0}加分", itemInfo.Name);
-                        s = this.pinyinSimilarity.ChangeOurWordsWithPinyin(model.MatchName);
-                        model.SimilarPinyins = this.pinyinGenerator.CreateWidhtPolyphone(s, this.pinyinFormat);
-                        this.lastTemplates.Add(model);
+                        addTemplate.MatchName = string.Format("{0}加分", itemInfo.Name);
+                        matchText = this.pinyinSimilarity.ChangeOurWordsWithPinyin(addTemplate.MatchName);
+                        addTemplate.SimilarPinyins = this.pinyinGenerator.CreateWidhtPolyphone(matchText, this.pinyinFormat);
+                        this.lastTemplates.Add(addTemplate);
                         // The deduct twin keeps the same ItemID and ModuleID, but has IsAdd false
                         // and the deduct suffix.
-                        ScoreTemplateModel model2 = new ScoreTemplateModel();
-                        model2.ItemID = itemInfo.ID;
-                        model2.IsAdd = false;
-                        model2.ModuleID = itemInfo.MoudleID;
-                        model2.MatchName = string.Format("{0}减分", itemInfo.Name);
-                        s = this.pinyinSimilarity.ChangeOurWordsWithPinyin(model2.MatchName);
-                        model2.SimilarPinyins = this.pinyinGenerator.CreateWidhtPolyphone(s, this.pinyinFormat);
-                        this.lastTemplates.Add(model2);
+                        ScoreTemplateModel deductTemplate = new ScoreTemplateModel();
+                        deductTemplate.ItemID = itemInfo.ID;
+                        deductTemplate.IsAdd = false;
+                        deductTemplate.ModuleID = itemInfo.MoudleID;
+                        deductTemplate.MatchName = string.Format("{0}减分", itemInfo.Name);
+                        matchText = this.pinyinSimilarity.ChangeOurWordsWithPinyin(deductTemplate.MatchName);
+                        deductTemplate.SimilarPinyins = this.pinyinGenerator.CreateWidhtPolyphone(matchText, this.pinyinFormat);
+                        this.lastTemplates.Add(deductTemplate);
                     }
                 }
                 return this.lastTemplates;
@@ -223,95 +223,95 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
         {
             lock (this.locker)
             {
-                Dictionary<int, List<StudentScoreMoudleData>> dictionary = new Dictionary<int, List<StudentScoreMoudleData>>();
+                Dictionary<int, List<StudentScoreMoudleData>> modulesByStudent = new Dictionary<int, List<StudentScoreMoudleData>>();
                 System.Data.IDbConnection connection = this.studentScoreDetailDao.OpenConnect();
                 System.Data.IDbTransaction transaction = connection.BeginTransaction();
                 SqlExpression<StudentScoreMoudleInfo> expression = OrmLiteConfig.DialectProvider.SqlExpression<StudentScoreMoudleInfo>();
                 // Selects the class's modules the same way GetTemplates does.
                 expression.LeftJoin<StudentScoreMoudleMapInfo>((x, y) => x.ID == y.MoudleID).Where<StudentScoreMoudleMapInfo>(x => (x.ClassID == classID));
                 var moudles = this.studentScoreMoudleDao.Select(expression, connection);
-                SqlExpression<StudentScoreItemInfo> expression2 = OrmLiteConfig.DialectProvider.SqlExpression<StudentScoreItemInfo>();
+                SqlExpression<StudentScoreItemInfo> itemExpression = OrmLiteConfig.DialectProvider.SqlExpression<StudentScoreItemInfo>();
                 for (int j = 0; j < moudles.Count; j++)
                 {
                     StudentScoreMoudleInfo moudleInfo = moudles[j];
                     if (j == 0)
                     {
-                        expression2.Where<StudentScoreItemInfo>(x => (x.MoudleID == moudleInfo.ID));
+                        itemExpression.Where<StudentScoreItemInfo>(x => (x.MoudleID == moudleInfo.ID));
                     }
                     else
                     {
-                        expression2.Or<StudentScoreItemInfo>(x => (x.MoudleID == moudleInfo.ID));
+                        itemExpression.Or<StudentScoreItemInfo>(x => (x.MoudleID == moudleInfo.ID));
                     }
                 }
-                List<StudentScoreItemInfo> list2 = this.studentScoreItemDao.Select(expression2, connection);
-                SqlExpression<StudentScoreDetailInfo> expression3 = OrmLiteConfig.DialectProvider.SqlExpression<StudentScoreDetailInfo>();
+                List<StudentScoreItemInfo> items = this.studentScoreItemDao.Select(itemExpression, connection);
+                SqlExpression<StudentScoreDetailInfo> detailExpression = OrmLiteConfig.DialectProvider.SqlExpression<StudentScoreDetailInfo>();
                 // Adds one WHERE/OR term per student ID, so only these students' detail rows are
                 // read.
                 for (int i = 0; i < studentIds.Count; i++)
                 {
                     if (i == 0)
                     {
-                        expression3.Where<StudentScoreDetailInfo>(x => (x.StudentID == studentIds[i]));
+                        detailExpression.Where<StudentScoreDetailInfo>(x => (x.StudentID == studentIds[i]));
                     }
                     else
                     {
-                        expression3.Or<StudentScoreDetailInfo>(x => (x.StudentID == studentIds[i]));
+                        detailExpression.Or<StudentScoreDetailInfo>(x => (x.StudentID == studentIds[i]));
                     }
                 }
-                List<StudentScoreDetailInfo> list3 = this.studentScoreDetailDao.Select(expression3, connection);
+                List<StudentScoreDetailInfo> details = this.studentScoreDetailDao.Select(detailExpression, connection);
                 foreach (int studentID in studentIds)
                 {
-                    List<StudentScoreMoudleData> list4 = new List<StudentScoreMoudleData>();
+                    List<StudentScoreMoudleData> studentModules = new List<StudentScoreMoudleData>();
                     // The nesting of module, then item with a matching MoudleID, fixes the order
                     // of the result: modules in query order, and items in query order within each
                     // module.
                     for (int k = 0; k < moudles.Count; k++)
                     {
                         StudentScoreMoudleInfo moudleInfo = moudles[k];
-                        StudentScoreMoudleData item = new StudentScoreMoudleData();
-                        item.Moudle = moudleInfo;
-                        item.Details = new List<StudentScoreDetailData>();
-                        for (int m = 0; m < list2.Count; m++)
+                        StudentScoreMoudleData moduleData = new StudentScoreMoudleData();
+                        moduleData.Moudle = moudleInfo;
+                        moduleData.Details = new List<StudentScoreDetailData>();
+                        for (int m = 0; m < items.Count; m++)
                         {
-                            StudentScoreItemInfo studentScoreItemInfo = list2[m];
+                            StudentScoreItemInfo studentScoreItemInfo = items[m];
                             if (studentScoreItemInfo.MoudleID == moudleInfo.ID)
                             {
                                 StudentScoreDetailData data = new StudentScoreDetailData();
                                 data.Item = studentScoreItemInfo;
                                 // Each student/item pair is visited once, so a matched row is
-                                // removed from list3. Later searches then scan fewer rows.
-                                data.Detail = Enumerable.FirstOrDefault<StudentScoreDetailInfo>(list3, x => (x.StudentID == studentID) && (x.ItemID == studentScoreItemInfo.ID));
-                                item.Details.Add(data);
+                                // removed from details. Later searches then scan fewer rows.
+                                data.Detail = Enumerable.FirstOrDefault<StudentScoreDetailInfo>(details, x => (x.StudentID == studentID) && (x.ItemID == studentScoreItemInfo.ID));
+                                moduleData.Details.Add(data);
                                 if (data.Detail != null)
                                 {
-                                    list3.Remove(data.Detail);
+                                    details.Remove(data.Detail);
                                 }
                                 else
                                 {
                                     // A zero row is added for the missing pair. The ID returned by
                                     // Add is stored on it, so a later StudentScoreDetailChanged
                                     // call updates this new row.
-                                    StudentScoreDetailInfo info2 = new StudentScoreDetailInfo();
-                                    info2.ItemID = data.Item.ID;
-                                    info2.MoudleID = data.Item.MoudleID;
-                                    info2.StudentID = studentID;
-                                    info2.Score = 0;
-                                    info2.ID = (int)studentScoreDetailDao.Add(info2, connection);
-                                    data.Detail = info2;
+                                    StudentScoreDetailInfo zeroDetail = new StudentScoreDetailInfo();
+                                    zeroDetail.ItemID = data.Item.ID;
+                                    zeroDetail.MoudleID = data.Item.MoudleID;
+                                    zeroDetail.StudentID = studentID;
+                                    zeroDetail.Score = 0;
+                                    zeroDetail.ID = (int)studentScoreDetailDao.Add(zeroDetail, connection);
+                                    data.Detail = zeroDetail;
                                 }
                             }
                         }
-                        list4.Add(item);
+                        studentModules.Add(moduleData);
                     }
                     // Each student ID becomes a dictionary key, so a duplicate in studentIds makes
                     // Add throw ArgumentException before the commit.
-                    dictionary.Add(studentID, list4);
+                    modulesByStudent.Add(studentID, studentModules);
                 }
                 // The commit makes the zero rows inserted above permanent.
                 transaction.Commit();
                 connection.Close();
                 connection.Dispose();
-                return dictionary;
+                return modulesByStudent;
             }
         }
 
@@ -324,12 +324,12 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
         public void StudentScoreDetailChanged(StudentScoreDetailInfo studentScoreDetailInfo, int changedScore, int schoolID, int teacherID, int classID)
         {
             // The log time comes from TimeHelper.DateTimeToUtcS applied to the current local time.
-            long num = TimeHelper.DateTimeToUtcS(DateTime.Now);
+            long logTime = TimeHelper.DateTimeToUtcS(DateTime.Now);
             this.studentScoreDetailDao.Update(studentScoreDetailInfo, null);
             StudentScoreLogInfo info = new StudentScoreLogInfo();
             info.Score = changedScore;
             info.StudentID = studentScoreDetailInfo.StudentID;
-            info.Time = num;
+            info.Time = logTime;
             info.SchoolID = schoolID;
             info.TeacherID = teacherID;
             info.ItemID = studentScoreDetailInfo.ItemID;
@@ -357,22 +357,22 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
             long end = TimeHelper.DateTimeToUtcS(dt.Date.AddDays(1.0).AddMilliseconds(-1.0));
             SqlExpression<StudentScoreLogDetailInfo> expression = OrmLiteConfig.DialectProvider.SqlExpression<StudentScoreLogDetailInfo>();
             expression.Where<StudentScoreLogDetailInfo>(x => (x.CreateTime >= begin)).And<StudentScoreLogDetailInfo>(x => (x.CreateTime <= end));
-            List<StudentScoreLogDetailInfo> list = this.studentScoreLogDetailDao.Select(expression, null);
-            Dictionary<int, int> dictionary = new Dictionary<int, int>();
-            foreach (StudentScoreLogDetailInfo info2 in list)
+            List<StudentScoreLogDetailInfo> logDetails = this.studentScoreLogDetailDao.Select(expression, null);
+            Dictionary<int, int> scoreByStudent = new Dictionary<int, int>();
+            foreach (StudentScoreLogDetailInfo logDetail in logDetails)
             {
                 // The first row for a student adds the key, and each later row adds its Score to
                 // it.
-                if (dictionary.ContainsKey(info2.StudentID))
+                if (scoreByStudent.ContainsKey(logDetail.StudentID))
                 {
-                    dictionary[info2.StudentID] += info2.Score;
+                    scoreByStudent[logDetail.StudentID] += logDetail.Score;
                 }
                 else
                 {
-                    dictionary.Add(info2.StudentID, info2.Score);
+                    scoreByStudent.Add(logDetail.StudentID, logDetail.Score);
                 }
             }
-            return dictionary;
+            return scoreByStudent;
         }
 
         /// <summary>
@@ -402,11 +402,11 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
                 this.lastTemplates = null;
                 System.Data.IDbConnection connection = this.studentScoreItemDao.OpenConnect();
                 System.Data.IDbTransaction transaction = connection.BeginTransaction();
-                Dictionary<int, StudentScoreMoudleInfo> dictionary = new Dictionary<int, StudentScoreMoudleInfo>();
+                Dictionary<int, StudentScoreMoudleInfo> syncedModules = new Dictionary<int, StudentScoreMoudleInfo>();
                 foreach (MienCategoryModel categoryModel in mienSyncModel.categoryList)
                 {
                     // Each category has its own try, so one whose id fails int.Parse is skipped
-                    // without stopping the sync. dictionary collects the module IDs that were
+                    // without stopping the sync. syncedModules collects the module IDs that were
                     // saved.
                     try
                     {
@@ -422,36 +422,36 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
                         {
                             this.studentScoreMoudleDao.Update(moudleInfo, connection);
                         }
-                        dictionary.Add(moudleInfo.ID, moudleInfo);
+                        syncedModules.Add(moudleInfo.ID, moudleInfo);
                     }
                     catch
                     {
                     }
                 }
-                Dictionary<int, StudentScoreItemInfo> dictionary2 = new Dictionary<int, StudentScoreItemInfo>();
+                Dictionary<int, StudentScoreItemInfo> syncedItems = new Dictionary<int, StudentScoreItemInfo>();
                 foreach (MienModel mienModel in mienSyncModel.mienList)
                 {
                     // If categoryId, id, sort or score fails int.Parse, only this item is skipped.
                     try
                     {
-                        StudentScoreItemInfo info2 = new StudentScoreItemInfo();
-                        info2.MoudleID = int.Parse(mienModel.categoryId);
-                        info2.ID = int.Parse(mienModel.id);
-                        info2.Name = mienModel.name;
-                        info2.Pic = mienModel.pic;
-                        info2.Sort = int.Parse(mienModel.sort);
-                        info2.Score = int.Parse(mienModel.score);
-                        if (this.studentScoreItemDao.SingleById(info2.ID, connection) == null)
+                        StudentScoreItemInfo itemInfo = new StudentScoreItemInfo();
+                        itemInfo.MoudleID = int.Parse(mienModel.categoryId);
+                        itemInfo.ID = int.Parse(mienModel.id);
+                        itemInfo.Name = mienModel.name;
+                        itemInfo.Pic = mienModel.pic;
+                        itemInfo.Sort = int.Parse(mienModel.sort);
+                        itemInfo.Score = int.Parse(mienModel.score);
+                        if (this.studentScoreItemDao.SingleById(itemInfo.ID, connection) == null)
                         {
-                            this.studentScoreItemDao.Add(info2, connection);
+                            this.studentScoreItemDao.Add(itemInfo, connection);
                         }
                         else
                         {
-                            this.studentScoreItemDao.Update(info2, connection);
+                            this.studentScoreItemDao.Update(itemInfo, connection);
                         }
-                        // dictionary2 lets the detail loop below find each item's module from its
+                        // syncedItems lets the detail loop below find each item's module from its
                         // ID.
-                        dictionary2.Add(info2.ID, info2);
+                        syncedItems.Add(itemInfo.ID, itemInfo);
                     }
                     catch
                     {
@@ -459,28 +459,28 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
                 }
                 SqlExpression<StudentScoreMoudleMapInfo> expression = OrmLiteConfig.DialectProvider.SqlExpression<StudentScoreMoudleMapInfo>();
                 expression.Where<StudentScoreMoudleMapInfo>(x => (x.ClassID == classID));
-                var list2 = this.studentScoreMoudleMapDao.Select(expression, connection);
+                var classMaps = this.studentScoreMoudleMapDao.Select(expression, connection);
                 // Existing mappings whose module is in the snapshot are kept and crossed off,
                 // mappings for other modules are deleted, and the modules left over get new
                 // mappings. For example, existing modules {1, 2} and synced modules {2, 3} delete
                 // the map for 1, keep 2 and add 3.
-                foreach (StudentScoreMoudleMapInfo mapInfo in list2)
+                foreach (StudentScoreMoudleMapInfo mapInfo in classMaps)
                 {
-                    if (dictionary.ContainsKey(mapInfo.MoudleID))
+                    if (syncedModules.ContainsKey(mapInfo.MoudleID))
                     {
-                        dictionary.Remove(mapInfo.MoudleID);
+                        syncedModules.Remove(mapInfo.MoudleID);
                     }
                     else
                     {
                         this.studentScoreMoudleMapDao.DeleteById(mapInfo.ID, connection);
                     }
                 }
-                foreach (var keyValuePair in dictionary)
+                foreach (var keyValuePair in syncedModules)
                 {
-                    StudentScoreMoudleMapInfo info3 = new StudentScoreMoudleMapInfo();
-                    info3.MoudleID = keyValuePair.Key;
-                    info3.ClassID = classID;
-                    this.studentScoreMoudleMapDao.Add(info3, connection);
+                    StudentScoreMoudleMapInfo newMap = new StudentScoreMoudleMapInfo();
+                    newMap.MoudleID = keyValuePair.Key;
+                    newMap.ClassID = classID;
+                    this.studentScoreMoudleMapDao.Add(newMap, connection);
                 }
                 // Both tables are recreated and then filled only from studentList, so nothing from
                 // earlier totals or details is carried over.
@@ -492,26 +492,26 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
                     {
                         // All fields are parsed before the totals Add. A bad classId, totalScore
                         // or userId therefore skips this student and all of their scores.
-                        StudentScoreTotalInfo info4 = new StudentScoreTotalInfo();
-                        info4.ClassID = int.Parse(studentModel.classId);
-                        info4.Portrait = studentModel.portrait;
-                        info4.RealName = studentModel.realName;
-                        info4.TotalScore = int.Parse(studentModel.totalScore);
-                        info4.UserID = int.Parse(studentModel.userId);
-                        this.studentScoreTotalDao.Add(info4, connection);
+                        StudentScoreTotalInfo totalInfo = new StudentScoreTotalInfo();
+                        totalInfo.ClassID = int.Parse(studentModel.classId);
+                        totalInfo.Portrait = studentModel.portrait;
+                        totalInfo.RealName = studentModel.realName;
+                        totalInfo.TotalScore = int.Parse(studentModel.totalScore);
+                        totalInfo.UserID = int.Parse(studentModel.userId);
+                        this.studentScoreTotalDao.Add(totalInfo, connection);
                         foreach (MienScoreModel scoreModel in studentModel.mienScore)
                         {
                             try
                             {
-                                StudentScoreDetailInfo info5 = new StudentScoreDetailInfo();
-                                info5.ItemID = int.Parse(scoreModel.mienId);
-                                info5.Score = int.Parse(scoreModel.score);
-                                info5.StudentID = info4.UserID;
-                                // An item ID missing from dictionary2 (not sent, or dropped
+                                StudentScoreDetailInfo detailInfo = new StudentScoreDetailInfo();
+                                detailInfo.ItemID = int.Parse(scoreModel.mienId);
+                                detailInfo.Score = int.Parse(scoreModel.score);
+                                detailInfo.StudentID = totalInfo.UserID;
+                                // An item ID missing from syncedItems (not sent, or dropped
                                 // because it failed to parse) throws KeyNotFoundException. The
                                 // catch below then skips only that score.
-                                info5.MoudleID = dictionary2[info5.ItemID].MoudleID;
-                                this.studentScoreDetailDao.Add(info5, connection);
+                                detailInfo.MoudleID = syncedItems[detailInfo.ItemID].MoudleID;
+                                this.studentScoreDetailDao.Add(detailInfo, connection);
                             }
                             catch
                             {
@@ -528,20 +528,20 @@ namespace Velrifen.TeacherSimple.StudentFile.Services
                 {
                     try
                     {
-                        StudentScoreLogDetailInfo info6 = new StudentScoreLogDetailInfo();
-                        info6.CreateTime = long.Parse(logDetailModel.createTime);
-                        info6.StudentID = int.Parse(logDetailModel.studentId);
-                        info6.ItemName = logDetailModel.mienName;
-                        info6.ModuleName = logDetailModel.categoryName;
-                        info6.Pic = logDetailModel.pic;
-                        info6.Score = int.Parse(logDetailModel.score);
-                        info6.TeacherID = int.Parse(logDetailModel.teacherId);
-                        info6.TeacherName = logDetailModel.teacherName;
+                        StudentScoreLogDetailInfo logDetailInfo = new StudentScoreLogDetailInfo();
+                        logDetailInfo.CreateTime = long.Parse(logDetailModel.createTime);
+                        logDetailInfo.StudentID = int.Parse(logDetailModel.studentId);
+                        logDetailInfo.ItemName = logDetailModel.mienName;
+                        logDetailInfo.ModuleName = logDetailModel.categoryName;
+                        logDetailInfo.Pic = logDetailModel.pic;
+                        logDetailInfo.Score = int.Parse(logDetailModel.score);
+                        logDetailInfo.TeacherID = int.Parse(logDetailModel.teacherId);
+                        logDetailInfo.TeacherName = logDetailModel.teacherName;
                         // Entries with a zero score are not stored, so they never show up in the
                         // daily sums.
-                        if (info6.Score != 0)
+                        if (logDetailInfo.Score != 0)
                         {
-                            this.studentScoreLogDetailDao.Add(info6, connection);
+                            this.studentScoreLogDetailDao.Add(logDetailInfo, connection);
                         }
                     }
                     catch
