@@ -44,11 +44,11 @@ namespace Velrifen.TeacherSimple.Login.Views.SubClass
             InitializeComponent();
             // All four adaptors are built from the same AdaptHttpUrl setting, so they share one
             // server base address.
-            var ss = Infrastructure.Option.OptionMgr.Instance.GetSettings<Infrastructure.Option.NetOption>();
-            this.qrcodeAdaptor = new QrcodeAdaptor(ss.AdaptHttpUrl);
-            this.monitorAdaptorPart1 = new MonitorAdaptorPart1(ss.AdaptHttpUrl);
-            this.classAdaptor = new ClassAdaptor(ss.AdaptHttpUrl);
-            this.classBrandAdaptor = new ClassBrandAdaptor(ss.AdaptHttpUrl);
+            var netOption = Infrastructure.Option.OptionMgr.Instance.GetSettings<Infrastructure.Option.NetOption>();
+            this.qrcodeAdaptor = new QrcodeAdaptor(netOption.AdaptHttpUrl);
+            this.monitorAdaptorPart1 = new MonitorAdaptorPart1(netOption.AdaptHttpUrl);
+            this.classAdaptor = new ClassAdaptor(netOption.AdaptHttpUrl);
+            this.classBrandAdaptor = new ClassBrandAdaptor(netOption.AdaptHttpUrl);
             this.sacnTimer = new System.Timers.Timer();
             this.sacnTimer.Elapsed += sacnTimer_Elapsed;
             this.Loaded += AuthenticationView_Loaded;
@@ -213,25 +213,25 @@ namespace Velrifen.TeacherSimple.Login.Views.SubClass
         {
             UserModel model = obj as UserModel;
 
-            int schoolID = 0;
+            int userID = 0;
 
-            bool flag = true;
+            bool canBind = true;
             var dataList = new List<SchoolDataModel>();
 
-            if (int.TryParse(model.userId, out schoolID))
+            if (int.TryParse(model.userId, out userID))
             {
-                if (flag)
+                if (canBind)
                 {
-                    var list = this.monitorAdaptorPart1.GetSchoolList(schoolID);
+                    var list = this.monitorAdaptorPart1.GetSchoolList(userID);
                     if (list != null && list.Count > 0)
                     {
-                        foreach (var ss in list)
+                        foreach (var school in list)
                         {
                             var data = new SchoolDataModel();
-                            data.School = ss;
+                            data.School = school;
 
-                            data.PinyinCode = Utility.PinYinHelper.PinYinHelper.GetPinyin(ss.name);
-                            data.SimplePinyinCode = Utility.PinYinHelper.PinYinHelper.GetFirstPinyin(ss.name);
+                            data.PinyinCode = Utility.PinYinHelper.PinYinHelper.GetPinyin(school.name);
+                            data.SimplePinyinCode = Utility.PinYinHelper.PinYinHelper.GetFirstPinyin(school.name);
 
                             dataList.Add(data);
                         }
@@ -240,7 +240,7 @@ namespace Velrifen.TeacherSimple.Login.Views.SubClass
             }
 
             // The tuple shape must match the cast in GetSchoolEnd, or that cast yields null.
-            return Tuple.Create(dataList, model, flag);
+            return Tuple.Create(dataList, model, canBind);
         }
 
         private void GetSchoolEnd(object obj)
@@ -250,12 +250,12 @@ namespace Velrifen.TeacherSimple.Login.Views.SubClass
             if (!this.IsVisible)
                 return;
 
-            var tupe = obj as Tuple<List<SchoolDataModel>, UserModel, bool>;
-            var data = tupe.Item1;
-            var userModel = tupe.Item2;
+            var tuple = obj as Tuple<List<SchoolDataModel>, UserModel, bool>;
+            var data = tuple.Item1;
+            var userModel = tuple.Item2;
 
             // A false third item reports that the account cannot bind and reopens the scan loop.
-            if (!tupe.Item3)
+            if (!tuple.Item3)
             {
 
                 Notification.Notify(string.Format("该账号【{0}】不是班主任,不可绑定", userModel.realName));
@@ -372,7 +372,7 @@ namespace Velrifen.TeacherSimple.Login.Views.SubClass
                 // Binds the device to the demo class, sending the register code together with OS,
                 // MAC, CPU, disk and memory details; the returned bool becomes the fifth tuple
                 // item.
-                var ss = this.classBrandAdaptor.BindBrandDevice(
+                var isBound = this.classBrandAdaptor.BindBrandDevice(
                        classID,
                        teacherID,
                        registerCode,
@@ -386,28 +386,28 @@ namespace Velrifen.TeacherSimple.Login.Views.SubClass
                        machine.GetDiskSize(),
                        machine.GetPhisicalMemory());
 
-                return Tuple.Create(classID, className, teacherID, registerCode, ss);
+                return Tuple.Create(classID, className, teacherID, registerCode, isBound);
             }
             return null;
         }
 
         private void DemoEnd(object obj)
         {
-            var tupe = obj as Tuple<int, string, int, string, bool>;
-            if (tupe != null)
+            var tuple = obj as Tuple<int, string, int, string, bool>;
+            if (tuple != null)
             {
-                var classID = tupe.Item1;
-                var className = tupe.Item2;
-                var teacherID = tupe.Item3;
-                var registerCode = tupe.Item4;
-                var ss = tupe.Item5;
+                var classID = tuple.Item1;
+                var className = tuple.Item2;
+                var teacherID = tuple.Item3;
+                var registerCode = tuple.Item4;
+                var isBound = tuple.Item5;
 
                 // A hidden view skips only a failure message; a successful bind is still announced
                 // and completed.
-                if (!this.IsVisible && !ss)
+                if (!this.IsVisible && !isBound)
                     return;
 
-                if (!ss)
+                if (!isBound)
                 {
                     Notification.Notify("绑定失败");
                     return;
