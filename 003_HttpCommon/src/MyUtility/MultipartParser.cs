@@ -62,13 +62,13 @@ namespace HttpCommon.MyUtility
                 {
                     using (var fileContents = con.ReadAsStreamAsync().Result)
                     {
-                        var len = new byte[fileContents.Length];
-                        fileContents.Read(len, 0, len.Length);
-                        var arr = new MemoryStream(len);
+                        var fileBytes = new byte[fileContents.Length];
+                        fileContents.Read(fileBytes, 0, fileBytes.Length);
+                        var fileData = new MemoryStream(fileBytes);
                         Files.Add(new MultipartParserData()
                         {
                             FileName = UnquoteToken(contentDisposition.FileName),
-                            FileData = arr,
+                            FileData = fileData,
                             FieldName = UnquoteToken(contentDisposition.Name) ?? string.Empty
                         });
                     }
