@@ -136,14 +136,14 @@ namespace Link.Kernel
             lock (this)
             {
                 this.assistantServer = new AssistantServer(assitantDataType);
-                AssistantWcfService aw = new AssistantWcfService(pptConvertDir, photoReceiveDir, this.assistantServer);
-                UserWcfService uw = new UserWcfService();
+                AssistantWcfService assistantService = new AssistantWcfService(pptConvertDir, photoReceiveDir, this.assistantServer);
+                UserWcfService userService = new UserWcfService();
                 try
                 {
-                    WebServiceHost wh = Create(aw, "Assistant", typeof(IAssistantWcfService), httpPort);
-                    this.hosts.Add(wh);
-                    WebServiceHost wh2 = Create(uw, "User", typeof(IUserWcfService), httpPort);
-                    this.hosts.Add(wh2);
+                    WebServiceHost assistantHost = Create(assistantService, "Assistant", typeof(IAssistantWcfService), httpPort);
+                    this.hosts.Add(assistantHost);
+                    WebServiceHost userHost = Create(userService, "User", typeof(IUserWcfService), httpPort);
+                    this.hosts.Add(userHost);
                 }
                 catch
                 {
@@ -162,11 +162,11 @@ namespace Link.Kernel
             {
                 if (this.hosts != null)
                 {
-                    foreach (WebServiceHost wh in this.hosts)
+                    foreach (WebServiceHost host in this.hosts)
                     {
                         try
                         {
-                            wh.Close();
+                            host.Close();
                         }
                         catch
                         {
@@ -364,29 +364,29 @@ namespace Link.Kernel
         private WebServiceHost Create(object instance, string name, Type interfaceType, int httpPort)
         {
             string url = string.Format("http://localhost:{0}/api/{1}", httpPort, name);
-            WebServiceHost wh = new WebServiceHost(instance, new Uri(url));
+            WebServiceHost host = new WebServiceHost(instance, new Uri(url));
 
             WebHttpBinding webHttp = new WebHttpBinding();
             webHttp.MaxBufferSize = 1024 * 1024 * 10;
             webHttp.MaxReceivedMessageSize = 1024 * 1024 * 10;
             webHttp.UseDefaultWebProxy = false;
-            wh.AddServiceEndpoint(interfaceType, webHttp, "");
+            host.AddServiceEndpoint(interfaceType, webHttp, "");
 
             ServiceThrottlingBehavior stb = new ServiceThrottlingBehavior();
             stb.MaxConcurrentSessions = 10;
             stb.MaxConcurrentCalls = 10;
-            wh.Description.Behaviors.Add(stb);
+            host.Description.Behaviors.Add(stb);
 
             try
             {
-                wh.Open();
+                host.Open();
             }
             catch
             {
-                wh.Abort();
+                host.Abort();
                 throw;
             }
-            return wh;
+            return host;
         }
 
         #endregion

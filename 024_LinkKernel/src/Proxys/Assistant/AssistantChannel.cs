@@ -89,10 +89,10 @@ namespace Link.Kernel.Proxys.Assistant
                     }
                     break;
                 case CommandType.TcpCmd:
-                    string cmd1 = Encoding.UTF8.GetString(buffer, 1, buffer.Length - 1);
+                    string tcpCommand = Encoding.UTF8.GetString(buffer, 1, buffer.Length - 1);
                     if (this.assistantKernelModule != null)
                     {
-                        assistantKernelModule.OnReceiveTcpCmd(cmd1);
+                        assistantKernelModule.OnReceiveTcpCmd(tcpCommand);
                     }
                     break;
                 case CommandType.AudioData:
