@@ -76,22 +76,22 @@ namespace Velrifen.TeacherSimple.UICommon.MyUtility
         private void OnNewFrame(PlanarFrame frame)
         {
             byte[] buffer = new byte[this.yLength + this.uLength + this.vLength];
-            byte[] data1 = new byte[this.yLength];
-            byte[] data2 = new byte[this.uLength];
-            byte[] data3 = new byte[this.vLength];
+            byte[] yPlane = new byte[this.yLength];
+            byte[] uPlane = new byte[this.uLength];
+            byte[] vPlane = new byte[this.vLength];
 
-            Marshal.Copy(frame.Planes[0], data1, 0, data1.Length);
-            Marshal.Copy(frame.Planes[1], data2, 0, data2.Length);
-            Marshal.Copy(frame.Planes[2], data3, 0, data3.Length);
+            Marshal.Copy(frame.Planes[0], yPlane, 0, yPlane.Length);
+            Marshal.Copy(frame.Planes[1], uPlane, 0, uPlane.Length);
+            Marshal.Copy(frame.Planes[2], vPlane, 0, vPlane.Length);
 
-            Buffer.BlockCopy(data1, 0, buffer, 0, data1.Length);
-            Buffer.BlockCopy(data3, 0, buffer, data1.Length, data3.Length);
-            Buffer.BlockCopy(data2, 0, buffer, data1.Length + data3.Length, data2.Length);
+            Buffer.BlockCopy(yPlane, 0, buffer, 0, yPlane.Length);
+            Buffer.BlockCopy(vPlane, 0, buffer, yPlane.Length, vPlane.Length);
+            Buffer.BlockCopy(uPlane, 0, buffer, yPlane.Length + vPlane.Length, uPlane.Length);
             renderControl.Invoke(new Action(() =>
                 {
                     GCHandle handle = GCHandle.Alloc(buffer, GCHandleType.Pinned);
-                    IntPtr buffer1 = Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0);
-                    SDL_Display(m_Width, m_Height, buffer1, buffer.Length, m_Width);
+                    IntPtr bufferAddress = Marshal.UnsafeAddrOfPinnedArrayElement(buffer, 0);
+                    SDL_Display(m_Width, m_Height, bufferAddress, buffer.Length, m_Width);
                     handle.Free();
                 }));
         }
