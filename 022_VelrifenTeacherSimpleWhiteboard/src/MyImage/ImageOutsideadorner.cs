@@ -20,7 +20,7 @@ namespace Velrifen.TeacherSimple.Whiteboard.MyImage
         {
             // The bar must be a visual child here, or it would never be measured or drawn.
             visCollec = new VisualCollection(this);
-            imageActionView = new ImageActionView((object)image as Image, imageController);
+            imageActionView = new ImageActionView(image as Image, imageController);
             visCollec.Add(imageActionView);
         }
 

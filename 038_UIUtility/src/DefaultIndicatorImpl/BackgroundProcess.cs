@@ -163,7 +163,7 @@ namespace UIUtility.DefaultIndicatorImpl
                 // The process delegate wins when both delegates are set, and its return value
                 // becomes the completion result. The worker catches any exception thrown here and
                 // passes it on as e.Error.
-                e.Result = processEvent((object)e.Argument);
+                e.Result = processEvent(e.Argument);
             }
             else if (actionEvent != null)
             {
