@@ -240,8 +240,7 @@ namespace Velrifen.TeacherSimple.Homework.Views
             {
                 myStudents = GetStudents(classID);
             }
-            List<Models.MyHomeWorkPublishInfo> myHP = Nelibur.ObjectMapper.TinyMapper.Map<List<Models.MyHomeWorkPublishInfo>>(homeWorkAdaptor.GetPublishListByPage(classID, page, 25));
-            return myHP;
+            return Nelibur.ObjectMapper.TinyMapper.Map<List<Models.MyHomeWorkPublishInfo>>(homeWorkAdaptor.GetPublishListByPage(classID, page, 25));
         }
 
         /// <summary>

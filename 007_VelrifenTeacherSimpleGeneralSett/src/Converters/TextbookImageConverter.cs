@@ -48,8 +48,7 @@ namespace Velrifen.TeacherSimple.GeneralSetting.Converters
             using (System.Drawing.Icon NetIcon = System.Drawing.Icon.ExtractAssociatedIcon(fileName))
             {
                 //把.net转化成WPF图标  
-                ImageSource ico = Imaging.CreateBitmapSourceFromHIcon(NetIcon.Handle, new Int32Rect(0, 0, NetIcon.Width, NetIcon.Height), BitmapSizeOptions.FromEmptyOptions());
-                return ico;
+                return Imaging.CreateBitmapSourceFromHIcon(NetIcon.Handle, new Int32Rect(0, 0, NetIcon.Width, NetIcon.Height), BitmapSizeOptions.FromEmptyOptions());
             }
         }
 

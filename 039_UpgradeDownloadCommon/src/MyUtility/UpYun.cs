@@ -28,8 +28,7 @@ namespace UpgradeDownloadCommon.MyUtility
         public string GetToken(DateTime dt, string key, string path)
         {
             long ltime = TimeHelper.DateTimeToUtcS(dt.AddMinutes(overTime));
-            var token = MD5Encrypt.Encrypt(key + "&" + ltime + "&" + path).Substring(12, 8) + ltime;
-            return token;
+            return MD5Encrypt.Encrypt(key + "&" + ltime + "&" + path).Substring(12, 8) + ltime;
         }
 
         public string GetUrl(DateTime dt, string remotePath)
