@@ -817,11 +817,11 @@ namespace Velrifen.TeacherSimple.Launcher.Views
         {
             var loginStatusModule = ServiceLocator.Current.GetInstance<ILoginStatusModule>();
             TucaoHelper tucao = new TucaoHelper();
-            // Builds the feedback page content from the class binding's BrandDeviceID and a fixed
-            // version string.
+            // Builds the feedback page content from the class binding's BrandDeviceID and this
+            // program's version.
             var sb = tucao.Create(
                 this.ViewModel.TeacherNotice.ClassBinding.BrandDeviceID,
-                "1.1.62.50417");
+                VersionChecker.CurrentVersion);
 
             byte[] data = Encoding.UTF8.GetBytes(sb.ToString());
 
