@@ -25,7 +25,7 @@ namespace TeacherClientSimple
     {
         private static readonly string[] moduleAssemblies = { "Velrifen.TeacherSimple.*.dll", "Link.*.dll", "IPCommon.dll", "ProcessHandle.dll", "UIUtility.dll" };
         /// <summary>
-        /// The data type the phone app puts in front of its UDP commands; the repo fixes no value.
+        /// The data type the phone app puts in front of its UDP commands.
         /// </summary>
         private const short AssistantDataType = 1;
         private CompositionContainer container;
