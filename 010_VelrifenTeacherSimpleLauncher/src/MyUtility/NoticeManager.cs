@@ -204,28 +204,28 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
                 {
                     // The int.Parse calls cannot fail here, because DoWork only returns a non-null
                     // item after both IDs parsed as nonzero integers.
-                    var temp = new ClassBindingModel();
-                    temp.ClassID = int.Parse(result.classId);
-                    temp.ClassName = result.name;
+                    var binding = new ClassBindingModel();
+                    binding.ClassID = int.Parse(result.classId);
+                    binding.ClassName = result.name;
 
-                    temp.BrandDeviceID = brandDeviceID;
-                    temp.UserName = result.userName;
-                    temp.Password = result.password;
-                    temp.DeviceID = int.Parse(result.deviceId);
-                    temp.DeviceName = result.deviceName;
+                    binding.BrandDeviceID = brandDeviceID;
+                    binding.UserName = result.userName;
+                    binding.Password = result.password;
+                    binding.DeviceID = int.Parse(result.deviceId);
+                    binding.DeviceName = result.deviceName;
                     int num = 0;
                     int.TryParse(result.columnNum, out num);
-                    temp.ColumnNum = num;
+                    binding.ColumnNum = num;
                     int.TryParse(result.rowNum, out num);
-                    temp.RowNum = num;
+                    binding.RowNum = num;
                     // When the server reports another class, the new model goes out through the
                     // event while ClassBinding and the IM session stay unchanged; the subscriber
                     // decides what happens next.
-                    if (this.ClassBinding.ClassID != temp.ClassID)
+                    if (this.ClassBinding.ClassID != binding.ClassID)
                     {
                         if (OnClassChangeBindingEvent != null)
                         {
-                            OnClassChangeBindingEvent(temp, new EventArgs());
+                            OnClassChangeBindingEvent(binding, new EventArgs());
                         }
                     }
                     else
@@ -233,7 +233,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
                         // When the class is the same, the fresh model replaces the stored one.
                         // This fills UserName and Password, which are not read back from the
                         // settings file.
-                        this.ClassBinding = temp;
+                        this.ClassBinding = binding;
                         if (OnGetClassInfoBindingEvent != null)
                         {
                             OnGetClassInfoBindingEvent(ClassBinding, new EventArgs());
@@ -467,47 +467,45 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
         /// </summary>
         private void OnTextMessageCallback(IntPtr id, int idLength, IntPtr msg, int msgLength, IntPtr from, int fromLength, IntPtr to, int toLength, IntPtr ext, int extLength, long timespan, int messageBodyType, int duration, IntPtr displayName, int displayNameLength)
         {
-            Byte[] temp = new Byte[idLength];
-            Marshal.Copy(id, temp, 0, idLength);
-            var pid = System.Text.Encoding.UTF8.GetString(temp);
+            Byte[] idBytes = new Byte[idLength];
+            Marshal.Copy(id, idBytes, 0, idLength);
+            var pid = System.Text.Encoding.UTF8.GetString(idBytes);
 
-            Byte[] temp1 = new Byte[msgLength];
-            Marshal.Copy(msg, temp1, 0, msgLength);
-            var pmsg = System.Text.Encoding.UTF8.GetString(temp1);
+            Byte[] msgBytes = new Byte[msgLength];
+            Marshal.Copy(msg, msgBytes, 0, msgLength);
+            var pmsg = System.Text.Encoding.UTF8.GetString(msgBytes);
 
-            Byte[] temp2 = new Byte[fromLength];
-            Marshal.Copy(from, temp2, 0, fromLength);
-            var pfrom = System.Text.Encoding.UTF8.GetString(temp2);
+            Byte[] fromBytes = new Byte[fromLength];
+            Marshal.Copy(from, fromBytes, 0, fromLength);
+            var pfrom = System.Text.Encoding.UTF8.GetString(fromBytes);
 
-            Byte[] temp3 = new Byte[toLength];
-            Marshal.Copy(to, temp3, 0, toLength);
-            var pto = System.Text.Encoding.UTF8.GetString(temp3);
+            Byte[] toBytes = new Byte[toLength];
+            Marshal.Copy(to, toBytes, 0, toLength);
+            var pto = System.Text.Encoding.UTF8.GetString(toBytes);
 
             // Ext and the display name are optional and stay null when their length is zero.
-            string text1 = null;
+            string pext = null;
             if (extLength > 0)
             {
-                Byte[] temp4 = new Byte[extLength];
-                Marshal.Copy(ext, temp4, 0, extLength);
-                var pext = System.Text.Encoding.UTF8.GetString(temp4);
-                text1 = pext;
+                Byte[] extBytes = new Byte[extLength];
+                Marshal.Copy(ext, extBytes, 0, extLength);
+                pext = System.Text.Encoding.UTF8.GetString(extBytes);
             }
 
-            string text2 = null;
+            string pdisplayName = null;
             if (displayNameLength>0)
             {
-                Byte[] temp5 = new Byte[displayNameLength];
-                Marshal.Copy(displayName, temp5, 0, displayNameLength);
-                var pdsplayName = System.Text.Encoding.UTF8.GetString(temp5);
-                text2 = pdsplayName;
+                Byte[] displayNameBytes = new Byte[displayNameLength];
+                Marshal.Copy(displayName, displayNameBytes, 0, displayNameLength);
+                pdisplayName = System.Text.Encoding.UTF8.GetString(displayNameBytes);
                 // A display name that starts with this bracketed marker has the marker removed.
                 // For example, the marker followed by "Teacher A" becomes "Teacher A".
                 var needUpdate = "[需更新版本]";
-                if (text2.StartsWith(needUpdate))
+                if (pdisplayName.StartsWith(needUpdate))
                 {
                     try
                     {
-                        text2 = text2.Substring(needUpdate.Length, text2.Length - needUpdate.Length);
+                        pdisplayName = pdisplayName.Substring(needUpdate.Length, pdisplayName.Length - needUpdate.Length);
                     }
                     catch
                     {
@@ -521,31 +519,31 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
             // thrown by an OnRecieveEvent subscriber.
             try
             {
-                var userModel = new NoticeInfo();
-                userModel.ClassID = this.ClassBinding.ClassID;
-                userModel.LocalTime = TimeHelper.DateTimeToUTC(DateTime.Now);
-                userModel.Msg = pmsg;
-                userModel.MsgID = pid;
-                userModel.Ext = text1;
-                userModel.FromID = pfrom;
-                userModel.DeviceID = this.ClassBinding.DeviceID;
-                userModel.ToID = pto;
-                userModel.TimeSpan = timespan;
-                userModel.MsgType = messageBodyType;
-                userModel.Duration = duration;
-                userModel.DisplayName = text2;
+                var notice = new NoticeInfo();
+                notice.ClassID = this.ClassBinding.ClassID;
+                notice.LocalTime = TimeHelper.DateTimeToUTC(DateTime.Now);
+                notice.Msg = pmsg;
+                notice.MsgID = pid;
+                notice.Ext = pext;
+                notice.FromID = pfrom;
+                notice.DeviceID = this.ClassBinding.DeviceID;
+                notice.ToID = pto;
+                notice.TimeSpan = timespan;
+                notice.MsgType = messageBodyType;
+                notice.Duration = duration;
+                notice.DisplayName = pdisplayName;
                 // The ext JSON's "type" value becomes Category. For example, {"type":2} gives 2.
                 // If the value is missing or cannot be read, Category stays 0.
-                if (!String.IsNullOrEmpty(text1))
+                if (!String.IsNullOrEmpty(pext))
                 {
                     
                     try
                     {
-                        JObject root = JsonConvert.DeserializeObject<JObject>(text1);
+                        JObject root = JsonConvert.DeserializeObject<JObject>(pext);
                         var categoryModel = root["type"];
                         if (categoryModel != null)
                         {
-                            userModel.Category = JsonConvert.DeserializeObject<int>(JsonConvert.SerializeObject(categoryModel));
+                            notice.Category = JsonConvert.DeserializeObject<int>(JsonConvert.SerializeObject(categoryModel));
                         }
                        
                     }
@@ -558,7 +556,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
 
                 if (OnRecieveEvent != null)
                 {
-                    OnRecieveEvent(userModel, new EventArgs());
+                    OnRecieveEvent(notice, new EventArgs());
                 }
             }
             catch
