@@ -102,12 +102,12 @@ namespace Velrifen.TeacherSimple.Login.Views
             if (ViewModel.IsScanLoop)
             {
                 // Empty IPs are skipped and duplicates merged before listing all addresses.
-                var ipsHahString = new HashSet<string>();
+                var ipSet = new HashSet<string>();
                 foreach (var item in ipList)
                 {
                     if (!string.IsNullOrEmpty(item.IP))
                     {
-                        ipsHahString.Add(item.IP);
+                        ipSet.Add(item.IP);
                     }
                 }
                 if (createQrCode)
@@ -116,7 +116,7 @@ namespace Velrifen.TeacherSimple.Login.Views
                     qrCode = Guid.NewGuid().ToString("N");
                     qrCodeRegistered = false;
                 }
-                var text = string.Format($"#${"http"}://{current.IP}:{netOption.HttpPort}/@" + qrCode + $"@{ipHelper.GetAllIps(ipsHahString, current.IP)}");
+                var text = string.Format($"#${"http"}://{current.IP}:{netOption.HttpPort}/@" + qrCode + $"@{ipHelper.GetAllIps(ipSet, current.IP)}");
 
                 loginQrCodeNet.Text = text;
             }

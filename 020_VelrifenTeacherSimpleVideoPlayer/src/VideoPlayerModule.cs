@@ -85,7 +85,7 @@ namespace Velrifen.TeacherSimple.VideoPlayer
                 catch { }
                 if (models != null)
                 {
-                    long localime = TimeHelper.DateTimeToUTC(DateTime.Now);
+                    long localTime = TimeHelper.DateTimeToUTC(DateTime.Now);
                     List<VideoNoticeInfo> vs = new List<VideoNoticeInfo>();
                     foreach (Adaptor.Common.Models.NoticeLiveModel noticeAdaptorModel in models)
                     {
@@ -93,7 +93,7 @@ namespace Velrifen.TeacherSimple.VideoPlayer
 
                         vn.BrandDeviceID = deviceID;
                         vn.ClassID = classID;
-                        vn.LocalTime = localime;
+                        vn.LocalTime = localTime;
                         long mid = 0;
                         // An id that does not parse ends the loop. Items already collected are
                         // still stored, and the rest of this reply is skipped.
@@ -200,15 +200,15 @@ namespace Velrifen.TeacherSimple.VideoPlayer
             if(videoNoticeDao.GetFirst(deviceID, classID, 1).Count == 0)
             {
                 VideoNoticeInfo videoNoticeInfo = new VideoNoticeInfo();
-                long localime = TimeHelper.DateTimeToUtcS(DateTime.Now);
+                long localTime = TimeHelper.DateTimeToUtcS(DateTime.Now);
                 videoNoticeInfo.ClassID = classID;
-                videoNoticeInfo.LocalTime = localime * 1000;
+                videoNoticeInfo.LocalTime = localTime * 1000;
                 videoNoticeInfo.BrandDeviceID = deviceID;
                 // Default ids are negative and derived from the class. For class 7 they are -70
                 // and -71.
                 videoNoticeInfo.MsgID = -classID * 10;
-                videoNoticeInfo.PlayTime = localime;
-                videoNoticeInfo.TimeSpan = localime * 1000;
+                videoNoticeInfo.PlayTime = localTime;
+                videoNoticeInfo.TimeSpan = localTime * 1000;
                 videoNoticeInfo.Title = "儿歌视频";
                 videoNoticeInfo.Url = "http://www.4399er.com/xzt/ergelianbo/";
                 if (videoNoticeDao.Add(videoNoticeInfo) > 0)
@@ -216,11 +216,11 @@ namespace Velrifen.TeacherSimple.VideoPlayer
 
                 VideoNoticeInfo videoNoticeInfo2 = new VideoNoticeInfo();
                 videoNoticeInfo2.ClassID = classID;
-                videoNoticeInfo2.LocalTime = localime * 1000;
+                videoNoticeInfo2.LocalTime = localTime * 1000;
                 videoNoticeInfo2.BrandDeviceID = deviceID;
                 videoNoticeInfo2.MsgID = -classID * 10 - 1;
-                videoNoticeInfo2.PlayTime = localime;
-                videoNoticeInfo2.TimeSpan = localime * 1000;
+                videoNoticeInfo2.PlayTime = localTime;
+                videoNoticeInfo2.TimeSpan = localTime * 1000;
                 videoNoticeInfo2.Title = "四川科教频道";
                 videoNoticeInfo2.Url = "http://www.sctv.cn/live/SCJY/";
                 if (videoNoticeDao.Add(videoNoticeInfo2) > 0)

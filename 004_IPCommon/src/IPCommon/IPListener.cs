@@ -132,12 +132,12 @@ namespace IPCommon
                 List<NetworkCardModel> models = new NetworkCardHelper().GetNetworkCards();
                 models.RemoveAll(x => x.IsAvailable == false || string.IsNullOrEmpty(x.IP));
 
-                NetworkCardModel model1 = models.FirstOrDefault(x => x.IP == "127.0.0.1");
+                NetworkCardModel loopbackCard = models.FirstOrDefault(x => x.IP == "127.0.0.1");
                 // Loopback is dropped only when another card exists, so a machine with no network
                 // still keeps one entry.
-                if (model1 != null && models.Count > 1)
+                if (loopbackCard != null && models.Count > 1)
                 {
-                    models.Remove(model1);
+                    models.Remove(loopbackCard);
                 }
 
                 // current can still be the old model instance even when a new model with the same

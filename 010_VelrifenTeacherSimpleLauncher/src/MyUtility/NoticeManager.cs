@@ -46,7 +46,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
         DispatcherTimer dispatcherTimer;
         /// <summary>
         /// Login retry timer. It exists only after the IM client has been initialised, which is why
-        /// Stop touches it only when esaeIsStarted is true.
+        /// Stop touches it only when easeIsStarted is true.
         /// </summary>
         System.Timers.Timer easeTimer;
         /// <summary>
@@ -54,7 +54,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
         /// Start/Stop cycle, and it makes a pending login tick return without doing anything after
         /// Stop.
         /// </summary>
-        bool esaeIsStarted;
+        bool easeIsStarted;
         readonly object easeLock = new object();
         /// <summary>
         /// The lookup currently running, or null when none is running. Stop cancels it through this
@@ -240,9 +240,9 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
                         }
                         // Later successful lookups in the same Start/Stop cycle only refresh the
                         // binding and do not initialise the IM client again.
-                        if (esaeIsStarted == false)
+                        if (easeIsStarted == false)
                         {
-                            esaeIsStarted = true;
+                            easeIsStarted = true;
                             if (easeShell != null)
                             {
                                 string temppath = null;
@@ -400,7 +400,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
         /// </summary>
         private void EaseTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            if (esaeIsStarted == false)
+            if (easeIsStarted == false)
             {
                 return;
             }
@@ -412,7 +412,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
             // ends without a login.
             lock (easeLock)
             {
-                if (esaeIsStarted == false)
+                if (easeIsStarted == false)
                 {
                     return;
                 }
@@ -422,7 +422,7 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
                 }
 
                 // The timer restarts only when a login failed and Stop has not run since.
-                if (esaeIsStarted == true && result == false)
+                if (easeIsStarted == true && result == false)
                 {
                     timer.Start();
                 }
@@ -446,9 +446,9 @@ namespace Velrifen.TeacherSimple.Launcher.MyUtility
             }
             lock (easeLock)
             {
-                if (esaeIsStarted != false)
+                if (easeIsStarted != false)
                 {
-                    esaeIsStarted = false;
+                    easeIsStarted = false;
                     if (easeShell != null)
                     {
                         easeShell.Logout();

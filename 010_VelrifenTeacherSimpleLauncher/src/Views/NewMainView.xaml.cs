@@ -323,7 +323,7 @@ namespace Velrifen.TeacherSimple.Launcher.Views
         /// Ensures the scroll handler is attached to the notice list's ScrollViewer at most once,
         /// however many long presses occur.
         /// </summary>
-        private bool scrollEventBingding;
+        private bool scrollEventBinding;
 
         /// <summary>
         /// Called by MEF after ViewModel is imported, so the view model is usable here; builds the
@@ -959,9 +959,9 @@ namespace Velrifen.TeacherSimple.Launcher.Views
         {
             // The ScrollViewer can be null until the list's template is applied, so attaching is
             // retried on each long press until it succeeds once.
-            if (this.NoticeListBox.ScrollViewer != null && !this.scrollEventBingding)
+            if (this.NoticeListBox.ScrollViewer != null && !this.scrollEventBinding)
             {
-                this.scrollEventBingding = true;
+                this.scrollEventBinding = true;
                 this.NoticeListBox.ScrollViewer.ScrollChanged += ScrollViewer_ScrollChanged;
             }
             // Each notice row's LongPressButton carries its own DeletePopup in Tag, so the popup

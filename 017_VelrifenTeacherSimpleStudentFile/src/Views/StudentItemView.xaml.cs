@@ -93,25 +93,25 @@ namespace Velrifen.TeacherSimple.StudentFile.Views
         /// </summary>
         private void InitStoryboard()
         {
-            System.Windows.Media.Animation.ThicknessAnimation animation2 =
+            System.Windows.Media.Animation.ThicknessAnimation marginAnimation =
                 new System.Windows.Media.Animation.ThicknessAnimation();
             // Growing the bottom margin from 0 to 40 over 800 ms moves the bottom-aligned border
             // upward by 40.
-            animation2.From = new Thickness(0, 0, 0, 0);
-            animation2.To = new Thickness(0, 0, 0, 40);
+            marginAnimation.From = new Thickness(0, 0, 0, 0);
+            marginAnimation.To = new Thickness(0, 0, 0, 40);
 
-            animation2.Duration = new Duration(TimeSpan.FromMilliseconds(800));
+            marginAnimation.Duration = new Duration(TimeSpan.FromMilliseconds(800));
             // The storyboard plays once without reversing, and its Completed handler hides the
             // border again.
             loadStory.Completed += LoadStory_Completed;
             loadStory.AutoReverse = false;
             loadStory.RepeatBehavior = new System.Windows.Media.Animation.RepeatBehavior(1);
-            loadStory.Children.Add(animation2);
+            loadStory.Children.Add(marginAnimation);
 
             System.Windows.Media.Animation.
-                Storyboard.SetTargetName(animation2, "StudentResultBorder");
+                Storyboard.SetTargetName(marginAnimation, "StudentResultBorder");
             System.Windows.Media.Animation.
-                Storyboard.SetTargetProperty(animation2, new PropertyPath(Border.MarginProperty));
+                Storyboard.SetTargetProperty(marginAnimation, new PropertyPath(Border.MarginProperty));
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace Link.CameraShare.MyUtility
     {
         Queue<AssistantVideoPackage> packages = new Queue<AssistantVideoPackage>();
         readonly object locker = new object();
-        private int lastLenght; 
+        private int lastLength; 
         int currentFrameIndex = 0;
 
 
@@ -25,7 +25,7 @@ namespace Link.CameraShare.MyUtility
                 if (package.FrameIndex > currentFrameIndex)
                 {
                     packages.Clear();
-                    lastLenght = 0;
+                    lastLength = 0;
                     currentFrameIndex = package.FrameIndex;
                 }
                 if (package.FrameIndex == currentFrameIndex)
@@ -44,13 +44,13 @@ namespace Link.CameraShare.MyUtility
                         if (package.PackageIndex + 1 < package.PackageNumber)
                         {
                             packages.Enqueue(package);
-                            lastLenght += package.Data.Length;
+                            lastLength += package.Data.Length;
                         }
                         else if (package.PackageIndex + 1 == package.PackageNumber)
                         {
                             // Example: earlier packets of 1000 and 1000 bytes plus a last packet
                             // of 500 bytes give a 2500-byte frame.
-                            result = new byte[lastLenght + package.Data.Length];
+                            result = new byte[lastLength + package.Data.Length];
                             int index = 0;
 
                             while (packages.Count > 0)
@@ -60,7 +60,7 @@ namespace Link.CameraShare.MyUtility
                                 index += p.Data.Length;
                             }
                             System.Buffer.BlockCopy(package.Data, 0, result, index, package.Data.Length);
-                            lastLenght = 0;
+                            lastLength = 0;
                         }
                     }
                     // The frame ends with its final packet: a frame left incomplete by a lost
@@ -68,7 +68,7 @@ namespace Link.CameraShare.MyUtility
                     if (package.PackageIndex + 1 == package.PackageNumber)
                     {
                         packages.Clear();
-                        lastLenght = 0;
+                        lastLength = 0;
                     }
                 }
             }
@@ -80,7 +80,7 @@ namespace Link.CameraShare.MyUtility
             lock (locker)
             {
                 currentFrameIndex = 0;
-                lastLenght = 0;
+                lastLength = 0;
                 packages.Clear();
             }
         }
