@@ -11,20 +11,20 @@ namespace Velrifen.TeacherSimple.LessonPreparation.Converters
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            double par = System.Convert.ToDouble(parameter);
+            double minCardWidth = System.Convert.ToDouble(parameter);
             // Example: width 1000 and parameter 240 give 980 usable, floor(980 / 240) = 4 cards,
             // each 245 wide.
-            double pal = System.Convert.ToDouble(value) - 20;
-            int num = (int)Math.Floor(pal / par);
+            double usableWidth = System.Convert.ToDouble(value) - 20;
+            int cardCount = (int)Math.Floor(usableWidth / minCardWidth);
             // When even one minimum-width card does not fit, the single card takes all usable
             // width.
-            if (num == 0)
+            if (cardCount == 0)
             {
-                return pal;
+                return usableWidth;
             }
             else
             {
-                return pal / num;
+                return usableWidth / cardCount;
             }
         }
 
