@@ -25,7 +25,7 @@ namespace Link.PhotoShare
             }
         }
 
-        public bool DrawBegin(Guid id, double x, double y, string htmlColor = "#ffec3838",double scale=1,double width=5,double height=5)
+        public bool DrawBegin(Guid id, double x, double y, string htmlColor = InkDrawColors.InkDrawColors.ColorRed,double scale=1,double width=5,double height=5)
         {
             bool res = false;
 

@@ -167,7 +167,7 @@ namespace Link.PhotoShare
                             Application.Current.Dispatcher.BeginInvoke(new Action(() => {
                                 if (pictureView != null)
                                 {
-                                    pictureView.currentHtmlColor = "#ffec3838";
+                                    pictureView.currentHtmlColor = InkDrawColors.InkDrawColors.ColorRed;
                                 }
                             }), null);
                             break;
