@@ -28,10 +28,6 @@ namespace Utility.EncryptSupport
             {
                 return string.Empty;
             }
-            catch (CryptographicException)
-            {
-                throw;
-            }
         }
 
         public string Decrypt(string cipher, string entropy)

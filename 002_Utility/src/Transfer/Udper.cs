@@ -210,7 +210,7 @@ namespace Utility.Transfer
                     {
                         receiveData = c.EndReceive(ar, ref remote);
                     }
-                    catch (SocketException ex)
+                    catch (SocketException)
                     {
                     }
                     c.BeginReceive(new AsyncCallback(ReceiveEnd), c);

@@ -132,10 +132,6 @@ namespace OfficeUtility.PdfSupport
                     throw new ExternalException("gsapi_init_with_args failed", ret);
                 }
             }
-            catch (Exception)
-            {
-                throw;
-            }
             finally
             {
                 // The handles are freed and the instance is exited and deleted in finally, so this

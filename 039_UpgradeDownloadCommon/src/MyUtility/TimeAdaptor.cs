@@ -96,11 +96,7 @@ namespace UpgradeDownloadCommon.MyUtility
             using (Stream stream = response.GetResponseStream())
             using (StreamReader sr = new StreamReader(stream, Encoding.UTF8))
             {
-                string responseContent = null;
-                responseContent = sr.ReadToEnd();
-                sr.Close();
-                stream.Close();
-                return responseContent;
+                return sr.ReadToEnd();
             }
         }
 
