@@ -140,6 +140,21 @@ namespace HttpCommon.Tests
             Assert.Equal(DownLoadStatuses.IsDownCompleted, Of(pn).Last().Item2);
         }
 
+        [Fact]
+        public void ADownloadStoppedBeforeItsFirstReadIsNotCompleted()
+        {
+            server.Files["/early.bin"] = Bytes(5000, 6);
+            string pe = Path.Combine(dir, "early.bin");
+            var d = new FileDownloader(5, false);
+            d.DownloadEvent += (savePath, url, status, done, total) => events.Enqueue(Tuple.Create(savePath, status, done, total));
+            d.Download(pe, server.Prefix + "early.bin");
+            WaitFor(pe, DownLoadStatuses.IsDownCancel, DownLoadStatuses.IsDownCompleted);
+            Thread.Sleep(300);
+
+            Assert.DoesNotContain(Of(pe), e => e.Item2 == DownLoadStatuses.IsDownCompleted);
+            Assert.False(File.Exists(pe));
+        }
+
         public void Dispose()
         {
             server.Dispose();

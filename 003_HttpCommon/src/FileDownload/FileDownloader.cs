@@ -393,7 +393,7 @@ namespace HttpCommon.FileDownload
                             fs.Write(bBuffer, 0, size);
                             fs.Flush();
                         } while (size > 0);
-                        if (size <= 0)
+                        if (size <= 0 && isStarted && !downLoadModel.IsCancel)
                         {
                             blRes = true;
                         }
