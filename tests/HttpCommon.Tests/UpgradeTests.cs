@@ -139,13 +139,14 @@ namespace HttpCommon.Tests
         }
 
         [Fact]
-        public void HttpFileDownloaderResumesFromTheTempFile()
+        public void HttpFileDownloaderResumesFromTheTempFileAndReplacesAnOlderFile()
         {
             byte[] content = FileDownloaderTests.Bytes(100000, 7);
             server.Files["/big.zip"] = content;
             string save = Path.Combine(root, "big.zip");
             Directory.CreateDirectory(root);
             File.WriteAllBytes(save + ".leeonedownload", content.Take(40000).ToArray());
+            File.WriteAllBytes(save, new byte[3]);
             var cb = new Callback();
 
             Assert.True(new HttpFileDownloader(cb).GetFile(server.Prefix + "big.zip", save));

@@ -163,6 +163,7 @@ namespace UpgradeDownloadCommon.MyUtility
                 {
                     if (File.Exists(savePathTemp))
                     {
+                        File.Delete(savePath);
                         File.Move(savePathTemp, savePath);
                     }
                 }
