@@ -235,14 +235,14 @@ namespace Velrifen.TeacherSimple.Floating.Views
             // between rows, starting at the left of the top row and the right of the bottom row.
             // Example: three apps take Top1, Bottom1, Top2.
             Stack<CircleButton> stack = new Stack<CircleButton>();
-            stack.Push(appBottom1Button);
-            stack.Push(appTop1Button);
-            stack.Push(appBottom2Button);
-            stack.Push(appTop2Button);
-            stack.Push(appBottom3Button);
-            stack.Push(appTop3Button);
             stack.Push(appBottom4Button);
             stack.Push(appTop4Button);
+            stack.Push(appBottom3Button);
+            stack.Push(appTop3Button);
+            stack.Push(appBottom2Button);
+            stack.Push(appTop2Button);
+            stack.Push(appBottom1Button);
+            stack.Push(appTop1Button);
 
             // Entries with a negative ShowOrder or no path are hidden. Anything beyond eight is
             // dropped after sorting, because there are only eight slots.
