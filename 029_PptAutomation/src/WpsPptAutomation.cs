@@ -262,8 +262,8 @@ namespace PptAutomation
         {
             if (currentPresentation != null)
             {
-                // Unlike the Office version, stepping within a slide's clicks moves a whole slide
-                // relative to currentSlideNumber.
+                // Steps through animation clicks first and changes slide only at the first or last
+                // click, as the Office version does.
                 int clickIndex = currentPresentation.SlideShowWindow.View.GetClickIndex();
                 int clickCount = currentPresentation.SlideShowWindow.View.GetClickCount();
                 if (next)
@@ -275,7 +275,7 @@ namespace PptAutomation
                     }
                     else
                     {
-                        currentPresentation.Application.SlideShowWindows[1].View.GotoSlide(currentSlideNumber + 1, PowerPoint.MsoTriState.msoTrue);
+                        currentPresentation.SlideShowWindow.View.GotoClick(clickIndex + 1);
                         currentPresentation.SlideShowWindow.Activate();
                     }
                 }
@@ -286,7 +286,7 @@ namespace PptAutomation
                 }
                 else
                 {
-                    currentPresentation.Application.SlideShowWindows[1].View.GotoSlide(currentSlideNumber - 1, PowerPoint.MsoTriState.msoTrue);
+                    currentPresentation.SlideShowWindow.View.GotoClick(clickIndex - 1);
                     currentPresentation.SlideShowWindow.Activate();
                 }
 

@@ -87,6 +87,8 @@ namespace PowerPoint
 
         void GotoSlide(int Index, MsoTriState ResetSlide);
 
+        void GotoClick(int Index);
+
         void Exit();
     }
 
