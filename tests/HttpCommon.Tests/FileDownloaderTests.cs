@@ -145,8 +145,8 @@ namespace HttpCommon.Tests
         {
             server.Files["/early.bin"] = Bytes(5000, 6);
             string pe = Path.Combine(dir, "early.bin");
-            var d = new FileDownloader(5, false);
-            d.DownloadEvent += (savePath, url, status, done, total) => events.Enqueue(Tuple.Create(savePath, status, done, total));
+            var d = Make(5, false);
+            d.Stop();
             d.Download(pe, server.Prefix + "early.bin");
             WaitFor(pe, DownLoadStatuses.IsDownCancel, DownLoadStatuses.IsDownCompleted);
             Thread.Sleep(300);
